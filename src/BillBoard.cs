@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BillBoard : MonoBehaviour 
+{
+	public Transform cam;
+
+	void Update ()
+	{
+		transform.rotation = cam.rotation;
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CircuitConf : MonoBehaviour
+{
+  public UniSplineComponent circuit;
+  public UniSplineComponent[] iaPaths;
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class DestinyTrigger : MonoBehaviour 
+{
+	void Start ()
+	{}
+	
+	void Update ()
+	{}
+
+	void OnParticleCollision(GameObject other)
+	{
+		Rigidbody rigidBody = other.GetComponent<Rigidbody>();
+		if((bool)other)
+		{
+			Debug.LogWarning("SONIDO COIN");
+			other.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class HudWatchRaceResults : MonoBehaviour {
+	public BoundingBoxButton SkipButton;
+	
+	private GoTweenFlow animIn;
+	private GoTweenFlow animOut;
+
+	void Start ()
+	{
+		BravoMaths.SetCameraRenderRecursive (transform, GetComponent<HUDGuide>().fovFixer.cam);
+		TRN2Utils.CreateHUDGuideAnims (gameObject.GetComponent<HUDGuide> (), out animIn, out animOut);
+		
+	}
+	
+	public void Show() {
+		animIn.restart(true);
+	}
+	
+	public void Hide() {
+		animOut.restart(true);
+	}
+}

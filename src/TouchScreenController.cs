@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TouchScreenController : UIControl {
+
+    public override void OnTouchDown(InputManager.TouchCollision _collisionInfo) { }
+}
