@@ -35,7 +35,7 @@ public class CarConfig : MonoBehaviour {
         } else if (_name == "frontStiffnes") {
             simpleCar.setFrontStiffness((float)_value);
         } else if (_name == "rearStiffnes") {
-            simpleCar.setRearStiffness(1f);
+            simpleCar.setRearStiffness((float)_value);
         } else if (_name == "forwardStiffnes") {
             simpleCar.setForwardStiffness((float)_value);
         } else if (_name == "localPosition") {

@@ -39,7 +39,7 @@ public class CarHandicap : MonoBehaviour {
         }
 
 		public override float GetHandling() {
-			return car.wheelAxis[(int)WheelAxis.Front].colliders[(int)WheelSide.Left].sidewaysFriction.stiffness;
+			return car.wheelAxis[(int)SimpleCar.WheelsPosition.Front].colliders[(int)WheelSide.Left].sidewaysFriction.stiffness;
 		}
 
         public override void SetTopSpeed(float _topSpeed) {

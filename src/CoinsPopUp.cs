@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 using GameAnalyticsSDK;
 
 public class CoinsPopUp : TRN2PopUp {

@@ -99,10 +99,11 @@ public class MenuState2 : MonoBehaviour
 		
 		Messenger.AddEvent("CheckPartAvariable", NewPartsAvailable);
 
+		fsm = gameObject.AddComponent<FSM>();
+
 		if(Blackboard.Instance.saveGame.gachaFreeRounds <= 0)
 			Messenger.CallEvent("CheckPartAvariable");
 		
-		fsm = gameObject.AddComponent<FSM>();
 		stateMainMenu.Init(this);
 		stateWorkshopCarSelect.Init(this);
 		stateWorkshop.Init(this);

@@ -53,7 +53,7 @@ public class RaceHandicap
 			foreach(CarData cd in cars)
 			{
 				cd.car.topSpeed = cd.maxSpeed * (minReduction + (1f-minReduction) *currentHancicap);
-				cd.car.GetComponent<CarIA>().path = (currentHancicap < percentToStopTakingNitros)? CarIA.Path.FAST : CarIA.Path.NITRO;
+				cd.car.GetComponent<CarIA>().path = (currentHancicap < percentToStopTakingNitros)? CarIA.Path.EASY : CarIA.Path.HARD;
 			}
 		}
 	}

@@ -55,7 +55,7 @@ public class TutorialControls : MonoBehaviour
         onCheckOK += CheckGiro;
         Blackboard.Instance.saveGame.gameConfig.controlType = SaveGame.GameConfig.ControlType.KEYBOARD;
         if (!Blackboard.Instance.raceConfig.careerSettings.ignoreCareerSettings 
-            && Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState == SaveGame.TutorialInfo.MaintutorialState.None)
+            && Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState == SaveGame.TutorialInfo.MaintutorialState.Controls)
         {
             tutorial = ((GameObject)Instantiate(tutorialPrefab)).GetComponent<Tutorial>();
             tutorial.transform.parent = transform;

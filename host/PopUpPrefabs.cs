@@ -1,0 +1,9 @@
+// The host: PopUpPrefabs.
+using UnityEngine;
+
+public static class PopUpPrefabs
+{
+	public static void Register(GameHost _host)
+	{
+	}
+}

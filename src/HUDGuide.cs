@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HUDGuide : MonoBehaviour
+{
+	public FovFixer fovFixer;
+}

@@ -1,0 +1,6 @@
+public enum TypeBuild
+{
+	SpeedCar,
+	Dirt,
+	Boat,
+}

@@ -1,0 +1,5 @@
+public enum WheelSide
+{
+	Left = 0,
+	Right = 1
+}

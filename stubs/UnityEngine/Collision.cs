@@ -1,0 +1,42 @@
+// Stand-in for the Unity engine: Collision and ContactPoint, the argument of OnCollisionEnter/OnCollisionExit.
+namespace UnityEngine
+{
+	public struct ContactPoint
+	{
+		public Vector3 point;
+		public Vector3 normal;
+		public Collider thisCollider;
+		public Collider otherCollider;
+	}
+
+	public class Collision
+	{
+		public Collider collider;
+		public Vector3 relativeVelocity;
+		public ContactPoint[] contacts;
+		internal Collider thisCollider;
+
+		internal Collision(Collider _this, Collider _other, Vector3 _relativeVelocity, Vector3 _point, Vector3 _normal)
+		{
+			thisCollider = _this;
+			collider = _other;
+			relativeVelocity = _relativeVelocity;
+			contacts = new ContactPoint[] { new ContactPoint { point = _point, normal = _normal, thisCollider = _this, otherCollider = _other } };
+		}
+
+		public GameObject gameObject
+		{
+			get { return collider.gameObject; }
+		}
+
+		public Transform transform
+		{
+			get { return collider.transform; }
+		}
+
+		public Rigidbody rigidbody
+		{
+			get { return collider.attachedRigidbody; }
+		}
+	}
+}

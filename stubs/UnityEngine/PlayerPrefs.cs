@@ -1,0 +1,98 @@
+// Stand-in for the Unity engine: PlayerPrefs, small settings kept in playerprefs.json in Application.persistentDataPath.
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, object> values;
+		static string loadedFrom;
+
+		static string FilePath
+		{
+			get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); }
+		}
+
+		static Dictionary<string, object> Values
+		{
+			get
+			{
+				string path = FilePath;
+				if (values is null || loadedFrom != path)
+				{
+					values = File.Exists(path)
+						? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(path)) ?? new Dictionary<string, object>()
+						: new Dictionary<string, object>();
+					loadedFrom = path;
+				}
+				return values;
+			}
+		}
+
+		public static int GetInt(string _key, int _defaultValue = 0)
+		{
+			return Values.TryGetValue(_key, out object value) && value is long number ? (int)number : _defaultValue;
+		}
+
+		public static void SetInt(string _key, int _value)
+		{
+			Set(_key, (long)_value);
+		}
+
+		public static float GetFloat(string _key, float _defaultValue = 0f)
+		{
+			return Values.TryGetValue(_key, out object value) && value is double number ? (float)number : _defaultValue;
+		}
+
+		public static void SetFloat(string _key, float _value)
+		{
+			Set(_key, (double)_value);
+		}
+
+		public static string GetString(string _key, string _defaultValue = "")
+		{
+			return Values.TryGetValue(_key, out object value) && value is string text ? text : _defaultValue;
+		}
+
+		public static void SetString(string _key, string _value)
+		{
+			Set(_key, _value);
+		}
+
+		public static bool HasKey(string _key)
+		{
+			return Values.ContainsKey(_key);
+		}
+
+		public static void DeleteKey(string _key)
+		{
+			Values.Remove(_key);
+			Save();
+		}
+
+		public static void DeleteAll()
+		{
+			Values.Clear();
+			Save();
+		}
+
+		public static void Save()
+		{
+			File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
+		}
+
+		static void Set(string _key, object _value)
+		{
+			Values[_key] = _value;
+			Save();
+		}
+
+		internal static void Reset()
+		{
+			values = null;
+			loadedFrom = null;
+		}
+	}
+}

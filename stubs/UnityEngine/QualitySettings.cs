@@ -1,0 +1,18 @@
+// Stand-in for the Unity engine: QualitySettings, the current quality level.
+namespace UnityEngine
+{
+	public static class QualitySettings
+	{
+		static int level = 3;
+
+		public static int GetQualityLevel()
+		{
+			return level;
+		}
+
+		public static void SetQualityLevel(int _index, bool _applyExpensiveChanges = true)
+		{
+			level = _index;
+		}
+	}
+}

@@ -1,0 +1,118 @@
+// Stand-in for the Unity engine: Vector2, a 2D vector.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Vector2
+	{
+		public const float kEpsilon = 1E-05f;
+
+		public float x;
+		public float y;
+
+		public Vector2(float _x, float _y)
+		{
+			x = _x;
+			y = _y;
+		}
+
+		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
+		public static Vector2 one { get { return new Vector2(1f, 1f); } }
+
+		public float sqrMagnitude { get { return x * x + y * y; } }
+		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
+
+		public Vector2 normalized
+		{
+			get
+			{
+				Vector2 v = this;
+				v.Normalize();
+				return v;
+			}
+		}
+
+		public void Normalize()
+		{
+			float mag = magnitude;
+			this = mag > kEpsilon ? this / mag : zero;
+		}
+
+		public static float Distance(Vector2 _a, Vector2 _b)
+		{
+			return (_a - _b).magnitude;
+		}
+
+		public static Vector2 Lerp(Vector2 _a, Vector2 _b, float _t)
+		{
+			_t = Mathf.Clamp01(_t);
+			return new Vector2(_a.x + (_b.x - _a.x) * _t, _a.y + (_b.y - _a.y) * _t);
+		}
+
+		public static Vector2 operator +(Vector2 _a, Vector2 _b)
+		{
+			return new Vector2(_a.x + _b.x, _a.y + _b.y);
+		}
+
+		public static Vector2 operator -(Vector2 _a, Vector2 _b)
+		{
+			return new Vector2(_a.x - _b.x, _a.y - _b.y);
+		}
+
+		public static Vector2 operator -(Vector2 _a)
+		{
+			return new Vector2(-_a.x, -_a.y);
+		}
+
+		public static Vector2 operator *(Vector2 _a, float _d)
+		{
+			return new Vector2(_a.x * _d, _a.y * _d);
+		}
+
+		public static Vector2 operator *(float _d, Vector2 _a)
+		{
+			return new Vector2(_a.x * _d, _a.y * _d);
+		}
+
+		public static Vector2 operator /(Vector2 _a, float _d)
+		{
+			return new Vector2(_a.x / _d, _a.y / _d);
+		}
+
+		public static bool operator ==(Vector2 _a, Vector2 _b)
+		{
+			return (_a - _b).sqrMagnitude < kEpsilon * kEpsilon;
+		}
+
+		public static bool operator !=(Vector2 _a, Vector2 _b)
+		{
+			return !(_a == _b);
+		}
+
+		public static implicit operator Vector2(Vector3 _v)
+		{
+			return new Vector2(_v.x, _v.y);
+		}
+
+		public static implicit operator Vector3(Vector2 _v)
+		{
+			return new Vector3(_v.x, _v.y, 0f);
+		}
+
+		public override bool Equals(object _other)
+		{
+			return _other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
+		}
+
+		public override int GetHashCode()
+		{
+			return HashCode.Combine(x, y);
+		}
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
+		}
+	}
+}
