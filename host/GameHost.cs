@@ -12,7 +12,6 @@ public class GameHost
 	public readonly string build;
 	public readonly string dataPath;
 	public readonly List<string> output = new List<string>();
-	private int nextFingerId = 1;
 
 	public GameHost(string _build, string _dataPath)
 	{
@@ -103,7 +102,7 @@ public class GameHost
 			return false;
 		}
 		Vector2 point = ScreenPoint(target);
-		int finger = nextFingerId++;
+		int finger = 0;
 		Touch(finger, point, TouchPhase.Began);
 		Frames(1);
 		int frames = Mathf.RoundToInt(_seconds / frameTime);

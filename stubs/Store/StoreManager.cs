@@ -17,10 +17,9 @@ public static class StoreManager
 	private static Dictionary<string, IStore.PublicProductInfo> products = new Dictionary<string, IStore.PublicProductInfo>
 	{
 		{ "refill", new IStore.PublicProductInfo("refill", "Fuel refill", "0.99") },
-		{ "diamonds_poor", new IStore.PublicProductInfo("diamonds_poor", "Handful of diamonds", "1.99") },
-		{ "diamonds_low", new IStore.PublicProductInfo("diamonds_low", "Bag of diamonds", "4.99") },
-		{ "diamonds_mid", new IStore.PublicProductInfo("diamonds_mid", "Chest of diamonds", "9.99") },
-		{ "diamonds_big", new IStore.PublicProductInfo("diamonds_big", "Vault of diamonds", "19.99") }
+		{ "diamonds_1", new IStore.PublicProductInfo("diamonds_1", "Handful of diamonds", "1.99") },
+		{ "diamonds_2", new IStore.PublicProductInfo("diamonds_2", "Bag of diamonds", "4.99") },
+		{ "diamonds_3", new IStore.PublicProductInfo("diamonds_3", "Chest of diamonds", "9.99") },
 	};
 
 	private class Answers : MonoBehaviour

@@ -134,5 +134,10 @@ namespace UnityEngine
 			}
 			return frames[frames.Length - 1].value;
 		}
+
+		public static AnimationCurve Linear(float _timeStart, float _valueStart, float _timeEnd, float _valueEnd)
+		{
+			return new AnimationCurve(new Keyframe(_timeStart, _valueStart), new Keyframe(_timeEnd, _valueEnd));
+		}
 	}
 }

@@ -30,7 +30,7 @@ namespace UnityEngine
 		static readonly Dictionary<Type, Messages> messageCache = new Dictionary<Type, Messages>();
 		static readonly Dictionary<(Type, string), List<MethodInfo>> sendCache = new Dictionary<(Type, string), List<MethodInfo>>();
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
-		static int buildDepth;
+		internal static int buildDepth;
 		static int assetDepth;
 
 		public static bool stepping { get; private set; }

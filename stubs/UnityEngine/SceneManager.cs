@@ -36,7 +36,7 @@ namespace UnityEngine.SceneManagement
 				Debug.LogError("Scene '" + _sceneName + "' couldn't be loaded because it has not been added to the build settings.");
 				return;
 			}
-			if (Engine.stepping)
+			if (Engine.stepping || Engine.buildDepth > 0)
 			{
 				pendingScene = _sceneName;
 				pendingMode = _mode;

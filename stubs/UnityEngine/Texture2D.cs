@@ -49,6 +49,16 @@ namespace UnityEngine
 			}
 		}
 
+		public Color[] GetPixels()
+		{
+			return (Color[])pixels.Clone();
+		}
+
+		public void SetPixels(Color[] _colors)
+		{
+			pixels = (Color[])_colors.Clone();
+		}
+
 		public void Apply()
 		{
 		}
