@@ -1,7 +1,6 @@
 // The host: the main_menu scene (what the Unity scene file would hold): MenuState2 with its states, the pedestals,
 // the 3D and UI cameras, the top and bottom bars, the career map, the workshop screens, the options (pause menu),
 // the gacha machine and the screenshot screen; every control a script can tap has its own name.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -14,7 +13,6 @@ public static class MenuScene
 
 	public static void Register(GameHost _host)
 	{
-		Debug.isDebugBuild = true;
 		SceneManager.RegisterScene("main_menu", () => Build(_host));
 	}
 
@@ -330,7 +328,7 @@ public static class MenuScene
 		state.buttonsNode = Node("PartButtons", node, new Vector3(300f, 40f, 0f), hud).transform;
 		state.buyButton = Buy("Buy", state.buttonsNode, new Vector3(0f, 80f, 0f));
 		state.upgradeButton = Buy("Upgrade", state.buttonsNode, new Vector3(0f, 20f, 0f));
-		state.equipButton = Button("EquipButton", state.buttonsNode, new Vector3(0f, 150f, 0f), new Vector2(160f, 50f), "EQUIP");
+		state.equipButton = Button("EquipPart", state.buttonsNode, new Vector3(0f, 150f, 0f), new Vector2(160f, 50f), "EQUIP");
 		GameObject skip = Node("SkipUpgrade", state.buttonsNode, new Vector3(0f, -40f, 0f), hud);
 		ButtonSkipUpgrade skipUpgrade = skip.AddComponent<ButtonSkipUpgrade>();
 		skipUpgrade.timeText = Text("DeliveryTime", skip.transform, new Vector3(0f, 35f, 0f), "");

@@ -188,6 +188,7 @@ public static class RaceScenes
 
 		GameObject displayObject = new GameObject("Display");
 		Display display = displayObject.AddComponent<Display>();
+		displayObject.AddComponent<Animator>();
 		display.camera2D = camera2D;
 		display.cameraPrefab = RacePrefabs.Load(RacePrefabs.raceCamera);
 		display.topBarPrefab = RacePrefabs.Load(RacePrefabs.topBar);

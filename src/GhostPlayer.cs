@@ -31,7 +31,7 @@ public class GhostPlayer:MonoBehaviour {
 	}
 
 	void FixedUpdate() {
-		if(info.keys != null && !paused) {
+		if(info != null && !paused) {
 			time += Time.deltaTime;
 			int frame = Mathf.FloorToInt(time / info.keyDuration);
 			

@@ -19,6 +19,18 @@ public static class Harness
 		return host;
 	}
 
+	public static GameHost Menu(string _build = "f1", Action<SaveGame> _setUp = null)
+	{
+		GameHost host = KeptObjects(_build);
+		Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
+		if (_setUp != null)
+			_setUp(Blackboard.Instance.saveGame);
+		Blackboard.Instance.Save();
+		host.Start("splash");
+		host.Wait(2f);
+		return host;
+	}
+
 	public static GameHost Scene(string _scene, string _build = "f1")
 	{
 		GameHost host = Host(_build);
