@@ -12,6 +12,7 @@ public class GameHost
 	public readonly string build;
 	public readonly string dataPath;
 	public readonly List<string> output = new List<string>();
+	public bool devTools;
 
 	public GameHost(string _build, string _dataPath)
 	{
@@ -161,6 +162,8 @@ public class GameHost
 		List<string> texts = new List<string>();
 		foreach (Transform root in Roots())
 			CollectTexts(root, texts);
+		foreach (string label in GUI.labels)
+			texts.Add("GUI: " + label);
 		return texts;
 	}
 

@@ -151,6 +151,7 @@ public static class MenuScene
 		menu.stateFacebookMultiplayer = new StateFacebookMultiplayer();
 		menu.stateGacha = Gacha(menu, menuBar, camera2D, topBar.moneyButton.transform);
 		menu.stateShareScreenshot = ShareScreenshot(uiRoot.transform);
+		TutorialObjects.AddToMenu(_host, menu);
 	}
 
 	static StateCareer Career(Transform _uiRoot, Camera _uiCamera, MenuState2 _menu)

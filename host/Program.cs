@@ -6,7 +6,7 @@ using System.IO;
 public static class Program
 {
 	public const string usage =
-		"usage: dotnet run --project host -- [--build f1|dirt|boat] [--data DIR] [SCENE] [SCRIPT]\n" +
+		"usage: dotnet run --project host -- [--build f1|dirt|boat] [--data DIR] [--dev] [SCENE] [SCRIPT]\n" +
 		"  SCENE   the first scene (default splash, which goes on to main_menu)\n" +
 		"  SCRIPT  a file of steps, one a line (default: none, just start):\n" +
 		"            wait SECONDS      run frames at 1/60 s\n" +
@@ -16,7 +16,8 @@ public static class Program
 		"            screen            print every active text, in hierarchy order\n" +
 		"            save              print the save file\n" +
 		"  --build   the vehicle type of this build (default f1)\n" +
-		"  --data    the folder of the save file and PlayerPrefs (default ./gamedata)";
+		"  --data    the folder of the save file and PlayerPrefs (default ./gamedata)\n" +
+		"  --dev     add the developer tools to the track scenes (debug menu, FPS counter, handicap test, test car)";
 
 	public static int Main(string[] _args)
 	{
@@ -24,6 +25,7 @@ public static class Program
 		string data = Path.Combine(Directory.GetCurrentDirectory(), "gamedata");
 		string scene = "splash";
 		string script = null;
+		bool dev = false;
 		int free = 0;
 		for (int i = 0; i < _args.Length; i++)
 		{
@@ -37,6 +39,8 @@ public static class Program
 				build = _args[++i];
 			else if (arg == "--data" && i + 1 < _args.Length)
 				data = _args[++i];
+			else if (arg == "--dev")
+				dev = true;
 			else if (arg.StartsWith("--"))
 			{
 				Console.Error.WriteLine("unknown option " + arg + "\n" + usage);
@@ -53,6 +57,7 @@ public static class Program
 			return 2;
 		}
 		GameHost host = new GameHost(build, data);
+		host.devTools = dev;
 		host.Start(scene);
 		host.Run(script == null ? new string[0] : File.ReadAllLines(script));
 		return 0;

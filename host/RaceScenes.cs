@@ -81,6 +81,9 @@ public static class RaceScenes
 		raceState.lapCounter = lapCounter;
 		raceState.giftScene = giftScene;
 		raceState.statePause.pauseMenu = PauseMenu();
+		if (_host.devTools)
+			DevTools.Add(_host);
+		TutorialObjects.AddToRace(_host, raceState);
 	}
 
 	class Stadium

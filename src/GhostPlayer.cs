@@ -56,7 +56,7 @@ public class GhostPlayer:MonoBehaviour {
 	}
 
 	void Update() {
-		if(time > info.raceTime) {
+		if(info != null && time > info.raceTime) {
 			if(onGhostPlayDone != null) onGhostPlayDone();
 			enabled = false;
 		}

@@ -255,6 +255,7 @@ public class TutorialControls : MonoBehaviour
             //l√≠mite para que haya girado lo suifciente hacia un lado
             if (ratioCheck > 70)
             {
+                if (cont == 1) GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Tutorial:2:PushRight");
                 yield return StartCoroutine(ResetWheel(tc, yRotation));
                 
                 tc.blockWheelLeft = false;
@@ -274,7 +275,6 @@ public class TutorialControls : MonoBehaviour
                 break;
             }
 
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Tutorial:2:PushRight");
             aux = tc.directionMarkerProp.transform.localEulerAngles.y; 
             yield return null;
 
@@ -347,6 +347,7 @@ public class TutorialControls : MonoBehaviour
 
     public void OnLapCompleted(LapCounter.TargetData _targetData, int _nLaps)
     {
+        if (_targetData.target != raceState.carUser.transform) return;
         switch (status)
         {
             case Status.AwaitingSecondLap:

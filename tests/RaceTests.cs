@@ -1,36 +1,236 @@
-using System;
-using System.Diagnostics;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class RaceTests
 {
-	readonly ITestOutputHelper log;
-	public RaceTests(ITestOutputHelper _log) { log = _log; }
+	const string track = "track_F1_01";
 
-	[Fact]
-	public void Probe()
+	static RaceState Race(GameHost _host)
 	{
-		GameHost host = Harness.KeptObjects();
+		_host.Start(track);
+		return Object.FindObjectOfType<RaceState>();
+	}
+
+	static Blackboard CareerRace(TierNode.ItemType _type, int _race, int _cars, float _cpuSlower)
+	{
 		Blackboard board = Blackboard.Instance;
 		board.saveGame.gameConfig.controlType = SaveGame.GameConfig.ControlType.AI;
-		board.raceConfig.Set(0, false, 1, 6, Blackboard.GameMode.Championship);
-		board.raceConfig.careerSettings.Set(0, TierNode.ItemType.Race, 0);
-		board.raceConfig.cpuSettings = board.careerDef.tier[0].tierRaces[0].ladderRaces.races[0].cpuSettings;
-		int money = board.saveGame.money;
-		Stopwatch sw = Stopwatch.StartNew();
-		host.Start("track_F1_01");
-		RaceState race = UnityEngine.Object.FindObjectOfType<RaceState>();
-		for (int i = 0; i < 120; i++)
+		board.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
+		board.raceConfig.Set(0, false, 1, _cars, Blackboard.GameMode.Championship);
+		board.raceConfig.careerSettings.Set(0, _type, _race);
+		Blackboard.RaceConfig.CPUSettings player = TRN2Utils.GetCarSpecs(Blackboard.ScenarioType.F1);
+		board.raceConfig.cpuSettings = new Blackboard.RaceConfig.CPUSettings(player.speed - _cpuSlower, player.accel - _cpuSlower, player.stiffness * 4f);
+		return board;
+	}
+
+	static void RunToResults(GameHost _host, RaceState _race)
+	{
+		for (int i = 0; i < 90 && _race.fsm.GetCurrentState() != _race.stateResults; i++)
+			_host.Wait(1f);
+		Assert.Same(_race.stateResults, _race.fsm.GetCurrentState());
+		_host.Wait(6f);
+	}
+
+	static void Place(GameObject _go, Circuit _circuit, float _at)
+	{
+		int i = Mathf.FloorToInt(_at);
+		_go.transform.position = Vector3.Lerp(_circuit.GetPoint(i), _circuit.GetPoint(i + 1), _at - i);
+	}
+
+	static SaveGame.CareerProgression.TierProgression.CategoryProgression Progress(Blackboard _board, int _tier)
+	{
+		return _board.saveGame.careerProgression.GetTierProgression(_tier).Get(Blackboard.ScenarioType.F1);
+	}
+
+	[Fact]
+	public void LadderRaceRunsToItsResultsAndSavesTheRewardForThePlayersPosition()
+	{
+		GameHost host = Harness.KeptObjects();
+		Blackboard board = CareerRace(TierNode.ItemType.Race, 0, 3, 0.3f);
+		RaceState race = Race(host);
+		RunToResults(host, race);
+
+		int place = race.lapCounter.GetTargetData(race.carUser.transform).GetPosition() + 1;
+		List<string> screen = host.ScreenTexts();
+		Assert.Contains("EndPosition: " + place, screen);
+		Assert.Contains("Row" + place + ": " + place + ". You", screen);
+		float[] factors = { 1f, 0.5f, 0.25f, 0f };
+		int reward = (int)(board.careerDef.tier[0].tierRaces[0].ladderRaces.races[0].reward * factors[place - 1]);
+		List<int> points = screen.FindAll(t => t.StartsWith("ScorePoints: ")).ConvertAll(t => int.Parse(t.Substring(13)));
+		Assert.Equal(4, points.Count);
+		Assert.Equal(reward, points[0]);
+		board.saveGame = new SaveGame();
+		board.Load();
+		Assert.Equal(points[0] + points[1] + points[2] + points[3], board.saveGame.money);
+		Assert.Equal(place == 1 ? 1 : 0, Progress(board, 0).raceSeriesStage);
+	}
+
+	[Fact]
+	public void WonLastBossRaceAdvancesTheBossStageAndUnlocksTheNextTier()
+	{
+		GameHost host = Harness.KeptObjects();
+		Blackboard board = CareerRace(TierNode.ItemType.Boss, 1, 2, 0.3f);
+		Progress(board, 0).bossStage = 1;
+		RaceState race = Race(host);
+		RunToResults(host, race);
+
+		Assert.Contains("EndPosition: 1", host.ScreenTexts());
+		board.saveGame = new SaveGame();
+		board.Load();
+		Assert.Equal(2, Progress(board, 0).bossStage);
+		Assert.False(board.saveGame.careerProgression.GetTierProgression(1).locked);
+	}
+
+	[Fact]
+	public void PauseStopsTheRaceAndShowsThePauseMenuAndResumeGoesOn()
+	{
+		GameHost host = Harness.Host();
+		RaceState race = Race(host);
+		host.Wait(5f);
+		LapCounter.TargetData leader = race.lapCounter.GetTargetData(0);
+
+		Assert.True(host.Tap("PauseButton"));
+		float distance = leader.GetRealDistance();
+		host.Wait(1f);
+		Assert.Same(race.statePause, race.fsm.GetCurrentState());
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(distance, leader.GetRealDistance());
+		Assert.Contains("PauseTitle: PAUSE", host.ScreenTexts());
+
+		Assert.True(host.Tap("ResumeButton"));
+		host.Wait(1f);
+		Assert.Same(race.stateRace, race.fsm.GetCurrentState());
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(leader.GetRealDistance() > distance + 5f);
+		Assert.DoesNotContain("PauseTitle: PAUSE", host.ScreenTexts());
+	}
+
+	[Fact]
+	public void LapIsCompletedOnCrossingTheLineAndPositionsFollowTheCircuitDistance()
+	{
+		GameHost host = Harness.Host();
+		LapCounter counter = Race(host).lapCounter;
+		Circuit circuit = counter.circuit;
+		int n = circuit.GetNPoints();
+		GameObject a = new GameObject("A");
+		GameObject b = new GameObject("B");
+		Place(a, circuit, 1.5f);
+		Place(b, circuit, 3.5f);
+		LapCounter.TargetData dataA = counter.AddTarget(a.transform);
+		LapCounter.TargetData dataB = counter.AddTarget(b.transform);
+		List<int> laps = new List<int>();
+		List<int> positions = new List<int>();
+		counter.onLapCompleted += (_data, _laps) => laps.Add(_data == dataA ? _laps : -1);
+		counter.onPositionChanged += (_data, _position) => positions.Add(_data == dataA ? _position : -1);
+		host.Frames(1);
+		Assert.Equal(0, dataB.GetPosition());
+		Assert.Equal(1, dataA.GetPosition());
+
+		positions.Clear();
+		for (int i = 2; i < n; i++)
 		{
-			host.Wait(1f);
-			LapCounter.TargetData d = race.lapCounter.GetTargetData(race.carUser.transform);
-			log.WriteLine(i + " " + race.fsm.GetCurrentState() + " pos " + d.position + " dist " + d.distance + " laps " + d.laps + " lapLen " + race.lapCounter.GetLapLength() + " pct " + RaceState.racePercent);
-			if (race.fsm.GetCurrentState() == race.stateResults) break;
+			Place(a, circuit, i + 0.5f);
+			host.Frames(1);
 		}
-		host.Wait(6f);
-		log.WriteLine("elapsed " + sw.ElapsedMilliseconds + " money " + money + " -> " + board.saveGame.money);
-		foreach (string t in host.ScreenTexts()) log.WriteLine(t);
+		Assert.Empty(laps);
+		Assert.Equal(0, dataA.GetPosition());
+		Assert.Equal(1, dataB.GetPosition());
+		Assert.Contains(0, positions);
+
+		Place(a, circuit, n + 0.5f);
+		host.Frames(1);
+		Assert.Equal(new[] { 1 }, laps);
+		Assert.Equal(counter.GetLapLength() + circuit.GetLength(0) * 0.5f, dataA.GetRealDistance(), 2);
+	}
+
+	[Fact]
+	public void DrivingBackwardsRaisesWrongWayAfterItsTimeAndForwardClearsIt()
+	{
+		GameHost host = Harness.Host();
+		LapCounter counter = Race(host).lapCounter;
+		GameObject car = new GameObject("Car");
+		float at = 20f;
+		Place(car, counter.circuit, at);
+		LapCounter.TargetData data = counter.AddTarget(car.transform);
+		List<bool> events = new List<bool>();
+		counter.onWrongWayChanged += (_data, _value) => { if (_data == data) events.Add(_value); };
+
+		for (int i = 0; i < 60; i++)
+		{
+			Place(car, counter.circuit, at -= 0.02f);
+			host.Frames(1);
+		}
+		Assert.Empty(events);
+		for (int i = 0; i < 60; i++)
+		{
+			Place(car, counter.circuit, at -= 0.02f);
+			host.Frames(1);
+		}
+		Assert.Equal(new[] { true }, events);
+		Place(car, counter.circuit, at + 0.5f);
+		host.Frames(1);
+		Assert.Equal(new[] { true, false }, events);
+	}
+
+	[Fact]
+	public void APointNearTheTrackProjectsToItsSegmentAndAPointBeforeTheLineToANegativeDistance()
+	{
+		GameHost host = Harness.Host();
+		RaceState race = Race(host);
+		LapCounter counter = race.lapCounter;
+		Circuit circuit = counter.circuit;
+		int n = circuit.GetNPoints();
+		GameObject near = new GameObject("Near");
+		near.transform.position = Vector3.Lerp(circuit.GetPoint(7), circuit.GetPoint(8), 0.25f) + Vector3.Cross(circuit.GetDir(7), Vector3.up) * 3f;
+		LapCounter.TargetData data = counter.AddTarget(near.transform);
+		Assert.Equal(7, data.currentIdx);
+		Assert.Equal(0.25f, data.percent, 3);
+		Assert.Equal(circuit.GetDistance(7) + circuit.GetLength(7) * 0.25f, data.GetRealDistance(), 2);
+
+		GameObject before = new GameObject("Before");
+		Place(before, circuit, n - 1.5f);
+		data = counter.AddTarget(before.transform);
+		Assert.Equal(-2, data.currentIdx);
+		Assert.Equal(-(circuit.GetLength(-1) + circuit.GetLength(-2) * 0.5f), data.GetRealDistance(), 2);
+		Assert.Equal(-1.5f * (counter.data.Count - 3), counter.GetTargetData(race.carUser.transform).GetRealDistance(), 1);
+	}
+
+	[Fact]
+	public void HandicapSlowsACPUCarAheadAndSpeedsOneBehindAsTheRaceGoesOn()
+	{
+		GameHost host = Harness.KeptObjects();
+		Blackboard.RaceConfig config = Blackboard.Instance.raceConfig;
+		config.Set(0, false, 1, 2, Blackboard.GameMode.Championship);
+		config.handicapSettings.minHandicap = -1f;
+		config.handicapSettings.maxHandicap = 2f;
+		config.handicapSettings.hardPathOffset = 10f;
+		RaceState race = Race(host);
+		CarHandicap handicap = Object.FindObjectOfType<CarHandicap>();
+		SimpleCar car = handicap.GetComponent<SimpleCar>();
+		CarIA ia = handicap.GetComponent<CarIA>();
+		Circuit circuit = race.lapCounter.circuit;
+		float factor = TRN2Utils.GetFactorSpeed(Blackboard.ScenarioType.F1);
+		host.Frames(1);
+		float topSpeed = car.topSpeed;
+
+		RaceState.racePercent = 1f;
+		Place(handicap.gameObject, circuit, 8f);
+		host.Frames(2);
+		Assert.Equal(-1f, handicap.handicap);
+		Assert.Equal(topSpeed - factor, car.topSpeed, 3);
+		Assert.Equal(CarIA.Path.EASY, ia.path);
+
+		Place(handicap.gameObject, circuit, circuit.GetNPoints() - 8f);
+		host.Frames(2);
+		Assert.Equal(2f, handicap.handicap);
+		Assert.Equal(topSpeed + 2f * factor, car.topSpeed, 3);
+		Assert.Equal(CarIA.Path.HARD, ia.path);
+
+		RaceState.racePercent = 0.25f;
+		Place(handicap.gameObject, circuit, 8f);
+		host.Frames(2);
+		Assert.Equal(-0.25f, handicap.handicap);
+		Assert.Equal(CarIA.Path.HARD, ia.path);
 	}
 }

@@ -17,6 +17,7 @@ namespace UnityEngine
 			public MethodInfo fixedUpdate;
 			public MethodInfo update;
 			public MethodInfo lateUpdate;
+			public MethodInfo onGUI;
 			public MethodInfo onDisable;
 			public MethodInfo onDestroy;
 		}
@@ -70,6 +71,8 @@ namespace UnityEngine
 				Run(m => m.update);
 				RunCoroutines(Coroutine.Phase.Frame);
 				Run(m => m.lateUpdate);
+				GUI.labels.Clear();
+				Run(m => m.onGUI);
 				RunCoroutines(Coroutine.Phase.EndOfFrame);
 				RunDestroyQueue();
 			}
@@ -299,6 +302,7 @@ namespace UnityEngine
 					fixedUpdate = FindMessage(type, "FixedUpdate"),
 					update = FindMessage(type, "Update"),
 					lateUpdate = FindMessage(type, "LateUpdate"),
+					onGUI = FindMessage(type, "OnGUI"),
 					onDisable = FindMessage(type, "OnDisable"),
 					onDestroy = FindMessage(type, "OnDestroy")
 				};

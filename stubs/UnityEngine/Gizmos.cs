@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Gizmos, GL and GUI, immediate-mode drawing calls that draw nothing here.
+// Stand-in for the Unity engine: Gizmos, GL and GUI, immediate-mode drawing calls that draw nothing here (GUI.Label keeps the frame's labels as text).
 namespace UnityEngine
 {
 	public static class Gizmos
@@ -30,8 +30,11 @@ namespace UnityEngine
 
 	public static class GUI
 	{
+		public static readonly System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>();
+
 		public static void Label(Rect _position, string _text)
 		{
+			labels.Add(_text);
 		}
 	}
 }
