@@ -21,6 +21,8 @@ public static class Harness
 
 	public static GameHost Menu(string _build = "f1", Action<SaveGame> _setUp = null)
 	{
+		MenuState2.jumpToMap = false;
+		MenuState2.jumpToMultiplayer = false;
 		GameHost host = KeptObjects(_build);
 		Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
 		if (_setUp != null)

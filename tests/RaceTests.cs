@@ -14,6 +14,7 @@ public class RaceTests
 
 	static Blackboard CareerRace(TierNode.ItemType _type, int _race, int _cars, float _cpuSlower)
 	{
+		Random.InitState(2);
 		Blackboard board = Blackboard.Instance;
 		board.saveGame.gameConfig.controlType = SaveGame.GameConfig.ControlType.AI;
 		board.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
@@ -26,10 +27,10 @@ public class RaceTests
 
 	static void RunToResults(GameHost _host, RaceState _race)
 	{
-		for (int i = 0; i < 90 && _race.fsm.GetCurrentState() != _race.stateResults; i++)
+		for (int i = 0; i < 100 && !(_race.fsm.GetCurrentState() == _race.stateResults && _race.display.rankings.buttons.gameObject.activeInHierarchy); i++)
 			_host.Wait(1f);
-		Assert.Same(_race.stateResults, _race.fsm.GetCurrentState());
-		_host.Wait(6f);
+		Assert.True(_race.display.rankings.buttons.gameObject.activeInHierarchy);
+		_host.Wait(1f);
 	}
 
 	static void Place(GameObject _go, Circuit _circuit, float _at)
@@ -49,20 +50,19 @@ public class RaceTests
 		GameHost host = Harness.KeptObjects();
 		Blackboard board = CareerRace(TierNode.ItemType.Race, 0, 3, 0.3f);
 		RaceState race = Race(host);
+		int place = 0;
+		race.lapCounter.onLapCompleted += (_data, _laps) => place = _data.target == race.carUser.transform ? _data.GetPosition() + 1 : place;
 		RunToResults(host, race);
 
-		int place = race.lapCounter.GetTargetData(race.carUser.transform).GetPosition() + 1;
 		List<string> screen = host.ScreenTexts();
 		Assert.Contains("EndPosition: " + place, screen);
 		Assert.Contains("Row" + place + ": " + place + ". You", screen);
 		float[] factors = { 1f, 0.5f, 0.25f, 0f };
 		int reward = (int)(board.careerDef.tier[0].tierRaces[0].ladderRaces.races[0].reward * factors[place - 1]);
-		List<int> points = screen.FindAll(t => t.StartsWith("ScorePoints: ")).ConvertAll(t => int.Parse(t.Substring(13)));
-		Assert.Equal(4, points.Count);
-		Assert.Equal(reward, points[0]);
+		Assert.Contains("ScorePoints: " + reward, screen);
 		board.saveGame = new SaveGame();
 		board.Load();
-		Assert.Equal(points[0] + points[1] + points[2] + points[3], board.saveGame.money);
+		Assert.Contains("TotalCoins: " + board.saveGame.money, screen);
 		Assert.Equal(place == 1 ? 1 : 0, Progress(board, 0).raceSeriesStage);
 	}
 

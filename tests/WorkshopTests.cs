@@ -42,10 +42,10 @@ public class WorkshopTests
 		return _part.GetComponent<MeshFilter>().sharedMesh.name;
 	}
 
-	static void Deliver(SaveGame _save, int _minutes)
+	static void OwnSportEngine(SaveGame _save, long _deliveryDate)
 	{
 		Status(_save, "engine", 1).level = 1;
-		Status(_save, "engine", 1).deliveryDate = _minutes == 0 ? 0 : DateTime.Now.AddMinutes(_minutes).Ticks;
+		Status(_save, "engine", 1).deliveryDate = _deliveryDate;
 	}
 
 	[Fact]
@@ -112,7 +112,7 @@ public class WorkshopTests
 	[Fact]
 	public void SkippingWithTooFewDiamondsOpensTheDiamondsShopAndKeepsTheDelivery()
 	{
-		GameHost host = Shop("engine", s => Deliver(s, 10));
+		GameHost host = Shop("engine", s => OwnSportEngine(s, DateTime.Now.AddMinutes(10).Ticks));
 		host.Tap("engine_1");
 		Assert.True(host.Tap("SkipButton"));
 		Shows(host, "Title: Diamonds");
@@ -122,7 +122,7 @@ public class WorkshopTests
 	[Fact]
 	public void WhenADeliveryDatePassesThePartArrivedPopUpOffersToEquipIt()
 	{
-		GameHost host = Harness.Menu("f1", s => Deliver(s, -1));
+		GameHost host = Harness.Menu("f1", s => OwnSportEngine(s, DateTime.Now.AddMinutes(-1).Ticks));
 		Shows(host, "Text: Your new F1 engine Sport has arrived at the workshop!");
 		Assert.True(host.Tap("EquipButton"));
 		Shows(host, "PartName: F1 engine Sport");
@@ -137,7 +137,7 @@ public class WorkshopTests
 	[Fact]
 	public void EquipFitsAnOwnedPartAndSavesIt()
 	{
-		GameHost host = Shop("engine", s => Deliver(s, 0));
+		GameHost host = Shop("engine", s => OwnSportEngine(s, 0));
 		Assert.True(host.Tap("engine_1"));
 		Assert.True(host.Tap("EquipPart"));
 		Shows(host, "UpgradeCoinsPrice: 300");
