@@ -18,7 +18,7 @@ public static class TutorialObjects
 		BoundingBoxButton go = _menu.stateCareer.gobutton;
 		GameObject root = new GameObject("Tutorials");
 
-		TutorialRacingSeries series = root.AddComponent<TutorialRacingSeries>();
+		TutorialRacingSeries series = Step<TutorialRacingSeries>(root);
 		series.tutorialPrefab = prefab;
 		series.menuState2 = _menu;
 		series.camera2D = series.camera3D = camera2D;
@@ -94,7 +94,7 @@ public static class TutorialObjects
 	public static void AddToRace(GameHost _host, RaceState _race)
 	{
 		GameObject root = new GameObject("Tutorials");
-		TutorialControls controls = root.AddComponent<TutorialControls>();
+		TutorialControls controls = Step<TutorialControls>(root);
 		controls.tutorialPrefab = Prefab(_race.display.camera2D);
 		controls.raceState = _race;
 		Step<TutorialF1Race>(root).raceState = _race;

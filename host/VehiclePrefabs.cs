@@ -84,6 +84,7 @@ public static class VehiclePrefabs
 		GameObject car = new GameObject(_name);
 		Rigidbody body = car.AddComponent<Rigidbody>();
 		body.mass = 1000f;
+		body.drag = 0.1f;
 		body.isKinematic = true;
 		BoxCollider box = car.AddComponent<BoxCollider>();
 		box.center = new Vector3(0f, _radius + 0.15f, 0f);

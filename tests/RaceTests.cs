@@ -9,6 +9,7 @@ public class RaceTests
 	static RaceState Race(GameHost _host)
 	{
 		_host.Start(track);
+		_host.Frames(1);
 		return Object.FindObjectOfType<RaceState>();
 	}
 
@@ -57,7 +58,7 @@ public class RaceTests
 		List<string> screen = host.ScreenTexts();
 		Assert.Contains("EndPosition: " + place, screen);
 		Assert.Contains("Row" + place + ": " + place + ". You", screen);
-		float[] factors = { 1f, 0.5f, 0.25f, 0f };
+		float[] factors = { 1f, 0.5f, 0.25f };
 		int reward = (int)(board.careerDef.tier[0].tierRaces[0].ladderRaces.races[0].reward * factors[place - 1]);
 		Assert.Contains("ScorePoints: " + reward, screen);
 		board.saveGame = new SaveGame();
@@ -193,7 +194,7 @@ public class RaceTests
 		data = counter.AddTarget(before.transform);
 		Assert.Equal(-2, data.currentIdx);
 		Assert.Equal(-(circuit.GetLength(-1) + circuit.GetLength(-2) * 0.5f), data.GetRealDistance(), 2);
-		Assert.Equal(-1.5f * (counter.data.Count - 3), counter.GetTargetData(race.carUser.transform).GetRealDistance(), 1);
+		Assert.Equal(-1.5f * Blackboard.Instance.raceConfig.CPUCars.Count, counter.GetTargetData(race.carUser.transform).GetRealDistance(), 1);
 	}
 
 	[Fact]

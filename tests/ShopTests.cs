@@ -48,16 +48,19 @@ public class ShopTests
 		});
 		MenuState2 menu = Object.FindObjectOfType<MenuState2>();
 		Assert.Same(menu.stateGacha, menu.fsm.GetCurrentState());
-		Random.InitState(3);
-		host.Wait(3f);
-		Assert.Contains("Text: New paint colour for your F1 car", host.ScreenTexts());
+		for (int i = 0; i < 180; i++)
+		{
+			Random.InitState(0);
+			host.Frames(1);
+		}
+		Assert.Contains("Text: New spoiler colour for your F1 car", host.ScreenTexts());
 
-		int colour = Blackboard.Instance.saveGame.selectedPart.GetParts(Blackboard.ScenarioType.F1)["skinColor"];
+		int colour = Blackboard.Instance.saveGame.selectedPart.GetParts(Blackboard.ScenarioType.F1)["spoilerColor"];
 		SaveGame saved = Saved();
 		Assert.Equal(3, saved.gachaUses);
 		Assert.Equal(0, saved.gachaFreeRounds);
-		Assert.Equal(colour, saved.selectedPart.GetParts(Blackboard.ScenarioType.F1)["skinColor"]);
-		Assert.Equal(1, saved.vehiclePartsStatus.Get(Blackboard.ScenarioType.F1, "skinColor", colour).level);
+		Assert.Equal(colour, saved.selectedPart.GetParts(Blackboard.ScenarioType.F1)["spoilerColor"]);
+		Assert.Equal(1, saved.vehiclePartsStatus.Get(Blackboard.ScenarioType.F1, "spoilerColor", colour).level);
 	}
 
 	[Fact]

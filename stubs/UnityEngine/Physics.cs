@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Physics (raycasts, the fixed-step simulation of rigid bodies, wheels, contacts and triggers), RaycastHit, ForceMode.
+// Stand-in for the Unity engine: Physics (raycasts, the fixed-step simulation of rigid bodies, wheels, contacts against static colliders (two moving bodies only report theirs) and triggers), RaycastHit, ForceMode.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -186,15 +186,14 @@ namespace UnityEngine
 					Vector3 normal = Vector3.zero;
 					normal[axis] = ba.center[axis] < bb.center[axis] ? -1f : 1f;
 					Vector3 point = (lo + hi) * 0.5f;
-					float share = da && db ? 0.5f : 1f;
-					if (da)
+					if (da && !db)
 					{
-						ra.Separate(normal, depth * share);
+						ra.Separate(normal, depth);
 						_shapes[i].bounds = a.bounds;
 					}
-					if (db)
+					if (db && !da)
 					{
-						rb.Separate(-normal, depth * share);
+						rb.Separate(-normal, depth);
 						_shapes[j].bounds = b.bounds;
 					}
 					current.Add((a, b));

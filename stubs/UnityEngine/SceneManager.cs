@@ -36,15 +36,8 @@ namespace UnityEngine.SceneManagement
 				Debug.LogError("Scene '" + _sceneName + "' couldn't be loaded because it has not been added to the build settings.");
 				return;
 			}
-			if (Engine.stepping || Engine.buildDepth > 0)
-			{
-				pendingScene = _sceneName;
-				pendingMode = _mode;
-			}
-			else
-			{
-				Load(_sceneName, _mode);
-			}
+			pendingScene = _sceneName;
+			pendingMode = _mode;
 		}
 
 		public static Scene GetActiveScene()
