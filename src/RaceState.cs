@@ -470,10 +470,6 @@ public class RaceState : MonoBehaviour
 				_reward = races[track].reward;
 				_reward2 = races[track].reward2;
 				categoryProgression.bossStage = Mathf.Max(categoryProgression.bossStage, track + 1);
-				if(categoryProgression.bossStage >= races.Length && tier + 1 < careerDef.tier.Length)
-				{
-					progression.GetTierProgression(tier + 1).locked = false;
-				}
 			}
 		}
 			break;

@@ -80,6 +80,15 @@ public class RaceTests
 		board.saveGame = new SaveGame();
 		board.Load();
 		Assert.Equal(2, Progress(board, 0).bossStage);
+		Assert.True(board.saveGame.careerProgression.GetTierProgression(1).locked);
+
+		Assert.True(host.Tap("MainMenuButton"));
+		host.Wait(2f);
+		Assert.Contains(host.ScreenTexts(), t => t.Contains("Tier 2"));
+		Assert.True(host.Tap("OkButton"));
+		host.Wait(6f);
+		board.saveGame = new SaveGame();
+		board.Load();
 		Assert.False(board.saveGame.careerProgression.GetTierProgression(1).locked);
 	}
 
