@@ -94,13 +94,23 @@ public static class TutorialObjects
 	public static void AddToRace(GameHost _host, RaceState _race)
 	{
 		GameObject root = new GameObject("Tutorials");
-		TutorialControls controls = Step<TutorialControls>(root);
-		controls.tutorialPrefab = Prefab(_race.display.camera2D);
-		controls.raceState = _race;
+		if (Blackboard.Instance != null && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == FirstRaceScene())
+		{
+			TutorialControls controls = Step<TutorialControls>(root);
+			controls.tutorialPrefab = Prefab(_race.display.camera2D);
+			controls.raceState = _race;
+		}
 		Step<TutorialF1Race>(root).raceState = _race;
 		Step<TutorialBossRaceLosing>(root).raceState = _race;
 		Step<TutorialBossRaceWinning>(root).raceState = _race;
 		Step<TutorialDailiesAndMultiplayer>(root).raceState = _race;
+	}
+
+	static string FirstRaceScene()
+	{
+		Blackboard.ScenarioType category = (Blackboard.ScenarioType)BuildManager.Instance.GetIntBuild();
+		CareerDef.Circuit circuit = Blackboard.Instance.careerDef.tier[0].tierRaces[(int)category].ladderRaces.races[0].circuits[0];
+		return "" + Blackboard.Instance.stagesDef2.GetStage(category, circuit.stage).scene;
 	}
 
 	static T Step<T>(GameObject _root) where T : MonoBehaviour
