@@ -91,6 +91,9 @@ public static class VehiclePrefabs
 		box.size = new Vector3(0.8f, 0.3f, 1.8f);
 
 		SimpleCar simpleCar = car.AddComponent<SimpleCar>();
+		TurnController turnController = car.AddComponent<TurnController>();
+		turnController.gizmoOffset = 0.2f;
+		turnController.enabled = false;
 		simpleCar.CM = Node(car, "CM", new Vector3(0f, _radius, 0f)).transform;
 		simpleCar.topSpeed = 25f;
 		simpleCar.pushForce = 1000f;
