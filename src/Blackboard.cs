@@ -240,27 +240,19 @@ public class Blackboard : MonoBehaviour
 
 	public void Load()
 	{
+		SaveGame loaded = null;
 		if (File.Exists(SavePath))
 		{
 			try
 			{
-				saveGame = JsonConvert.DeserializeObject<SaveGame>(File.ReadAllText(SavePath), saveSettings);
+				loaded = JsonConvert.DeserializeObject<SaveGame>(File.ReadAllText(SavePath), saveSettings);
 			}
 			catch (JsonException e)
 			{
 				Debug.LogError("Save file unreadable, starting a new game: " + e.Message);
-				saveGame = null;
 			}
 		}
-		else
-		{
-			saveGame = null;
-		}
-
-		if (saveGame == null)
-		{
-			saveGame = NewGame();
-		}
+		saveGame = loaded != null ? loaded : NewGame();
 	}
 
 	SaveGame NewGame()

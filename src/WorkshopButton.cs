@@ -26,8 +26,6 @@ public class WorkshopButton : MonoBehaviour
 	public void Refresh()
 	{
 		SaveGame _save = Blackboard.Instance.saveGame;
-		if(_save == null)
-			return;
 		Blackboard.ScenarioType _category = (Blackboard.ScenarioType)BuildManager.Instance.GetIntBuild();
 		int _highestTier = _save.careerProgression.GetHighestTier();
 
