@@ -5,7 +5,6 @@ public abstract class BravoText : MonoBehaviour
 {
 	public bool multiline;
 	public Vector2 maxScale = Vector2.zero;
-	public float maxWidth;
 
 	public void SetText(string _text)
 	{
@@ -30,14 +29,6 @@ public abstract class BravoText : MonoBehaviour
 		if (multiline)
 			return;
 		SetScale(maxScale.x, maxScale.y);
-		if (maxWidth <= 0f)
-			return;
-		float width = Mathf.Abs(GetSize().x);
-		if (width > maxWidth)
-		{
-			float factor = maxWidth / width;
-			SetScale(maxScale.x * factor, maxScale.y * factor);
-		}
 	}
 
 	protected abstract void SetTextWithoutUpdateScale(string _text);

@@ -242,11 +242,6 @@ public class RaceState : MonoBehaviour
 		if(lapCounter != null) lapCounter.onLapCompleted -= OnLapCompleted;
 	}
 
-	void OnApplicationPause(bool _paused)
-	{
-		if(_paused) Pause();
-	}
-
 	private Circuit CreateIAPath(int _idx)
 	{
 		CircuitConf conf = lapCounter.circuitConf;

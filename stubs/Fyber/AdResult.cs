@@ -28,7 +28,6 @@ namespace FyberPlugin
 
 	public class RequestError
 	{
-		public string Description;
 	}
 
 	public class VirtualCurrencyErrorResponse

@@ -56,12 +56,6 @@ public class GoTweenConfig
 		return this;
 	}
 
-	public GoTweenConfig setDelay(float _delay)
-	{
-		delay = _delay;
-		return this;
-	}
-
 	public GoTweenConfig setIterations(int _iterations, GoLoopType _loopType)
 	{
 		iterations = _iterations;

@@ -34,11 +34,6 @@ namespace UnityEngine
 				playing = null;
 			}
 		}
-
-		public bool IsPlaying(string _animation)
-		{
-			return playing == _animation;
-		}
 	}
 
 	public struct AnimatorStateInfo
@@ -46,11 +41,6 @@ namespace UnityEngine
 		public string name;
 		public float normalizedTime;
 		public float length;
-
-		public bool IsName(string _name)
-		{
-			return name == _name || (name != null && name.EndsWith("." + _name));
-		}
 	}
 
 	public class Animator : Behaviour

@@ -21,8 +21,6 @@ namespace UnityEngine
 		public static string dataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Data");
 
 		public static int targetFrameRate { get; set; } = -1;
-
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 	}
 
 	public enum SystemLanguage

@@ -38,7 +38,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public float volume = 1f;
 		public float pitch = 1f;
@@ -49,7 +48,6 @@ namespace UnityEngine
 		bool playing;
 		float startedAt;
 		float offset;
-		float oneShotUntil = float.NegativeInfinity;
 
 		public float time
 		{
@@ -83,7 +81,7 @@ namespace UnityEngine
 					playing = false;
 					offset = 0f;
 				}
-				return playing || Time.unscaledTime < oneShotUntil;
+				return playing;
 			}
 		}
 
@@ -111,7 +109,6 @@ namespace UnityEngine
 		{
 			playing = false;
 			offset = 0f;
-			oneShotUntil = float.NegativeInfinity;
 		}
 
 		public void Pause()
@@ -120,14 +117,6 @@ namespace UnityEngine
 			{
 				offset = time;
 				playing = false;
-			}
-		}
-
-		public void PlayOneShot(AudioClip _clip, float _volumeScale = 1f)
-		{
-			if (_clip != null)
-			{
-				oneShotUntil = Mathf.Max(oneShotUntil, Time.unscaledTime + _clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f));
 			}
 		}
 	}

@@ -43,11 +43,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static int allCamerasCount
-		{
-			get { return Live().Count; }
-		}
-
 		private static List<Camera> Live()
 		{
 			List<Camera> list = new List<Camera>();
@@ -64,16 +59,6 @@ namespace UnityEngine
 		public Rect pixelRect
 		{
 			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
-		}
-
-		public int pixelWidth
-		{
-			get { return (int)pixelRect.width; }
-		}
-
-		public int pixelHeight
-		{
-			get { return (int)pixelRect.height; }
 		}
 
 		public float aspect

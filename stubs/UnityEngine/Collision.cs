@@ -4,9 +4,6 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point;
-		public Vector3 normal;
-		public Collider thisCollider;
-		public Collider otherCollider;
 	}
 
 	public class Collision
@@ -21,7 +18,7 @@ namespace UnityEngine
 			thisCollider = _this;
 			collider = _other;
 			relativeVelocity = _relativeVelocity;
-			contacts = new ContactPoint[] { new ContactPoint { point = _point, normal = _normal, thisCollider = _this, otherCollider = _other } };
+			contacts = new ContactPoint[] { new ContactPoint { point = _point } };
 		}
 
 		public GameObject gameObject

@@ -104,10 +104,5 @@ namespace UnityEngine
 				Engine.RefreshBehaviour(this);
 			}
 		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return enabledState; }
-		}
 	}
 }

@@ -53,13 +53,5 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 _start, Vector3 _end, Color _color, float _duration)
 		{
 		}
-
-		public static void DrawRay(Vector3 _start, Vector3 _direction)
-		{
-		}
-
-		public static void DrawRay(Vector3 _start, Vector3 _direction, Color _color)
-		{
-		}
 	}
 }

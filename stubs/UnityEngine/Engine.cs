@@ -31,64 +31,46 @@ namespace UnityEngine
 		static readonly Dictionary<Type, Messages> messageCache = new Dictionary<Type, Messages>();
 		static readonly Dictionary<(Type, string), List<MethodInfo>> sendCache = new Dictionary<(Type, string), List<MethodInfo>>();
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
-		internal static int buildDepth;
+		static int buildDepth;
 		static int assetDepth;
-
-		public static bool stepping { get; private set; }
 
 		public static void Step(float _dt = 1f / 60f)
 		{
-			stepping = true;
-			try
+			Time.BeginFrame(_dt);
+			Input.BeginFrame();
+			RunStarts();
+			while (Time.fixedTimeValue + Time.fixedDeltaTime <= Time.timeValue + 1e-6)
 			{
-				Time.BeginFrame(_dt);
-				Input.BeginFrame();
-				RunStarts();
-				while (Time.fixedTimeValue + Time.fixedDeltaTime <= Time.timeValue + 1e-6)
+				Time.fixedTimeValue += Time.fixedDeltaTime;
+				Time.inFixedStep = true;
+				try
 				{
-					Time.fixedTimeValue += Time.fixedDeltaTime;
-					Time.inFixedStep = true;
+					RunStarts();
+					Run(m => m.fixedUpdate);
 					try
 					{
-						RunStarts();
-						Run(m => m.fixedUpdate);
-						try
-						{
-							Physics.Simulate(Time.fixedDeltaTime);
-						}
-						catch (Exception e)
-						{
-							Debug.LogException(e);
-						}
-						RunCoroutines(Coroutine.Phase.FixedUpdate);
+						Physics.Simulate(Time.fixedDeltaTime);
 					}
-					finally
+					catch (Exception e)
 					{
-						Time.inFixedStep = false;
+						Debug.LogException(e);
 					}
+					RunCoroutines(Coroutine.Phase.FixedUpdate);
 				}
-				RunStarts();
-				Run(m => m.update);
-				RunCoroutines(Coroutine.Phase.Frame);
-				Run(m => m.lateUpdate);
-				GUI.labels.Clear();
-				Run(m => m.onGUI);
-				RunCoroutines(Coroutine.Phase.EndOfFrame);
-				RunDestroyQueue();
+				finally
+				{
+					Time.inFixedStep = false;
+				}
 			}
-			finally
-			{
-				stepping = false;
-			}
+			RunStarts();
+			Run(m => m.update);
+			RunCoroutines(Coroutine.Phase.Frame);
+			Run(m => m.lateUpdate);
+			GUI.labels.Clear();
+			Run(m => m.onGUI);
+			RunCoroutines(Coroutine.Phase.EndOfFrame);
+			RunDestroyQueue();
 			SceneManager.LoadPending();
-		}
-
-		public static void Run(float _seconds, float _dt = 1f / 60f)
-		{
-			for (double t = 0; t < _seconds - 1e-6; t += _dt)
-			{
-				Step(_dt);
-			}
 		}
 
 		public static void Reset()
@@ -144,11 +126,6 @@ namespace UnityEngine
 			{
 				assetDepth--;
 			}
-		}
-
-		public static bool IsAsset(GameObject _go)
-		{
-			return _go.isAsset;
 		}
 
 		internal static void Register(GameObject _go)

@@ -33,16 +33,6 @@ namespace UnityEngine
 			get { return mouse; }
 		}
 
-		public static Touch GetTouch(int _index)
-		{
-			return currentTouches[_index];
-		}
-
-		public static bool GetKey(KeyCode _key)
-		{
-			return held.Contains(_key);
-		}
-
 		public static bool GetKeyDown(KeyCode _key)
 		{
 			return pressed.Contains(_key);
@@ -164,7 +154,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 

@@ -33,11 +33,6 @@ namespace UnityEngine
 			return -1;
 		}
 
-		public static string LayerToName(int _layer)
-		{
-			return _layer >= 0 && _layer < names.Length ? names[_layer] : "";
-		}
-
 		public static int GetMask(params string[] _layerNames)
 		{
 			int mask = 0;

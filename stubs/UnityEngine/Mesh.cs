@@ -75,24 +75,6 @@ namespace UnityEngine
 			bounds = b;
 		}
 
-		public void RecalculateNormals()
-		{
-			Vector3[] result = new Vector3[vertexArray.Length];
-			for (int i = 0; i + 2 < triangleArray.Length; i += 3)
-			{
-				int a = triangleArray[i], b = triangleArray[i + 1], c = triangleArray[i + 2];
-				Vector3 n = Vector3.Cross(vertexArray[b] - vertexArray[a], vertexArray[c] - vertexArray[a]);
-				result[a] += n;
-				result[b] += n;
-				result[c] += n;
-			}
-			for (int i = 0; i < result.Length; i++)
-			{
-				result[i] = result[i].normalized;
-			}
-			normalArray = result;
-		}
-
 		internal Mesh Copy()
 		{
 			Mesh copy = new Mesh();

@@ -56,28 +56,6 @@ namespace UnityEngine
 			return Values.TryGetValue(_key, out object value) && value is string text ? text : _defaultValue;
 		}
 
-		public static void SetString(string _key, string _value)
-		{
-			Set(_key, _value);
-		}
-
-		public static bool HasKey(string _key)
-		{
-			return Values.ContainsKey(_key);
-		}
-
-		public static void DeleteKey(string _key)
-		{
-			Values.Remove(_key);
-			Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
-
 		public static void Save()
 		{
 			File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));

@@ -9,10 +9,5 @@ namespace UnityEngine
 		{
 			return level;
 		}
-
-		public static void SetQualityLevel(int _index, bool _applyExpensiveChanges = true)
-		{
-			level = _index;
-		}
 	}
 }

@@ -32,25 +32,6 @@ namespace UnityEngine
 			set { sharedMaterial = value; }
 		}
 
-		public Material[] materials
-		{
-			get
-			{
-				if (!instanced)
-				{
-					Material[] copies = new Material[sharedMaterials.Length];
-					for (int i = 0; i < copies.Length; i++)
-					{
-						copies[i] = sharedMaterials[i] != null ? new Material(sharedMaterials[i]) : null;
-					}
-					sharedMaterials = copies;
-					instanced = true;
-				}
-				return (Material[])sharedMaterials.Clone();
-			}
-			set { sharedMaterials = (Material[])value.Clone(); }
-		}
-
 		public Bounds bounds
 		{
 			get

@@ -102,7 +102,7 @@ namespace UnityEngine
 				float brake = Mathf.Min(w.brakeTorque / w.radius * traction, mass * Mathf.Abs(vf) / (_dt * n)) * (vf < 0f ? -1f : 1f);
 				float side = -vs * mass / (_dt * n) * Mathf.Clamp01(w.sidewaysFriction.stiffness);
 				force += wf * drive - fwd * brake + right * side;
-				w.Drive(fwd, right, vf, vs, (drive - brake) * n / Mathf.Max(mass * -Physics.gravity.y, 1e-3f));
+				w.Drive(vf, vs);
 				groundNormal += w.groundHit.normal;
 				lift += w.radius + w.suspensionDistance * 0.5f - w.groundDistance;
 				grip += w.sidewaysFriction.stiffness / n;

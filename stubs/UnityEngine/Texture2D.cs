@@ -49,11 +49,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Color[] GetPixels()
-		{
-			return (Color[])pixels.Clone();
-		}
-
 		public void SetPixels(Color[] _colors)
 		{
 			pixels = (Color[])_colors.Clone();

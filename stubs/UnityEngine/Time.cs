@@ -28,22 +28,7 @@ namespace UnityEngine
 			get { return (float)unscaledTimeValue; }
 		}
 
-		public static float realtimeSinceStartup
-		{
-			get { return (float)unscaledTimeValue; }
-		}
-
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-
-		public static float fixedTime
-		{
-			get { return (float)fixedTimeValue; }
-		}
-
-		public static float timeSinceLevelLoad
-		{
-			get { return (float)(timeValue - levelLoadTimeValue); }
-		}
 
 		public static int frameCount { get; private set; }
 

@@ -274,13 +274,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void RotateAround(Vector3 _point, Vector3 _axis, float _angle)
-		{
-			Quaternion delta = Quaternion.AngleAxis(_angle, _axis);
-			position = _point + delta * (position - _point);
-			rotation = delta * rotation;
-		}
-
 		public void LookAt(Transform _target)
 		{
 			LookAt(_target.position, Vector3.up);

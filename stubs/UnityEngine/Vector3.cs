@@ -152,11 +152,6 @@ namespace UnityEngine
 			return _onNormal * (Dot(_vector, _onNormal) / sqrMag);
 		}
 
-		public static Vector3 ProjectOnPlane(Vector3 _vector, Vector3 _planeNormal)
-		{
-			return _vector - Project(_vector, _planeNormal);
-		}
-
 		public static Vector3 operator +(Vector3 _a, Vector3 _b)
 		{
 			return new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z);

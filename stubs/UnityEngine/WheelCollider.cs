@@ -10,9 +10,6 @@ namespace UnityEngine
 	{
 		public Vector3 point;
 		public Vector3 normal;
-		public Vector3 forwardDir;
-		public Vector3 sidewaysDir;
-		public float forwardSlip;
 		public float sidewaysSlip;
 		public Collider collider;
 	}
@@ -62,11 +59,8 @@ namespace UnityEngine
 			return grounded;
 		}
 
-		internal void Drive(Vector3 _forward, Vector3 _sideways, float _forwardSpeed, float _sidewaysSpeed, float _forwardSlip)
+		internal void Drive(float _forwardSpeed, float _sidewaysSpeed)
 		{
-			groundHit.forwardDir = _forward;
-			groundHit.sidewaysDir = _sideways;
-			groundHit.forwardSlip = _forwardSlip;
 			groundHit.sidewaysSlip = _sidewaysSpeed;
 			turns = _forwardSpeed / (2f * Mathf.PI * radius) * 60f;
 		}

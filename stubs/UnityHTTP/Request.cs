@@ -41,11 +41,6 @@ namespace HTTP
 			headers["Content-Type"] = "application/json";
 		}
 
-		public void AddHeader(string _name, string _value)
-		{
-			headers[_name] = _value;
-		}
-
 		public void Send()
 		{
 			done = false;

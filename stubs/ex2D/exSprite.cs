@@ -7,11 +7,6 @@ public class exSprite : MonoBehaviour
 	public int index = -1;
 	public Color color = Color.white;
 
-	public string spriteName
-	{
-		get { return atlas != null && index >= 0 && index < atlas.names.Count ? atlas.names[index] : null; }
-	}
-
 	public void SetSprite(exAtlas _atlas, int _index, bool adaptSize = true)
 	{
 		atlas = _atlas;
