@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
+using static SceneParts;
 
 public static class DevTools
 {
@@ -27,7 +28,7 @@ public static class DevTools
 		GameObject root = new GameObject("DebugMenu");
 		root.layer = debugLayer;
 		root.transform.position = menuOrigin;
-		RacePrefabs.Camera2D(root, debugLayer, 3f);
+		Camera2D(root, 1 << debugLayer, 3f);
 		root.AddComponent<InputManager>();
 
 		DebugMenu menu = root.AddComponent<DebugMenu>();
@@ -43,17 +44,17 @@ public static class DevTools
 		menu.minHandicap = Setter(root, "Min handicap", 9, -1f, 0f, 0f);
 		menu.maxDist = Setter(root, "Max dist", 10, 0f, 200f, 50f);
 		menu.maxHandicap = Setter(root, "Max handicap", 11, 0f, 1f, 0f);
-		menu.goButton = RacePrefabs.Button<BoundingBoxButton>(root, "GoButton", new Vector3(0f, -240f, uiDepth), new Vector2(120f, 50f), "GO");
-		RacePrefabs.SetLayer(root, debugLayer);
+		menu.goButton = Button<BoundingBoxButton>(root, "GoButton", new Vector3(0f, -240f, uiDepth), new Vector3(120f, 50f, 10f), "GO");
+		SetLayer(root, debugLayer);
 	}
 
 	static DebugMenu.Setter Setter(GameObject _root, string _name, int _index, float _min, float _max, float _default)
 	{
-		GameObject node = RacePrefabs.Node(_root, _name, new Vector3(_index < 6 ? -300f : 60f, 200f - 70f * (_index % 6), uiDepth));
-		RacePrefabs.Text(node, "Label", new Vector3(0f, 25f, 0f), _name);
-		Slider slider = RacePrefabs.Button<Slider>(node, "Slider", Vector3.zero, new Vector2(30f, 30f), null);
+		GameObject node = Node(_root, _name, new Vector3(_index < 6 ? -300f : 60f, 200f - 70f * (_index % 6), uiDepth));
+		Text(node, "Label", new Vector3(0f, 25f, 0f), _name);
+		Slider slider = Button<Slider>(node, "Slider", Vector3.zero, new Vector3(30f, 30f, 10f), null);
 		slider.size = new Vector2(180f, 0f);
-		RacePrefabs.Text(node, "valueTxt", new Vector3(220f, 0f, 0f), "");
+		Text(node, "valueTxt", new Vector3(220f, 0f, 0f), "");
 
 		DebugMenu.Setter setter = new DebugMenu.Setter();
 		setter.node = node;

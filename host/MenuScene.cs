@@ -3,6 +3,7 @@
 // the gacha machine and the screenshot screen; every control a script can tap has its own name.
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using static SceneParts;
 
 public static class MenuScene
 {
@@ -51,16 +52,10 @@ public static class MenuScene
 		GameObject uiCamera = new GameObject("UICamera");
 		uiCamera.layer = hud;
 		uiCamera.transform.position = new Vector3(0f, 0f, -500f);
-		Camera camera2D = uiCamera.AddComponent<Camera>();
-		camera2D.orthographic = true;
-		camera2D.orthographicSize = 320f;
-		camera2D.nearClipPlane = 1f;
-		camera2D.farClipPlane = 2000f;
-		camera2D.depth = 10f;
-		camera2D.cullingMask = 1 << hud;
+		Camera camera2D = Camera2D(uiCamera, 1 << hud, 10f);
 		InputManager uiInput = uiCamera.AddComponent<InputManager>();
 
-		GameObject controller = Node("MenuCameraController", uiCamera.transform, new Vector3(0f, 0f, 600f), hud);
+		GameObject controller = Node(uiCamera, "MenuCameraController", new Vector3(0f, 0f, 600f));
 		controller.AddComponent<BoxCollider>().size = new Vector3(4000f, 4000f, 1f);
 		controller.AddComponent<MenuCameraController>().menuCamera = menuCamera;
 
@@ -70,26 +65,29 @@ public static class MenuScene
 		GameObject[] skidMarks = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
-			carPivots[i] = Node("Pedestal" + i, menuObject.transform, new Vector3((i - build) * 6f, 0f, 0f), 0).transform;
-			shadows[i] = Renderer(Node("Shadow", carPivots[i], new Vector3(0f, 0.01f, 0f), 0)).transform;
-			skidMarks[i] = Renderer(Node("SkidMarks", carPivots[i], new Vector3(0f, 0.02f, -1f), 0));
+			GameObject pedestal = Node(menuObject, "Pedestal" + i, new Vector3((i - build) * 6f, 0f, 0f));
+			carPivots[i] = pedestal.transform;
+			shadows[i] = Renderer(Node(pedestal, "Shadow", new Vector3(0f, 0.01f, 0f))).transform;
+			skidMarks[i] = Renderer(Node(pedestal, "SkidMarks", new Vector3(0f, 0.02f, -1f)));
 			skidMarks[i].SetActive(false);
 		}
-		Transform boatSupportShadow = Renderer(Node("BoatSupportShadow", carPivots[2], new Vector3(0f, 0.01f, 0f), 0)).transform;
+		Transform boatSupportShadow = Renderer(Node(carPivots[2].gameObject, "BoatSupportShadow", new Vector3(0f, 0.01f, 0f))).transform;
 
 		// UI root, back button, top bar
-		GameObject uiRoot = Node("UI", null, Vector3.zero, hud);
-		BoundingBoxButton backButton = Button("BackButton", uiRoot.transform, new Vector3(-420f, 280f, 0f), new Vector2(100f, 60f), "BACK");
+		GameObject uiRoot = new GameObject("UI");
+		uiRoot.layer = hud;
+		BoundingBoxButton backButton = Button(uiRoot, "BackButton", new Vector3(-420f, 280f, 0f), new Vector2(100f, 60f), "BACK");
 		uiInput.backUIControl = backButton;
 
-		GameObject topBarObject = Node("TopBar", uiRoot.transform, Vector3.zero, hud);
+		GameObject topBarObject = Node(uiRoot, "TopBar", Vector3.zero);
 		TopBar topBar = topBarObject.AddComponent<TopBar>();
-		topBar.pivot = Node("TopBarPivot", topBarObject.transform, Vector3.zero, hud).transform;
+		GameObject topPivot = Node(topBarObject, "TopBarPivot", Vector3.zero);
+		topBar.pivot = topPivot.transform;
 		topBar.backButton = backButton;
-		topBar.moneyButton = Money("Coins", topBar.pivot, new Vector3(-250f, 285f, 0f), 0);
-		topBar.money2Button = Money("Diamonds", topBar.pivot, new Vector3(-80f, 285f, 0f), 1);
+		topBar.moneyButton = Money(topPivot, "Coins", new Vector3(-250f, 285f, 0f), 0);
+		topBar.money2Button = Money(topPivot, "Diamonds", new Vector3(-80f, 285f, 0f), 1);
 
-		GameObject fuel = Node("Fuel", topBar.pivot, new Vector3(40f, 285f, 0f), hud);
+		GameObject fuel = Node(topPivot, "Fuel", new Vector3(40f, 285f, 0f));
 		exSpriteBorder fuelBorder = fuel.AddComponent<exSpriteBorder>();
 		fuelBorder.width = 160f;
 		fuelBorder.height = 50f;
@@ -98,29 +96,29 @@ public static class MenuScene
 		gas.gasMeterType = GasCounterController.GasMeterType.Normal;
 		gas.bg = fuelBorder;
 		gas.barW = 25f;
-		gas.gasBar = Text("FuelUnit", fuel.transform, new Vector3(20f, 0f, 0f), "[#]").gameObject;
-		gas.gasBarEmpty = Text("FuelEmpty", fuel.transform, new Vector3(20f, 0f, 0f), "[ ]").gameObject;
+		gas.gasBar = Text(fuel, "FuelUnit", new Vector3(20f, 0f, 0f), "[#]").gameObject;
+		gas.gasBarEmpty = Text(fuel, "FuelEmpty", new Vector3(20f, 0f, 0f), "[ ]").gameObject;
 
-		topBar.multiplayerGas = Node("MultiplayerFuel", topBar.pivot, new Vector3(250f, 285f, 0f), hud);
-		topBar.multiplayerGasButton = Button("MultiplayerFuelButton", topBar.multiplayerGas.transform, Vector3.zero, new Vector2(100f, 50f), "MP FUEL");
+		topBar.multiplayerGas = Node(topPivot, "MultiplayerFuel", new Vector3(250f, 285f, 0f));
+		topBar.multiplayerGasButton = Button(topBar.multiplayerGas, "MultiplayerFuelButton", Vector3.zero, new Vector2(100f, 50f), "MP FUEL");
 
-		BoundingBoxButton spanner = Button("Spanner", topBar.pivot, new Vector3(420f, 285f, 0f), new Vector2(80f, 60f), "WORKSHOP");
+		BoundingBoxButton spanner = Button(topPivot, "Spanner", new Vector3(420f, 285f, 0f), new Vector2(80f, 60f), "WORKSHOP");
 		WorkshopButton workshopButton = spanner.gameObject.AddComponent<WorkshopButton>();
 		workshopButton.button = spanner;
 		topBar.workshopButton = workshopButton;
 
 		// bottom bar
-		GameObject bottomBarObject = Node("BottomBar", uiRoot.transform, Vector3.zero, hud);
+		GameObject bottomBarObject = Node(uiRoot, "BottomBar", Vector3.zero);
 		BottomBar bottomBar = bottomBarObject.AddComponent<BottomBar>();
-		bottomBar.pivot = Node("BottomBarPivot", bottomBarObject.transform, Vector3.zero, hud).transform;
-		GameObject barObject = Node("MenuBar", bottomBar.pivot, new Vector3(-480f, -130f, 1f), hud);
+		bottomBar.pivot = Node(bottomBarObject, "BottomBarPivot", Vector3.zero).transform;
+		GameObject barObject = Node(bottomBar.pivot.gameObject, "MenuBar", new Vector3(-480f, -130f, 1f));
 		BoxCollider barCollider = barObject.AddComponent<BoxCollider>();
 		barCollider.center = new Vector3(480f, -95f, 0f);
 		barCollider.size = new Vector3(960f, 190f, 1f);
 		MenuBottomBar menuBar = barObject.AddComponent<MenuBottomBar>();
-		menuBar.pivot = Node("BottomMenu", barObject.transform, Vector3.zero, hud).transform;
-		menuBar.bottomRight = Node("bottomRight", barObject.transform, new Vector3(960f, -190f, 0f), hud).transform;
-		GameObject marker = Renderer(Node("Marker", barObject.transform, Vector3.zero, hud));
+		menuBar.pivot = Node(barObject, "BottomMenu", Vector3.zero).transform;
+		menuBar.bottomRight = Node(barObject, "bottomRight", new Vector3(960f, -190f, 0f)).transform;
+		GameObject marker = Renderer(Node(barObject, "Marker", Vector3.zero));
 		marker.SetActive(false);
 		menuBar.marker = marker.transform;
 
@@ -141,23 +139,23 @@ public static class MenuScene
 		stateMainMenu.options = Options(menuBar, new string[] { "Career", "Workshop", "Gacha", "Options" }, new string[] { "CAREER", "WORKSHOP", "GACHA", "OPTIONS" });
 		menu.stateMainMenu = stateMainMenu;
 
-		menu.stateCareer = Career(uiRoot.transform, camera2D, menu);
-		menu.stateWorkshopCarSelect = CarSelect(uiRoot.transform, menuBar);
-		menu.stateWorkshop = Workshop(uiRoot.transform, menuBar);
-		menu.stateWorkshopParts = Parts(uiRoot.transform, shadows, boatSupportShadow, skidMarks);
+		menu.stateCareer = Career(uiRoot, camera2D, menu);
+		menu.stateWorkshopCarSelect = CarSelect(uiRoot, menuBar);
+		menu.stateWorkshop = Workshop(uiRoot, menuBar);
+		menu.stateWorkshopParts = Parts(uiRoot, shadows, boatSupportShadow, skidMarks);
 		menu.stateWorkshopCustomizeCar = Customize(menuBar);
 		menu.stateOptions = Options();
 		menu.stateAssynchMultiplayer = new StateAssynchMultiplayer();
 		menu.stateFacebookMultiplayer = new StateFacebookMultiplayer();
 		menu.stateGacha = Gacha(menu, menuBar, camera2D, topBar.moneyButton.transform);
-		menu.stateShareScreenshot = ShareScreenshot(uiRoot.transform);
+		menu.stateShareScreenshot = ShareScreenshot(uiRoot);
 		TutorialObjects.AddToMenu(_host, menu);
 	}
 
-	static StateCareer Career(Transform _uiRoot, Camera _uiCamera, MenuState2 _menu)
+	static StateCareer Career(GameObject _uiRoot, Camera _uiCamera, MenuState2 _menu)
 	{
 		StateCareer state = new StateCareer();
-		GameObject node = Node("CareerNode", _uiRoot, Vector3.zero, hud);
+		GameObject node = Node(_uiRoot, "CareerNode", Vector3.zero);
 		state.node = node;
 
 		GameObject cameraObject = new GameObject("CareerCamera");
@@ -165,137 +163,127 @@ public static class MenuScene
 		cameraObject.transform.rotation = Quaternion.Euler(65f, 0f, 0f);
 		state.camera = cameraObject.AddComponent<Camera>();
 		state.camera.enabled = false;
-		GameObject iconsObject = Node("CareerIconsCamera", cameraObject.transform, Vector3.zero, 0);
+		GameObject iconsObject = Node(cameraObject, "CareerIconsCamera", Vector3.zero);
 		state.iconsCamera = iconsObject.AddComponent<Camera>();
 		state.iconsCamera.orthographic = true;
 		state.iconsCamera.cullingMask = 0;
 		state.iconsCamera.enabled = false;
 
-		GameObject mapObject = Node("CareerMap", node.transform, new Vector3(-200f, 0f, 0f), hud);
+		GameObject mapObject = Node(node, "CareerMap", new Vector3(-200f, 0f, 0f));
 		CareerMap map = mapObject.AddComponent<CareerMap>();
 		int tiers = 2;
 		map.tierNodes = new TierNode[tiers];
 		state.scrollDots = new exSprite[tiers];
 		for (int t = 0; t < tiers; t++)
 		{
-			GameObject tierObject = Node("Tier" + t, mapObject.transform, Vector3.zero, hud);
+			GameObject tierObject = Node(mapObject, "Tier" + t, Vector3.zero);
 			tierObject.SetActive(false);
 			TierNode tier = tierObject.AddComponent<TierNode>();
 			tier.tier = t;
-			tier.F1Race = Button("Race", tierObject.transform, new Vector3(-120f, 80f, 0f), new Vector2(140f, 80f), "F1 RACES");
-			tier.OffroadRace = Button("Race", tierObject.transform, new Vector3(-120f, 80f, 0f), new Vector2(140f, 80f), "OFFROAD RACES");
-			tier.BoatRace = Button("Race", tierObject.transform, new Vector3(-120f, 80f, 0f), new Vector2(140f, 80f), "BOAT RACES");
-			tier.F1Progression = Text("Progress", tier.F1Race.transform, new Vector3(0f, -25f, 0f), "", true);
-			tier.OffroadProgression = Text("Progress", tier.OffroadRace.transform, new Vector3(0f, -25f, 0f), "", true);
-			tier.BoatProgression = Text("Progress", tier.BoatRace.transform, new Vector3(0f, -25f, 0f), "", true);
-			tier.F1Boss = Button("Boss", tierObject.transform, new Vector3(100f, 80f, 0f), new Vector2(140f, 80f), "BOSS");
-			tier.OffroadBoss = Button("Boss", tierObject.transform, new Vector3(100f, 80f, 0f), new Vector2(140f, 80f), "BOSS");
-			tier.BoatBoss = Button("Boss", tierObject.transform, new Vector3(100f, 80f, 0f), new Vector2(140f, 80f), "BOSS");
+			tier.F1Race = Button(tierObject, "Race", new Vector3(-120f, 80f, 0f), new Vector2(140f, 80f), "F1 RACES");
+			tier.OffroadRace = Button(tierObject, "Race", new Vector3(-120f, 80f, 0f), new Vector2(140f, 80f), "OFFROAD RACES");
+			tier.BoatRace = Button(tierObject, "Race", new Vector3(-120f, 80f, 0f), new Vector2(140f, 80f), "BOAT RACES");
+			tier.F1Progression = Text(tier.F1Race.gameObject, "Progress", new Vector3(0f, -25f, 0f), "", true);
+			tier.OffroadProgression = Text(tier.OffroadRace.gameObject, "Progress", new Vector3(0f, -25f, 0f), "", true);
+			tier.BoatProgression = Text(tier.BoatRace.gameObject, "Progress", new Vector3(0f, -25f, 0f), "", true);
+			tier.F1Boss = Button(tierObject, "Boss", new Vector3(100f, 80f, 0f), new Vector2(140f, 80f), "BOSS");
+			tier.OffroadBoss = Button(tierObject, "Boss", new Vector3(100f, 80f, 0f), new Vector2(140f, 80f), "BOSS");
+			tier.BoatBoss = Button(tierObject, "Boss", new Vector3(100f, 80f, 0f), new Vector2(140f, 80f), "BOSS");
 			tier.F1BossProgression = BossParts(tier.F1Boss);
 			tier.OffroadBossProgression = BossParts(tier.OffroadBoss);
 			tier.BoatBossProgression = BossParts(tier.BoatBoss);
-			tier.DailyRace = Button("DailyRace", tierObject.transform, new Vector3(-120f, -60f, 0f), new Vector2(140f, 80f), "DAILY RACES");
-			Renderer(Node("Daily_Stars", tier.DailyRace.transform, new Vector3(0f, 30f, -1f), hud));
-			tier.DailyProgression = Text("DailyProgress", tier.DailyRace.transform, new Vector3(0f, -25f, 0f), "", true);
-			tier.Multiplayer = Button("Multiplayer", tierObject.transform, new Vector3(100f, -60f, 0f), new Vector2(140f, 80f), "MULTIPLAYER");
+			tier.DailyRace = Button(tierObject, "DailyRace", new Vector3(-120f, -60f, 0f), new Vector2(140f, 80f), "DAILY RACES");
+			Renderer(Node(tier.DailyRace.gameObject, "Daily_Stars", new Vector3(0f, 30f, -1f)));
+			tier.DailyProgression = Text(tier.DailyRace.gameObject, "DailyProgress", new Vector3(0f, -25f, 0f), "", true);
+			tier.Multiplayer = Button(tierObject, "Multiplayer", new Vector3(100f, -60f, 0f), new Vector2(140f, 80f), "MULTIPLAYER");
 			map.tierNodes[t] = tier;
 
-			GameObject dot = Node("Dot" + t, node.transform, new Vector3(-220f + t * 40f, -130f, 0f), hud);
+			GameObject dot = Node(node, "Dot" + t, new Vector3(-220f + t * 40f, -130f, 0f));
 			state.scrollDots[t] = Sprite(dot);
 		}
-		map.leftButton = Button("PrevTier", mapObject.transform, new Vector3(-230f, 0f, 0f), new Vector2(50f, 80f), "<");
-		map.rightButton = Button("NextTier", mapObject.transform, new Vector3(230f, 0f, 0f), new Vector2(50f, 80f), ">");
+		map.leftButton = Button(mapObject, "PrevTier", new Vector3(-230f, 0f, 0f), new Vector2(50f, 80f), "<");
+		map.rightButton = Button(mapObject, "NextTier", new Vector3(230f, 0f, 0f), new Vector2(50f, 80f), ">");
 		state.careerMap = map;
-		state.tierText = Text("TierText", node.transform, new Vector3(-200f, 200f, 0f), "");
-		state.lockedText = Text("LockedText", node.transform, new Vector3(-200f, 0f, -2f), "");
+		state.tierText = Text(node, "TierText", new Vector3(-200f, 200f, 0f), "");
+		state.lockedText = Text(node, "LockedText", new Vector3(-200f, 0f, -2f), "");
 
-		GameObject waves = Node("Waves", node.transform, Vector3.zero, hud);
+		GameObject waves = Node(node, "Waves", Vector3.zero);
 		waves.AddComponent<ParticleSystem>();
 		state.wavesEffect = waves;
 
-		GameObject right = Node("RightBarContent", node.transform, new Vector3(300f, 0f, 0f), hud);
+		GameObject right = Node(node, "RightBarContent", new Vector3(300f, 0f, 0f));
 		state.rightBarContent = right;
-		state.stageSpriteBG = Sprite(Node("StageIconBG", right.transform, new Vector3(0f, 200f, 0f), hud));
-		state.stageSprite = Sprite(Node("StageIcon", right.transform, new Vector3(0f, 200f, -1f), hud));
-		state.bossNode = Node("BossNode", right.transform, new Vector3(0f, 200f, -1f), hud);
-		state.bossPivot = Node("BossPivot", state.bossNode.transform, Vector3.zero, hud).transform;
-		state.raceTitleTxt = Text("RaceTitle", right.transform, new Vector3(0f, 150f, 0f), "");
-		state.raceDescriptionTxt = Text("RaceDescription", right.transform, new Vector3(0f, 120f, 0f), "");
-		state.rewardTxt = Text("Reward", right.transform, new Vector3(-50f, 90f, 0f), "");
-		state.reward2Txt = Text("Reward2", right.transform, new Vector3(50f, 90f, 0f), "");
+		state.stageSpriteBG = Sprite(Node(right, "StageIconBG", new Vector3(0f, 200f, 0f)));
+		state.stageSprite = Sprite(Node(right, "StageIcon", new Vector3(0f, 200f, -1f)));
+		state.bossNode = Node(right, "BossNode", new Vector3(0f, 200f, -1f));
+		state.bossPivot = Node(state.bossNode, "BossPivot", Vector3.zero).transform;
+		state.raceTitleTxt = Text(right, "RaceTitle", new Vector3(0f, 150f, 0f), "");
+		state.raceDescriptionTxt = Text(right, "RaceDescription", new Vector3(0f, 120f, 0f), "");
+		state.rewardTxt = Text(right, "Reward", new Vector3(-50f, 90f, 0f), "");
+		state.reward2Txt = Text(right, "Reward2", new Vector3(50f, 90f, 0f), "");
 
-		state.difficultyNode = Node("Difficulty", right.transform, new Vector3(0f, 60f, 0f), hud);
+		state.difficultyNode = Node(right, "Difficulty", new Vector3(0f, 60f, 0f));
 		state.difficultyDots = new exSprite[4];
 		for (int i = 0; i < state.difficultyDots.Length; i++)
-			state.difficultyDots[i] = Sprite(Node("DifficultyDot" + i, state.difficultyNode.transform, new Vector3(-45f + i * 30f, 0f, 0f), hud));
+			state.difficultyDots[i] = Sprite(Node(state.difficultyNode, "DifficultyDot" + i, new Vector3(-45f + i * 30f, 0f, 0f)));
 
-		state.warningsNode = Node("Warnings", right.transform, new Vector3(0f, 20f, 0f), hud);
-		state.speedButton = Button("SpeedWarning", state.warningsNode.transform, new Vector3(-90f, 0f, 0f), new Vector2(80f, 40f), "SPEED!");
-		state.accelerationButton = Button("AccelerationWarning", state.warningsNode.transform, new Vector3(0f, 0f, 0f), new Vector2(80f, 40f), "ACCEL!");
-		state.handlingButton = Button("HandlingWarning", state.warningsNode.transform, new Vector3(90f, 0f, 0f), new Vector2(80f, 40f), "HANDLING!");
+		state.warningsNode = Node(right, "Warnings", new Vector3(0f, 20f, 0f));
+		state.speedButton = Button(state.warningsNode, "SpeedWarning", new Vector3(-90f, 0f, 0f), new Vector2(80f, 40f), "SPEED!");
+		state.accelerationButton = Button(state.warningsNode, "AccelerationWarning", new Vector3(0f, 0f, 0f), new Vector2(80f, 40f), "ACCEL!");
+		state.handlingButton = Button(state.warningsNode, "HandlingWarning", new Vector3(90f, 0f, 0f), new Vector2(80f, 40f), "HANDLING!");
 		state.warningSpeed = state.speedButton.gameObject;
 		state.warningAcceleration = state.accelerationButton.gameObject;
 		state.warningHandling = state.handlingButton.gameObject;
 
-		GameObject selectorObject = Node("TrackSelector", right.transform, new Vector3(0f, -40f, 0f), hud);
+		GameObject selectorObject = Node(right, "TrackSelector", new Vector3(0f, -40f, 0f));
 		TrackSelector selector = selectorObject.AddComponent<TrackSelector>();
 		selector.cam = _uiCamera;
-		selector.leftButton = Button("PrevStage", selectorObject.transform, new Vector3(-60f, 0f, 0f), new Vector2(40f, 40f), "<");
-		selector.rightButton = Button("NextStage", selectorObject.transform, new Vector3(-10f, 0f, 0f), new Vector2(40f, 40f), ">");
-		GameObject stage = Renderer(Node("Stage", selectorObject.transform, new Vector3(-35f, 0f, 0f), hud));
-		Text("text", stage.transform, Vector3.zero, "");
-		Renderer(Node("lock", stage.transform, Vector3.zero, hud));
-		Renderer(Node("warning", stage.transform, new Vector3(0f, 15f, 0f), hud));
+		selector.leftButton = Button(selectorObject, "PrevStage", new Vector3(-60f, 0f, 0f), new Vector2(40f, 40f), "<");
+		selector.rightButton = Button(selectorObject, "NextStage", new Vector3(-10f, 0f, 0f), new Vector2(40f, 40f), ">");
+		GameObject stage = Renderer(Node(selectorObject, "Stage", new Vector3(-35f, 0f, 0f)));
+		Text(stage, "text", Vector3.zero, "");
+		Renderer(Node(stage, "lock", Vector3.zero));
+		Renderer(Node(stage, "warning", new Vector3(0f, 15f, 0f)));
 		selector.middleButton = stage.transform;
-		selector.selector = Renderer(Node("StageSelector", selectorObject.transform, new Vector3(-35f, 0f, 1f), hud)).transform;
+		selector.selector = Renderer(Node(selectorObject, "StageSelector", new Vector3(-35f, 0f, 1f))).transform;
 		state.trackSelector = selector;
 
-		state.gobutton = Button("GoButton", right.transform, new Vector3(0f, -120f, 0f), new Vector2(160f, 70f), "GO!");
-		state.simulateButton = Button("SimulateButton", right.transform, new Vector3(0f, -190f, 0f), new Vector2(160f, 40f), "SIMULATE");
+		state.gobutton = Button(right, "GoButton", new Vector3(0f, -120f, 0f), new Vector2(160f, 70f), "GO!");
+		state.simulateButton = Button(right, "SimulateButton", new Vector3(0f, -190f, 0f), new Vector2(160f, 40f), "SIMULATE");
 		node.SetActive(false);
 		return state;
 	}
 
 	static BravoText BossParts(BoundingBoxButton _boss)
 	{
-		Renderer(Node("warning", _boss.transform, new Vector3(50f, 30f, -1f), hud));
-		return Text("Progress", _boss.transform, new Vector3(0f, -25f, 0f), "", true);
+		Renderer(Node(_boss.gameObject, "warning", new Vector3(50f, 30f, -1f)));
+		return Text(_boss.gameObject, "Progress", new Vector3(0f, -25f, 0f), "", true);
 	}
 
-	static StateWorkshopCarSelect CarSelect(Transform _uiRoot, MenuBottomBar _bar)
+	static StateWorkshopCarSelect CarSelect(GameObject _uiRoot, MenuBottomBar _bar)
 	{
 		StateWorkshopCarSelect state = new StateWorkshopCarSelect();
-		state.node = Node("CarSelectNode", _uiRoot, Vector3.zero, hud);
-		state.nextCar = Button("NextVehicle", state.node.transform, new Vector3(420f, 0f, 0f), new Vector2(60f, 100f), ">");
-		state.previousCar = Button("PrevVehicle", state.node.transform, new Vector3(-420f, 0f, 0f), new Vector2(60f, 100f), "<");
+		state.node = Node(_uiRoot, "CarSelectNode", Vector3.zero);
+		state.nextCar = Button(state.node, "NextVehicle", new Vector3(420f, 0f, 0f), new Vector2(60f, 100f), ">");
+		state.previousCar = Button(state.node, "PrevVehicle", new Vector3(-420f, 0f, 0f), new Vector2(60f, 100f), "<");
 		state.options = Options(_bar, new string[] { "Ok" }, new string[] { "OK" });
 		state.node.SetActive(false);
 		return state;
 	}
 
-	static StateWorkshop Workshop(Transform _uiRoot, MenuBottomBar _bar)
+	static StateWorkshop Workshop(GameObject _uiRoot, MenuBottomBar _bar)
 	{
 		StateWorkshop state = new StateWorkshop();
-		state.node = Node("WorkshopNode", _uiRoot, Vector3.zero, hud);
-		GameObject specs = Node("Specs", state.node.transform, new Vector3(-300f, 150f, 0f), hud);
-		state.speedBar = SpecsBar("SpeedBar", specs.transform, 0f, "SPEED");
-		state.accelBar = SpecsBar("AccelerationBar", specs.transform, -40f, "ACCELERATION");
-		state.handlingBar = SpecsBar("HandlingBar", specs.transform, -80f, "HANDLING");
-		state.screenshotButton = Button("ScreenshotButton", state.node.transform, new Vector3(420f, 200f, 0f), new Vector2(80f, 50f), "PHOTO");
-		state.nextCar = Button("NextVehicle", state.node.transform, new Vector3(420f, 0f, 0f), new Vector2(60f, 100f), ">");
-		state.previousCar = Button("PrevVehicle", state.node.transform, new Vector3(-420f, 0f, 0f), new Vector2(60f, 100f), "<");
-		state.notificationPrefab = Engine.BuildAsset(() =>
-		{
-			GameObject prefab = Renderer(Node("Notification", null, Vector3.zero, hud));
-			Text("Text", prefab.transform, Vector3.zero, "");
-			return prefab;
-		});
-		state.levelPrefab = Engine.BuildAsset(() =>
-		{
-			GameObject prefab = Renderer(Node("Level", null, Vector3.zero, hud));
-			Text("LvlText", prefab.transform, Vector3.zero, "");
-			return prefab;
-		});
+		state.node = Node(_uiRoot, "WorkshopNode", Vector3.zero);
+		GameObject specs = Node(state.node, "Specs", new Vector3(-300f, 150f, 0f));
+		state.speedBar = SpecsBar(specs, "SpeedBar", 0f, "SPEED");
+		state.accelBar = SpecsBar(specs, "AccelerationBar", -40f, "ACCELERATION");
+		state.handlingBar = SpecsBar(specs, "HandlingBar", -80f, "HANDLING");
+		state.screenshotButton = Button(state.node, "ScreenshotButton", new Vector3(420f, 200f, 0f), new Vector2(80f, 50f), "PHOTO");
+		state.nextCar = Button(state.node, "NextVehicle", new Vector3(420f, 0f, 0f), new Vector2(60f, 100f), ">");
+		state.previousCar = Button(state.node, "PrevVehicle", new Vector3(-420f, 0f, 0f), new Vector2(60f, 100f), "<");
+		state.notificationPrefab = Engine.BuildAsset(() => TextPrefab("Notification", "Text"));
+		state.levelPrefab = Engine.BuildAsset(() => TextPrefab("Level", "LvlText"));
 		state.carIcons = Options(_bar, new string[] { "chassis", "engine", "skin", "wheel", "spoiler", "Customize" },
 			new string[] { "CHASSIS", "ENGINE", "SKIN", "WHEELS", "SPOILER", "CUSTOMIZE" });
 		state.boatIcons = Options(_bar, new string[] { "chassis", "engine", "blade", "spoiler", "Customize" },
@@ -314,32 +302,33 @@ public static class MenuScene
 		return state;
 	}
 
-	static StateWorkshopParts Parts(Transform _uiRoot, Transform[] _shadows, Transform _boatSupportShadow, GameObject[] _skidMarks)
+	static StateWorkshopParts Parts(GameObject _uiRoot, Transform[] _shadows, Transform _boatSupportShadow, GameObject[] _skidMarks)
 	{
 		StateWorkshopParts state = new StateWorkshopParts();
-		state.node = Node("PartsNode", _uiRoot, Vector3.zero, hud);
-		Transform node = state.node.transform;
-		state.stats = Node("Stats", node, new Vector3(-300f, 150f, 0f), hud);
-		state.speedBar = SpecsBar("SpeedBar", state.stats.transform, 0f, "SPEED");
-		state.accelBar = SpecsBar("AccelerationBar", state.stats.transform, -40f, "ACCELERATION");
-		state.handlingBar = SpecsBar("HandlingBar", state.stats.transform, -80f, "HANDLING");
-		state.partName = Text("PartName", node, new Vector3(-300f, 200f, 0f), "");
-		state.warningTier = Text("WarningTier", node, new Vector3(300f, 60f, 0f), "");
+		GameObject node = Node(_uiRoot, "PartsNode", Vector3.zero);
+		state.node = node;
+		state.stats = Node(node, "Stats", new Vector3(-300f, 150f, 0f));
+		state.speedBar = SpecsBar(state.stats, "SpeedBar", 0f, "SPEED");
+		state.accelBar = SpecsBar(state.stats, "AccelerationBar", -40f, "ACCELERATION");
+		state.handlingBar = SpecsBar(state.stats, "HandlingBar", -80f, "HANDLING");
+		state.partName = Text(node, "PartName", new Vector3(-300f, 200f, 0f), "");
+		state.warningTier = Text(node, "WarningTier", new Vector3(300f, 60f, 0f), "");
 
-		state.buttonsNode = Node("PartButtons", node, new Vector3(300f, 40f, 0f), hud).transform;
-		state.buyButton = Buy("Buy", state.buttonsNode, new Vector3(0f, 80f, 0f));
-		state.upgradeButton = Buy("Upgrade", state.buttonsNode, new Vector3(0f, 20f, 0f));
-		state.equipButton = Button("EquipPart", state.buttonsNode, new Vector3(0f, 150f, 0f), new Vector2(160f, 50f), "EQUIP");
-		GameObject skip = Node("SkipUpgrade", state.buttonsNode, new Vector3(0f, -40f, 0f), hud);
+		GameObject buttons = Node(node, "PartButtons", new Vector3(300f, 40f, 0f));
+		state.buttonsNode = buttons.transform;
+		state.buyButton = Buy(buttons, "Buy", new Vector3(0f, 80f, 0f));
+		state.upgradeButton = Buy(buttons, "Upgrade", new Vector3(0f, 20f, 0f));
+		state.equipButton = Button(buttons, "EquipPart", new Vector3(0f, 150f, 0f), new Vector2(160f, 50f), "EQUIP");
+		GameObject skip = Node(buttons, "SkipUpgrade", new Vector3(0f, -40f, 0f));
 		ButtonSkipUpgrade skipUpgrade = skip.AddComponent<ButtonSkipUpgrade>();
-		skipUpgrade.timeText = Text("DeliveryTime", skip.transform, new Vector3(0f, 35f, 0f), "");
-		skipUpgrade.skipButton = Button("SkipButton", skip.transform, Vector3.zero, new Vector2(160f, 50f), "SKIP");
-		skipUpgrade.costText = Text("SkipCost", skipUpgrade.skipButton.transform, new Vector3(0f, -15f, -1f), "");
+		skipUpgrade.timeText = Text(skip, "DeliveryTime", new Vector3(0f, 35f, 0f), "");
+		skipUpgrade.skipButton = Button(skip, "SkipButton", Vector3.zero, new Vector2(160f, 50f), "SKIP");
+		skipUpgrade.costText = Text(skipUpgrade.skipButton.gameObject, "SkipCost", new Vector3(0f, -15f, -1f), "");
 		state.skipUpgradeButton = skipUpgrade;
 		foreach (Transform button in state.buttonsNode)
 			button.gameObject.SetActive(false);
 
-		GameObject decalColors = Node("DecalColors", node, new Vector3(0f, -100f, 0f), hud);
+		GameObject decalColors = Node(node, "DecalColors", new Vector3(0f, -100f, 0f));
 		decalColors.AddComponent<BoxCollider>().size = new Vector3(800f, 50f, 1f);
 		state.decalColorsScrollList = decalColors.AddComponent<ScrollList2>();
 		state.decalColorsScrollList.gap = 4f;
@@ -347,28 +336,22 @@ public static class MenuScene
 
 		state.decalColorButtonPrefab = Engine.BuildAsset(() =>
 		{
-			GameObject prefab = Node("DecalColor", null, Vector3.zero, hud);
-			prefab.AddComponent<MeshRenderer>().sharedMaterial = material;
+			GameObject prefab = Renderer(HudPrefab("DecalColor"));
 			prefab.AddComponent<exSprite>();
 			prefab.AddComponent<BoundingBoxButton>().GetComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
 			return prefab;
 		});
 		state.defaultBorder = Engine.BuildAsset(() =>
 		{
-			GameObject prefab = Node("Border", null, Vector3.zero, hud);
+			GameObject prefab = HudPrefab("Border");
 			prefab.AddComponent<exSpriteBorder>();
 			return prefab;
 		});
-		state.lockPrefab = Engine.BuildAsset(() => Renderer(Node("Lock", null, Vector3.zero, hud)));
-		state.equippedIconPrefab = Engine.BuildAsset(() => Renderer(Node("Equipped", null, Vector3.zero, hud)));
-		state.purchasablePrefab = Engine.BuildAsset(() =>
-		{
-			GameObject prefab = Renderer(Node("Purchasable", null, Vector3.zero, hud));
-			Text("Text", prefab.transform, Vector3.zero, "");
-			return prefab;
-		});
-		state.boughtParticles = Engine.BuildAsset(() => Particles("BoughtParticles"));
-		state.sparkParticles = Engine.BuildAsset(() => Particles("SparkParticles"));
+		state.lockPrefab = Engine.BuildAsset(() => Renderer(HudPrefab("Lock")));
+		state.equippedIconPrefab = Engine.BuildAsset(() => Renderer(HudPrefab("Equipped")));
+		state.purchasablePrefab = Engine.BuildAsset(() => TextPrefab("Purchasable", "Text"));
+		state.boughtParticles = Engine.BuildAsset(() => new GameObject("BoughtParticles", typeof(ParticleSystem)));
+		state.sparkParticles = Engine.BuildAsset(() => new GameObject("SparkParticles", typeof(ParticleSystem)));
 		state.itemBoughtFx = AudioClip.Create("item_bought", 4410, 1, 44100, false);
 		state.itemEquippedFx = AudioClip.Create("item_equipped", 4410, 1, 44100, false);
 
@@ -382,38 +365,33 @@ public static class MenuScene
 	static StateOptions Options()
 	{
 		StateOptions state = new StateOptions();
-		GameObject node = Node("OptionsMenu", null, new Vector3(3000f, 0f, -500f), ui);
-		Camera camera = node.AddComponent<Camera>();
-		camera.orthographic = true;
-		camera.orthographicSize = 320f;
-		camera.nearClipPlane = 1f;
-		camera.farClipPlane = 2000f;
-		camera.depth = 20f;
-		camera.cullingMask = 1 << ui;
+		GameObject node = Node(null, "OptionsMenu", new Vector3(3000f, 0f, -500f));
+		node.layer = ui;
+		Camera2D(node, 1 << ui, 20f);
 		node.AddComponent<InputManager>();
 		node.AddComponent<HUDGuide>();
 		PauseMenu pause = node.AddComponent<PauseMenu>();
 
-		Transform panel = Node("OptionsPanel", node.transform, new Vector3(0f, 0f, 500f), ui).transform;
-		pause.resumeButton = Button("ResumeButton", panel, new Vector3(0f, 230f, 0f), new Vector2(160f, 50f), "RESUME", ui);
-		pause.retryButton = Button("RetryButton", panel, new Vector3(-200f, 230f, 0f), new Vector2(160f, 50f), "RETRY", ui);
-		pause.exitButton = Button("ExitButton", panel, new Vector3(200f, 230f, 0f), new Vector2(160f, 50f), "EXIT", ui);
+		GameObject panel = Node(node, "OptionsPanel", new Vector3(0f, 0f, 500f));
+		pause.resumeButton = Button(panel, "ResumeButton", new Vector3(0f, 230f, 0f), new Vector2(160f, 50f), "RESUME");
+		pause.retryButton = Button(panel, "RetryButton", new Vector3(-200f, 230f, 0f), new Vector2(160f, 50f), "RETRY");
+		pause.exitButton = Button(panel, "ExitButton", new Vector3(200f, 230f, 0f), new Vector2(160f, 50f), "EXIT");
 		foreach (BoundingBoxButton race in new BoundingBoxButton[] { pause.resumeButton, pause.retryButton, pause.exitButton })
 			race.gameObject.SetActive(false);
 
-		pause.toggleControlButton = Toggle("ControlToggle", panel, new Vector3(-200f, 150f, 0f), new string[] { "touch", "wheel", "gamepad", "ai" });
-		pause.toggleWheelPosition = Toggle("WheelPositionToggle", panel, new Vector3(0f, 150f, 0f), new string[] { "left", "right" });
-		pause.toggleWheelSize = Toggle("WheelSizeToggle", panel, new Vector3(200f, 150f, 0f), new string[] { "big", "small" });
-		pause.toggleLanguageButton = Toggle("LanguageToggle", panel, new Vector3(0f, 80f, 0f), new string[] { "english", "spanish", "french", "german", "italian" });
+		pause.toggleControlButton = Toggle(panel, "ControlToggle", new Vector3(-200f, 150f, 0f), "touch", "wheel", "gamepad", "ai");
+		pause.toggleWheelPosition = Toggle(panel, "WheelPositionToggle", new Vector3(0f, 150f, 0f), "left", "right");
+		pause.toggleWheelSize = Toggle(panel, "WheelSizeToggle", new Vector3(200f, 150f, 0f), "big", "small");
+		pause.toggleLanguageButton = Toggle(panel, "LanguageToggle", new Vector3(0f, 80f, 0f), "english", "spanish", "french", "german", "italian");
 
-		pause.musicVolumeSlider = VolumeSlider("MusicSlider", panel, 0f, "MUSIC", out pause.musicVolumeSliderTxt, out pause.musicFill);
-		pause.fxVolumeSlider = VolumeSlider("FxSlider", panel, -60f, "EFFECTS", out pause.fxVolumeSliderTxt, out pause.fxFill);
+		pause.musicVolumeSlider = VolumeSlider(panel, "MusicSlider", 0f, "MUSIC", out pause.musicVolumeSliderTxt, out pause.musicFill);
+		pause.fxVolumeSlider = VolumeSlider(panel, "FxSlider", -60f, "EFFECTS", out pause.fxVolumeSliderTxt, out pause.fxFill);
 
-		pause.facebookLogout = Button("FacebookLogout", panel, new Vector3(-150f, -150f, 0f), new Vector2(200f, 50f), "LOG OUT", ui);
+		pause.facebookLogout = Button(panel, "FacebookLogout", new Vector3(-150f, -150f, 0f), new Vector2(200f, 50f), "LOG OUT");
 		pause.facebookLogout.gameObject.SetActive(false);
-		pause.googleSignIn = Button("GoogleSignIn", panel, new Vector3(150f, -150f, 0f), new Vector2(200f, 50f), "SIGN IN", ui);
+		pause.googleSignIn = Button(panel, "GoogleSignIn", new Vector3(150f, -150f, 0f), new Vector2(200f, 50f), "SIGN IN");
 		pause.googleSignIn.gameObject.SetActive(false);
-		state.resetButton = Button("ResetButton", panel, new Vector3(0f, -230f, 0f), new Vector2(200f, 50f), "RESET GAME", ui);
+		state.resetButton = Button(panel, "ResetButton", new Vector3(0f, -230f, 0f), new Vector2(200f, 50f), "RESET GAME");
 
 		state.node = node;
 		node.SetActive(false);
@@ -423,40 +401,40 @@ public static class MenuScene
 	static StateGacha Gacha(MenuState2 _menu, MenuBottomBar _bar, Camera _uiCamera, Transform _coins)
 	{
 		StateGacha state = new StateGacha();
-		GameObject node = Node("GachaNode", null, new Vector3(0f, 0f, 30f), 0);
+		GameObject node = Node(null, "GachaNode", new Vector3(0f, 0f, 30f));
 		state.node = node;
-		GameObject machineObject = Renderer(Node("GachaMachine", node.transform, Vector3.zero, 0));
+		GameObject machineObject = Renderer(Node(node, "GachaMachine", Vector3.zero));
 		GachaMachineController machine = machineObject.AddComponent<GachaMachineController>();
 		machine.menu = _menu;
 		machine.menuCamera = _menu.menuCamera;
-		machine.spawnPoint = Node("SpawnPoint", machineObject.transform, new Vector3(0f, 1f, -0.5f), 0).transform;
+		machine.spawnPoint = Node(machineObject, "SpawnPoint", new Vector3(0f, 1f, -0.5f)).transform;
 		machine.insertCoin = AudioClip.Create("insert_coin", 4410, 1, 44100, false);
 		machine.itemWon = AudioClip.Create("item_won", 4410, 1, 44100, false);
 		machine.ballFalling = AudioClip.Create("ball_falling", 4410, 1, 44100, false);
 		machine.stateIdle = new GachaMachineController.StateIdle();
-		machine.stateIdle.gachaPivot = Node("GachaPivot", machineObject.transform, new Vector3(0f, 1.5f, 0f), 0).transform;
+		machine.stateIdle.gachaPivot = Node(machineObject, "GachaPivot", new Vector3(0f, 1.5f, 0f)).transform;
 		machine.stateRotating = new GachaMachineController.StateRotating();
-		machine.stateRotating.lever = Renderer(Node("Lever", machineObject.transform, new Vector3(0.8f, 1f, -0.5f), 0));
+		machine.stateRotating.lever = Renderer(Node(machineObject, "Lever", new Vector3(0.8f, 1f, -0.5f)));
 		machine.stateBallFalling = new GachaMachineController.StateBallFalling();
 		machine.stateBallFalling.rewardPrefab = Engine.BuildAsset(() =>
 		{
-			GameObject ball = Renderer(Node("GachaBall", null, Vector3.zero, 0));
+			GameObject ball = Renderer(new GameObject("GachaBall"));
 			ball.AddComponent<SphereCollider>();
 			ball.AddComponent<Rigidbody>().mass = 0.1f;
 			return ball;
 		});
 		machine.carPreviewPrefab = Engine.BuildAsset(() =>
 		{
-			GameObject preview = Node("CarPreview", null, Vector3.zero, 0);
+			GameObject preview = new GameObject("CarPreview");
 			CarPreview carPreview = preview.AddComponent<CarPreview>();
-			carPreview.neonShadow = Renderer(Node("NeonShadow", preview.transform, Vector3.zero, 0)).GetComponent<Renderer>();
-			carPreview.skidMarks = Renderer(Node("SkidMarks", preview.transform, new Vector3(0f, 0f, -1f), 0)).GetComponent<Renderer>();
+			carPreview.neonShadow = Renderer(Node(preview, "NeonShadow", Vector3.zero)).GetComponent<Renderer>();
+			carPreview.skidMarks = Renderer(Node(preview, "SkidMarks", new Vector3(0f, 0f, -1f))).GetComponent<Renderer>();
 			return preview;
 		});
-		machine.coinPreview = Engine.BuildAsset(() => Renderer(Node("CoinPreview", null, Vector3.zero, 0)));
-		machine.fuelPreview = Engine.BuildAsset(() => Renderer(Node("FuelPreview", null, Vector3.zero, 0)));
+		machine.coinPreview = Engine.BuildAsset(() => Renderer(new GameObject("CoinPreview")));
+		machine.fuelPreview = Engine.BuildAsset(() => Renderer(new GameObject("FuelPreview")));
 
-		GameObject particles = Particles("CoinParticles");
+		GameObject particles = new GameObject("CoinParticles", typeof(ParticleSystem));
 		particles.transform.parent = node.transform;
 		particles.AddComponent<AudioSource>();
 		ParticleForceEditor force = particles.AddComponent<ParticleForceEditor>();
@@ -469,26 +447,26 @@ public static class MenuScene
 		machine.coinParticles = force;
 		state.gachaMachine = machine;
 
-		state.priceTxt = Text("FreeRounds", machineObject.transform, new Vector3(0f, 2.5f, -0.5f), "", false, 0);
+		state.priceTxt = Text(machineObject, "FreeRounds", new Vector3(0f, 2.5f, -0.5f), "");
 		state.priceTxt.transform.localScale = Vector3.one * 0.01f;
 
 		Transform[] options = Options(_bar, new string[] { "Back2", "Video" }, new string[] { "BACK", "" });
 		TimerVideo timer = options[1].gameObject.AddComponent<TimerVideo>();
 		timer.menuBottomBar = _bar;
-		timer.waitTimeText = Text("VideoText", options[1], new Vector3(0f, 0f, -1f), "Video");
+		timer.waitTimeText = Text(options[1].gameObject, "VideoText", new Vector3(0f, 0f, -1f), "Video");
 		state.options = options;
 		node.SetActive(false);
 		return state;
 	}
 
-	static StateShareScreenshot ShareScreenshot(Transform _uiRoot)
+	static StateShareScreenshot ShareScreenshot(GameObject _uiRoot)
 	{
 		StateShareScreenshot state = new StateShareScreenshot();
-		state.node = Node("ScreenShotNode", _uiRoot, Vector3.zero, hud);
-		BoundingBoxButton shoot = Button("ScreenShot", state.node.transform, new Vector3(0f, -220f, 0f), new Vector2(120f, 80f), "SHOOT");
+		state.node = Node(_uiRoot, "ScreenShotNode", Vector3.zero);
+		BoundingBoxButton shoot = Button(state.node, "ScreenShot", new Vector3(0f, -220f, 0f), new Vector2(120f, 80f), "SHOOT");
 		ScreenShotManager manager = shoot.gameObject.AddComponent<ScreenShotManager>();
 		manager.button = shoot;
-		manager.photoFlash = Renderer(Node("PhotoFlash", state.node.transform, new Vector3(0f, 0f, -5f), hud));
+		manager.photoFlash = Renderer(Node(state.node, "PhotoFlash", new Vector3(0f, 0f, -5f)));
 		state.node.SetActive(false);
 		return state;
 	}
@@ -498,88 +476,83 @@ public static class MenuScene
 		Transform[] options = new Transform[_names.Length];
 		for (int i = 0; i < _names.Length; i++)
 		{
-			GameObject option = Renderer(Node(_names[i], _bar.pivot, Vector3.zero, hud));
-			GameObject border = Node("Border", option.transform, new Vector3(0f, 0f, 1f), hud);
+			GameObject option = Renderer(Node(_bar.pivot.gameObject, _names[i], Vector3.zero));
+			GameObject border = Node(option, "Border", new Vector3(0f, 0f, 1f));
 			border.AddComponent<exSpriteBorder>().height = 180f;
 			if (_labels[i].Length > 0)
-				Text("Label", option.transform, new Vector3(0f, -60f, -1f), _labels[i]);
+				Text(option, "Label", new Vector3(0f, -60f, -1f), _labels[i]);
 			option.SetActive(false);
 			options[i] = option.transform;
 		}
 		return options;
 	}
 
-	static MoneyButton Money(string _name, Transform _parent, Vector3 _position, int _type)
+	static MoneyButton Money(GameObject _parent, string _name, Vector3 _position, int _type)
 	{
-		BoundingBoxButton button = Button(_name, _parent, _position, new Vector2(150f, 50f), "");
+		BoundingBoxButton button = Button(_parent, _name, _position, new Vector2(150f, 50f), "");
 		MoneyButton money = button.gameObject.AddComponent<MoneyButton>();
 		money.moneyType = _type;
-		money.text = Text(_name + "Text", button.transform, new Vector3(0f, 0f, -1f), "0");
+		money.text = Text(button.gameObject, _name + "Text", new Vector3(0f, 0f, -1f), "0");
 		return money;
 	}
 
-	static BuyButton Buy(string _name, Transform _parent, Vector3 _position)
+	static BuyButton Buy(GameObject _parent, string _name, Vector3 _position)
 	{
-		GameObject node = Node(_name, _parent, _position, hud);
+		GameObject node = Node(_parent, _name, _position);
 		BuyButton buy = node.AddComponent<BuyButton>();
-		buy.coinsButton = Button(_name + "Coins", node.transform, new Vector3(-85f, 0f, 0f), new Vector2(160f, 50f), "");
-		buy.coinsText = Text(_name + "CoinsPrice", buy.coinsButton.transform, new Vector3(0f, 0f, -1f), "");
-		buy.diamondsButton = Button(_name + "Diamonds", node.transform, new Vector3(85f, 0f, 0f), new Vector2(160f, 50f), "");
-		buy.diamondsText = Text(_name + "DiamondsPrice", buy.diamondsButton.transform, new Vector3(0f, 0f, -1f), "");
+		buy.coinsButton = Button(node, _name + "Coins", new Vector3(-85f, 0f, 0f), new Vector2(160f, 50f), "");
+		buy.coinsText = Text(buy.coinsButton.gameObject, _name + "CoinsPrice", new Vector3(0f, 0f, -1f), "");
+		buy.diamondsButton = Button(node, _name + "Diamonds", new Vector3(85f, 0f, 0f), new Vector2(160f, 50f), "");
+		buy.diamondsText = Text(buy.diamondsButton.gameObject, _name + "DiamondsPrice", new Vector3(0f, 0f, -1f), "");
 		return buy;
 	}
 
-	static CarSpecsBar2 SpecsBar(string _name, Transform _parent, float _y, string _label)
+	static CarSpecsBar2 SpecsBar(GameObject _parent, string _name, float _y, string _label)
 	{
-		GameObject node = Node(_name, _parent, new Vector3(0f, _y, 0f), hud);
+		GameObject node = Node(_parent, _name, new Vector3(0f, _y, 0f));
 		CarSpecsBar2 bar = node.AddComponent<CarSpecsBar2>();
-		bar.specName = Text(_name + "Name", node.transform, new Vector3(-120f, 0f, 0f), _label);
-		bar.icon = Sprite(Node(_name + "Icon", node.transform, new Vector3(-170f, 0f, 0f), hud));
-		bar.barDif = Renderer(Node(_name + "Dif", node.transform, new Vector3(0f, 0f, 0.5f), hud)).transform;
-		bar.bar = Renderer(Node(_name + "Fill", node.transform, Vector3.zero, hud)).transform;
-		bar.textValue = Text(_name + "Value", node.transform, new Vector3(120f, 0f, 0f), "");
-		bar.textValueDif = Text(_name + "ValueDif", node.transform, new Vector3(170f, 0f, 0f), "");
+		bar.specName = Text(node, _name + "Name", new Vector3(-120f, 0f, 0f), _label);
+		bar.icon = Sprite(Node(node, _name + "Icon", new Vector3(-170f, 0f, 0f)));
+		bar.barDif = Renderer(Node(node, _name + "Dif", new Vector3(0f, 0f, 0.5f))).transform;
+		bar.bar = Renderer(Node(node, _name + "Fill", Vector3.zero)).transform;
+		bar.textValue = Text(node, _name + "Value", new Vector3(120f, 0f, 0f), "");
+		bar.textValueDif = Text(node, _name + "ValueDif", new Vector3(170f, 0f, 0f), "");
 		return bar;
 	}
 
-	static ToggleBoundingboxButton Toggle(string _name, Transform _parent, Vector3 _position, string[] _items)
+	static ToggleBoundingboxButton Toggle(GameObject _parent, string _name, Vector3 _position, params string[] _items)
 	{
-		GameObject node = Node(_name, _parent, _position, ui);
-		ToggleBoundingboxButton toggle = node.AddComponent<ToggleBoundingboxButton>();
-		node.GetComponent<BoxCollider>().size = new Vector3(160f, 50f, 1f);
+		ToggleBoundingboxButton toggle = SceneParts.Button<ToggleBoundingboxButton>(_parent, _name, _position, new Vector3(160f, 50f, 1f), null);
 		foreach (string item in _items)
-			toggle.items.Add(Text(item, node.transform, new Vector3(0f, 0f, -1f), item.ToUpperInvariant(), false, ui).gameObject);
+			toggle.items.Add(Text(toggle.gameObject, item, new Vector3(0f, 0f, -1f), item.ToUpperInvariant()).gameObject);
 		return toggle;
 	}
 
-	static Slider VolumeSlider(string _name, Transform _parent, float _y, string _label, out BravoText _text, out exSpriteBorder _fill)
+	static Slider VolumeSlider(GameObject _parent, string _name, float _y, string _label, out BravoText _text, out exSpriteBorder _fill)
 	{
-		GameObject track = Node(_name + "Track", _parent, new Vector3(-100f, _y, 0f), ui);
-		Text(_name + "Label", track.transform, new Vector3(-80f, 0f, 0f), _label, false, ui);
-		_fill = Node(_name + "Fill", track.transform, Vector3.zero, ui).AddComponent<exSpriteBorder>();
-		GameObject knob = Renderer(Node(_name, track.transform, Vector3.zero, ui));
+		GameObject track = Node(_parent, _name + "Track", new Vector3(-100f, _y, 0f));
+		Text(track, _name + "Label", new Vector3(-80f, 0f, 0f), _label);
+		_fill = Node(track, _name + "Fill", Vector3.zero).AddComponent<exSpriteBorder>();
+		GameObject knob = Renderer(Node(track, _name, Vector3.zero));
 		knob.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
 		Slider slider = knob.AddComponent<Slider>();
 		slider.size = new Vector2(200f, 0f);
-		_text = Text(_name + "Value", track.transform, new Vector3(260f, 0f, 0f), "", false, ui);
+		_text = Text(track, _name + "Value", new Vector3(260f, 0f, 0f), "");
 		return slider;
 	}
 
-	static GameObject Particles(string _name)
+	static GameObject HudPrefab(string _name)
 	{
-		GameObject particles = Node(_name, null, Vector3.zero, 0);
-		particles.AddComponent<ParticleSystem>();
-		return particles;
+		GameObject prefab = new GameObject(_name);
+		prefab.layer = hud;
+		return prefab;
 	}
 
-	static GameObject Node(string _name, Transform _parent, Vector3 _localPosition, int _layer)
+	static GameObject TextPrefab(string _name, string _textName)
 	{
-		GameObject node = new GameObject(_name);
-		node.layer = _layer;
-		if (_parent != null)
-			node.transform.parent = _parent;
-		node.transform.localPosition = _localPosition;
-		return node;
+		GameObject prefab = Renderer(HudPrefab(_name));
+		Text(prefab, _textName, Vector3.zero, "");
+		return prefab;
 	}
 
 	static GameObject Renderer(GameObject _node)
@@ -595,40 +568,11 @@ public static class MenuScene
 		return sprite;
 	}
 
-	static BoundingBoxButton Button(string _name, Transform _parent, Vector3 _position, Vector2 _size, string _label)
+	static BoundingBoxButton Button(GameObject _parent, string _name, Vector3 _position, Vector2 _size, string _label)
 	{
-		return Button(_name, _parent, _position, _size, _label, hud);
-	}
-
-	static BoundingBoxButton Button(string _name, Transform _parent, Vector3 _position, Vector2 _size, string _label, int _layer)
-	{
-		GameObject node = Renderer(Node(_name, _parent, _position, _layer));
-		BoundingBoxButton button = node.AddComponent<BoundingBoxButton>();
-		node.GetComponent<BoxCollider>().size = new Vector3(_size.x, _size.y, 1f);
+		BoundingBoxButton button = SceneParts.Button<BoundingBoxButton>(_parent, _name, _position, new Vector3(_size.x, _size.y, 1f), null);
 		if (_label.Length > 0)
-			Text(_name + "Label", node.transform, new Vector3(0f, 0f, -1f), _label, false, _layer);
+			Text(button.gameObject, _name + "Label", new Vector3(0f, 0f, -1f), _label);
 		return button;
-	}
-
-	static BravoTextMesh Text(string _name, Transform _parent, Vector3 _position, string _text)
-	{
-		return Text(_name, _parent, _position, _text, false, hud);
-	}
-
-	static BravoTextMesh Text(string _name, Transform _parent, Vector3 _position, string _text, bool _easyFont)
-	{
-		return Text(_name, _parent, _position, _text, _easyFont, hud);
-	}
-
-	static BravoTextMesh Text(string _name, Transform _parent, Vector3 _position, string _text, bool _easyFont, int _layer)
-	{
-		GameObject node = Renderer(Node(_name, _parent, _position, _layer));
-		TextMesh mesh = node.AddComponent<TextMesh>();
-		mesh.text = _text;
-		mesh.anchor = TextAnchor.MiddleCenter;
-		mesh.fontSize = 24;
-		if (_easyFont)
-			node.AddComponent<EasyFontTextMesh>();
-		return node.AddComponent<BravoTextMesh>();
 	}
 }

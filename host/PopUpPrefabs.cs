@@ -5,6 +5,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
+using static SceneParts;
 
 public static class PopUpPrefabs
 {
@@ -46,7 +47,7 @@ public static class PopUpPrefabs
 		LoadingPopUp popUp = root.AddComponent<LoadingPopUp>();
 		popUp.loadingIcon = Node(root, "LoadingIcon", new Vector3(0f, 40f, 0f)).transform;
 		popUp.loadingIcon.gameObject.AddComponent<exSprite>();
-		popUp.text = Text(root, "Text", new Vector3(0f, -40f, 0f), "", 40);
+		popUp.text = Text(root, "Text", new Vector3(0f, -40f, 0f), "");
 		return Finish(root, "LoadingPopUp");
 	}
 
@@ -55,7 +56,7 @@ public static class PopUpPrefabs
 		GameObject root = Root("InfoPopUp", 200f);
 		InfoPopUp popUp = root.AddComponent<InfoPopUp>();
 		GameObject panel = Node(root, "InfoPanel", Vector3.zero);
-		popUp.text = Text(panel, "Text", new Vector3(0f, 60f, 0f), "", 32, true);
+		popUp.text = Text(panel, "Text", new Vector3(0f, 60f, 0f), "");
 		popUp.okButton = Button(panel, "OkButton", new Vector3(0f, -120f, 0f), new Vector2(240f, 90f), "OK");
 		root.GetComponent<InputManager>().backUIControl = popUp.okButton;
 		return Finish(root, "InfoPopUp");
@@ -66,7 +67,7 @@ public static class PopUpPrefabs
 		GameObject root = Root("CharacterPopUp", 300f);
 		CharacterPopUp popUp = root.AddComponent<CharacterPopUp>();
 		popUp.characterPivot = Node(root, "CharacterPivot", new Vector3(-330f, -60f, 0f)).transform;
-		popUp.text = Text(root, "Text", new Vector3(120f, 150f, 0f), "", 30, true);
+		popUp.text = Text(root, "Text", new Vector3(120f, 150f, 0f), "");
 		GameObject menus = Node(root, "Menus", Vector3.zero);
 		popUp.nodes = new CharacterPopUpMenu[]
 		{
@@ -98,9 +99,9 @@ public static class PopUpPrefabs
 	{
 		CharacterPopUpMenuOKCancel menu = Node(_menus, _name, Vector3.zero).AddComponent<CharacterPopUpMenuOKCancel>();
 		menu.okButton = Button(menu.gameObject, "OkButton", new Vector3(0f, -180f, 0f), new Vector2(240f, 90f), null);
-		menu.okText = Text(menu.okButton.gameObject, "OkText", new Vector3(0f, 0f, -1f), "", 28);
+		menu.okText = Text(menu.okButton.gameObject, "OkText", new Vector3(0f, 0f, -1f), "");
 		menu.cancelButton = Button(menu.gameObject, "CancelButton", new Vector3(270f, -180f, 0f), new Vector2(240f, 90f), null);
-		menu.cancelText = Text(menu.cancelButton.gameObject, "CancelText", new Vector3(0f, 0f, -1f), "", 28);
+		menu.cancelText = Text(menu.cancelButton.gameObject, "CancelText", new Vector3(0f, 0f, -1f), "");
 		menu.backUIControl = menu.cancelButton;
 		return menu;
 	}
@@ -109,11 +110,11 @@ public static class PopUpPrefabs
 	{
 		CharacterPopUpMenu3Options menu = Node(_menus, "Menu3Options", Vector3.zero).AddComponent<CharacterPopUpMenu3Options>();
 		menu.buttonLeft = Button(menu.gameObject, "LeftButton", new Vector3(-150f, -180f, 0f), new Vector2(220f, 90f), null);
-		menu.buttonLeftText = Text(menu.buttonLeft.gameObject, "LeftText", new Vector3(0f, 0f, -1f), "", 28);
+		menu.buttonLeftText = Text(menu.buttonLeft.gameObject, "LeftText", new Vector3(0f, 0f, -1f), "");
 		menu.buttonCenter = Button(menu.gameObject, "CenterButton", new Vector3(90f, -180f, 0f), new Vector2(220f, 90f), null);
-		menu.buttonCenterText = Text(menu.buttonCenter.gameObject, "CenterText", new Vector3(0f, 0f, -1f), "", 28);
+		menu.buttonCenterText = Text(menu.buttonCenter.gameObject, "CenterText", new Vector3(0f, 0f, -1f), "");
 		menu.buttonRight = Button(menu.gameObject, "RightButton", new Vector3(330f, -180f, 0f), new Vector2(220f, 90f), null);
-		menu.buttonRightText = Text(menu.buttonRight.gameObject, "RightText", new Vector3(0f, 0f, -1f), "", 28);
+		menu.buttonRightText = Text(menu.buttonRight.gameObject, "RightText", new Vector3(0f, 0f, -1f), "");
 		menu.backUIControl = menu.buttonRight;
 		return menu;
 	}
@@ -121,10 +122,10 @@ public static class PopUpPrefabs
 	static CharacterPopUpMenu MenuFuel(GameObject _menus)
 	{
 		FuelPopUp menu = Node(_menus, "MenuFuel", Vector3.zero).AddComponent<FuelPopUp>();
-		menu.waitTimeText = Text(menu.gameObject, "WaitTime", new Vector3(120f, 40f, 0f), "", 28);
+		menu.waitTimeText = Text(menu.gameObject, "WaitTime", new Vector3(120f, 40f, 0f), "");
 		menu.video = Button(menu.gameObject, "VideoButton", new Vector3(-60f, -100f, 0f), new Vector2(220f, 90f), "Watch a video");
 		menu.refillDiamondButton = Button(menu.gameObject, "RefillButton", new Vector3(180f, -100f, 0f), new Vector2(220f, 90f), "Refill");
-		menu.refillDiamondPrice = Text(menu.refillDiamondButton.gameObject, "Price", new Vector3(0f, -25f, -1f), "", 24);
+		menu.refillDiamondPrice = Text(menu.refillDiamondButton.gameObject, "Price", new Vector3(0f, -25f, -1f), "");
 		menu.refillIAPButton = Button(menu.gameObject, "RefillIAPButton", new Vector3(180f, -100f, 0f), new Vector2(220f, 90f), "Refill");
 		menu.refillIAPButton.gameObject.SetActive(false);
 		menu.okButton = Button(menu.gameObject, "OkButton", new Vector3(400f, 260f, 0f), new Vector2(80f, 80f), "X");
@@ -132,8 +133,8 @@ public static class PopUpPrefabs
 		menu.developNode = develop;
 		menu.refillButton = Button(develop, "DebugRefillButton", new Vector3(-120f, 0f, 0f), new Vector2(200f, 60f), "Fill tank");
 		menu.fillOneButton = Button(develop, "DebugFillOneButton", new Vector3(120f, 0f, 0f), new Vector2(200f, 60f), "Fill one");
-		menu.timeText = Text(develop, "TimeText", new Vector3(-120f, 50f, 0f), "", 22);
-		menu.timeOneText = Text(develop, "TimeOneText", new Vector3(120f, 50f, 0f), "", 22);
+		menu.timeText = Text(develop, "TimeText", new Vector3(-120f, 50f, 0f), "");
+		menu.timeOneText = Text(develop, "TimeOneText", new Vector3(120f, 50f, 0f), "");
 		menu.backUIControl = menu.okButton;
 		return menu;
 	}
@@ -141,8 +142,8 @@ public static class PopUpPrefabs
 	static CharacterPopUpMenu MenuBossIntro(GameObject _menus)
 	{
 		CharacterPopUpBossIntro menu = Node(_menus, "MenuBossIntro", Vector3.zero).AddComponent<CharacterPopUpBossIntro>();
-		menu.title = Text(menu.gameObject, "Title", new Vector3(120f, 250f, 0f), "", 34);
-		menu.characterName = Text(menu.gameObject, "CharacterName", new Vector3(-330f, -250f, 0f), "", 28);
+		menu.title = Text(menu.gameObject, "Title", new Vector3(120f, 250f, 0f), "");
+		menu.characterName = Text(menu.gameObject, "CharacterName", new Vector3(-330f, -250f, 0f), "");
 		menu.carPivot = Node(menu.gameObject, "CarPivot", new Vector3(150f, 0f, -20f)).transform;
 		menu.okButton = Button(menu.gameObject, "OkButton", new Vector3(120f, -200f, 0f), new Vector2(240f, 90f), "OK");
 		menu.carPreviewPrefab = CarPreviewPrefab();
@@ -182,9 +183,9 @@ public static class PopUpPrefabs
 		menu.yourSpec = SpecBar(menu.gameObject, "YourSpec", new Vector3(120f, 20f, 0f), icons);
 		menu.desiredSpec = SpecBar(menu.gameObject, "DesiredSpec", new Vector3(120f, -60f, 0f), icons);
 		menu.okButton = Button(menu.gameObject, "OkButton", new Vector3(0f, -180f, 0f), new Vector2(240f, 90f), null);
-		menu.okText = Text(menu.okButton.gameObject, "OkText", new Vector3(0f, 0f, -1f), "", 28);
+		menu.okText = Text(menu.okButton.gameObject, "OkText", new Vector3(0f, 0f, -1f), "");
 		menu.cancelButton = Button(menu.gameObject, "CancelButton", new Vector3(270f, -180f, 0f), new Vector2(240f, 90f), null);
-		menu.cancelText = Text(menu.cancelButton.gameObject, "CancelText", new Vector3(0f, 0f, -1f), "", 28);
+		menu.cancelText = Text(menu.cancelButton.gameObject, "CancelText", new Vector3(0f, 0f, -1f), "");
 		menu.backUIControl = menu.cancelButton;
 		return menu;
 	}
@@ -192,13 +193,13 @@ public static class PopUpPrefabs
 	static CarSpecsBar2 SpecBar(GameObject _parent, string _name, Vector3 _position, exAtlas _icons)
 	{
 		CarSpecsBar2 bar = Node(_parent, _name, _position).AddComponent<CarSpecsBar2>();
-		bar.specName = Text(bar.gameObject, "SpecName", new Vector3(-200f, 25f, 0f), "", 24);
+		bar.specName = Text(bar.gameObject, "SpecName", new Vector3(-200f, 25f, 0f), "");
 		bar.icon = Node(bar.gameObject, "Icon", new Vector3(-260f, 0f, 0f)).AddComponent<exSprite>();
 		bar.icon.atlas = _icons;
 		bar.bar = Node(bar.gameObject, "Bar", new Vector3(-200f, 0f, 0f)).transform;
 		bar.barDif = Node(bar.gameObject, "BarDif", new Vector3(-200f, 0f, 1f)).transform;
-		bar.textValue = Text(bar.gameObject, "Value", new Vector3(220f, 0f, 0f), "", 24);
-		bar.textValueDif = Text(bar.gameObject, "ValueDif", new Vector3(300f, 0f, 0f), "", 24);
+		bar.textValue = Text(bar.gameObject, "Value", new Vector3(220f, 0f, 0f), "");
+		bar.textValueDif = Text(bar.gameObject, "ValueDif", new Vector3(300f, 0f, 0f), "");
 		bar.maxValue = 1f;
 		return bar;
 	}
@@ -207,12 +208,12 @@ public static class PopUpPrefabs
 	{
 		GameObject root = Root(_name, _z);
 		GachaPopUp popUp = root.AddComponent<GachaPopUp>();
-		popUp.text = Text(root, "Text", new Vector3(0f, 200f, 0f), "", 30, true);
+		popUp.text = Text(root, "Text", new Vector3(0f, 200f, 0f), "");
 		popUp.previewPivot = Node(root, "PreviewPivot", new Vector3(0f, 20f, -20f)).transform;
 		popUp.okButton = Button(root, "OkButton", new Vector3(-140f, -200f, 0f), new Vector2(240f, 90f), null);
-		popUp.okText = Text(popUp.okButton.gameObject, "OkText", new Vector3(0f, 0f, -1f), "", 28);
+		popUp.okText = Text(popUp.okButton.gameObject, "OkText", new Vector3(0f, 0f, -1f), "");
 		popUp.cancelButton = Button(root, "CancelButton", new Vector3(140f, -200f, 0f), new Vector2(240f, 90f), null);
-		popUp.cancelText = Text(popUp.cancelButton.gameObject, "CancelText", new Vector3(0f, 0f, -1f), "", 28);
+		popUp.cancelText = Text(popUp.cancelButton.gameObject, "CancelText", new Vector3(0f, 0f, -1f), "");
 		root.GetComponent<InputManager>().backUIControl = popUp.cancelButton;
 		return Finish(root, "InfoPopUp");
 	}
@@ -225,7 +226,7 @@ public static class PopUpPrefabs
 
 		GameObject root = Root(_name, 500f);
 		CoinsPopUp3 popUp = root.AddComponent<CoinsPopUp3>();
-		Text(root, "Title", new Vector3(0f, 260f, 0f), _type == CoinButton.CoinType.Coins ? "Coins" : "Diamonds", 40);
+		Text(root, "Title", new Vector3(0f, 260f, 0f), _type == CoinButton.CoinType.Coins ? "Coins" : "Diamonds");
 		popUp.okButton = Button(root, "CloseButton", new Vector3(420f, 260f, 0f), new Vector2(80f, 80f), "X");
 		GameObject list = Node(root, "ScrollList", new Vector3(0f, -20f, 0f));
 		list.AddComponent<BoxCollider>().size = new Vector3(900f, 320f, 1f);
@@ -243,10 +244,10 @@ public static class PopUpPrefabs
 			coinButton.type = _type;
 			coinButton.key = keyPrefix + packSizes[Mathf.Min(index, packSizes.Length - 1)];
 			coinButton.diamondCost = _type == CoinButton.CoinType.Coins ? Mathf.Max(1, pack.Value / Mathf.Max(1, gameParams.coinsPerDiamond)) : 0;
-			coinButton.titleTxt = Text(button.gameObject, "Title", new Vector3(0f, 100f, -1f), "", 24);
-			coinButton.coinsTxt = Text(button.gameObject, "Amount", new Vector3(0f, 20f, -1f), "", 32);
-			coinButton.priceTxt = Text(button.gameObject, "Price", new Vector3(0f, -90f, -1f), "", 28);
-			coinButton.bestValue = Text(button.gameObject, "BestValue", new Vector3(0f, 150f, -1f), "Best value!", 22).gameObject;
+			coinButton.titleTxt = Text(button.gameObject, "Title", new Vector3(0f, 100f, -1f), "");
+			coinButton.coinsTxt = Text(button.gameObject, "Amount", new Vector3(0f, 20f, -1f), "");
+			coinButton.priceTxt = Text(button.gameObject, "Price", new Vector3(0f, -90f, -1f), "");
+			coinButton.bestValue = Text(button.gameObject, "BestValue", new Vector3(0f, 150f, -1f), "Best value!").gameObject;
 			coinButton.bestValue.SetActive(false);
 			coinButton.freeButton = Button(button.gameObject, "Free_" + pack.Key, new Vector3(0f, -170f, -1f), new Vector2(160f, 50f), "Free");
 			index++;
@@ -260,13 +261,7 @@ public static class PopUpPrefabs
 		GameObject root = new GameObject(_name);
 		root.transform.localPosition = new Vector3(0f, stageY, _z);
 		GameObject cameraObject = Node(root, "Camera", new Vector3(0f, 0f, cameraZ - _z));
-		Camera camera = cameraObject.AddComponent<Camera>();
-		camera.orthographic = true;
-		camera.orthographicSize = 320f;
-		camera.nearClipPlane = 1f;
-		camera.farClipPlane = 2000f;
-		camera.depth = cameraDepth;
-		camera.cullingMask = CameraMask;
+		Camera2D(cameraObject, CameraMask, cameraDepth);
 		root.AddComponent<InputManager>();
 		GameObject blocker = Node(root, "Blocker", new Vector3(0f, 0f, 40f));
 		blocker.AddComponent<BoxCollider>().size = new Vector3(4000f, 4000f, 1f);
@@ -276,45 +271,15 @@ public static class PopUpPrefabs
 
 	static GameObject Finish(GameObject _root, string _layer)
 	{
-		SetLayer(_root.transform, LayerMask.NameToLayer(_layer));
+		SetLayer(_root, LayerMask.NameToLayer(_layer));
 		return _root;
-	}
-
-	static void SetLayer(Transform _node, int _layer)
-	{
-		_node.gameObject.layer = _layer;
-		foreach (Transform child in _node)
-			SetLayer(child, _layer);
-	}
-
-	static GameObject Node(GameObject _parent, string _name, Vector3 _localPosition)
-	{
-		GameObject node = new GameObject(_name);
-		node.transform.SetParent(_parent.transform, false);
-		node.transform.localPosition = _localPosition;
-		return node;
-	}
-
-	static BravoText Text(GameObject _parent, string _name, Vector3 _localPosition, string _text, int _fontSize, bool _multiline = false)
-	{
-		GameObject node = Node(_parent, _name, _localPosition);
-		TextMesh mesh = node.AddComponent<TextMesh>();
-		mesh.text = _text;
-		mesh.fontSize = _fontSize;
-		mesh.anchor = TextAnchor.MiddleCenter;
-		node.AddComponent<MeshRenderer>();
-		BravoTextMesh text = node.AddComponent<BravoTextMesh>();
-		text.multiline = _multiline;
-		return text;
 	}
 
 	static BoundingBoxButton Button(GameObject _parent, string _name, Vector3 _localPosition, Vector2 _size, string _label)
 	{
-		GameObject node = Node(_parent, _name, _localPosition);
-		node.AddComponent<BoxCollider>().size = new Vector3(_size.x, _size.y, 10f);
-		BoundingBoxButton button = node.AddComponent<BoundingBoxButton>();
+		BoundingBoxButton button = SceneParts.Button<BoundingBoxButton>(_parent, _name, _localPosition, new Vector3(_size.x, _size.y, 10f), null);
 		if (_label != null)
-			Text(node, "Label", new Vector3(0f, 0f, -1f), _label, 28);
+			Text(button.gameObject, "Label", new Vector3(0f, 0f, -1f), _label);
 		return button;
 	}
 }

@@ -1,7 +1,7 @@
 // The host's race prefabs (what the Unity prefab files would hold): the race camera, the top bar, the markers,
-// the track helper and the feedback message, registered by path; and the small builders of 2D texts and buttons.
-using System.Collections.Generic;
+// the track helper and the feedback message, registered by path.
 using UnityEngine;
+using static SceneParts;
 
 public static class RacePrefabs
 {
@@ -68,9 +68,9 @@ public static class RacePrefabs
 		bar.pivot = pivot.transform;
 		bar.moneyButton = Money(pivot, "Coins", new Vector3(-260f, 0f, 0f), 0);
 		bar.money2Button = Money(pivot, "Diamonds", new Vector3(-60f, 0f, 0f), 1);
-		bar.backButton = Button<BoundingBoxButton>(pivot, "BackButton", new Vector3(-420f, 0f, 0f), new Vector2(80f, 60f), "Back");
-		bar.gasButton = Button<BoundingBoxButton>(pivot, "GasButton", new Vector3(160f, 0f, 0f), new Vector2(120f, 60f), null);
-		bar.multiplayerGasButton = Button<BoundingBoxButton>(pivot, "MultiplayerGasButton", new Vector3(320f, 0f, 0f), new Vector2(120f, 60f), null);
+		bar.backButton = Button<BoundingBoxButton>(pivot, "BackButton", new Vector3(-420f, 0f, 0f), new Vector3(80f, 60f, 10f), "Back");
+		bar.gasButton = Button<BoundingBoxButton>(pivot, "GasButton", new Vector3(160f, 0f, 0f), new Vector3(120f, 60f, 10f), null);
+		bar.multiplayerGasButton = Button<BoundingBoxButton>(pivot, "MultiplayerGasButton", new Vector3(320f, 0f, 0f), new Vector3(120f, 60f, 10f), null);
 		bar.multiplayerGas = Node(pivot, "MultiplayerGas", new Vector3(320f, 0f, 0f));
 		SetLayer(go, hudLayer);
 		return go;
@@ -78,7 +78,7 @@ public static class RacePrefabs
 
 	static MoneyButton Money(GameObject _parent, string _name, Vector3 _position, int _type)
 	{
-		BoundingBoxButton button = Button<BoundingBoxButton>(_parent, _name, _position, new Vector2(160f, 60f), "0");
+		BoundingBoxButton button = Button<BoundingBoxButton>(_parent, _name, _position, new Vector3(160f, 60f, 10f), "0");
 		MoneyButton money = button.gameObject.AddComponent<MoneyButton>();
 		money.moneyType = _type;
 		money.text = button.GetComponent<BravoText>();
@@ -89,8 +89,7 @@ public static class RacePrefabs
 	{
 		GameObject go = new GameObject("CarMarker");
 		CarMarker marker = go.AddComponent<CarMarker>();
-		marker.text = Text(go, "MarkerText", new Vector3(0f, 30f, 0f), "");
-		marker.text.gameObject.AddComponent<EasyFontTextMesh>();
+		marker.text = Text(go, "MarkerText", new Vector3(0f, 30f, 0f), "", true);
 		SetLayer(go, hudLayer);
 		return go;
 	}
@@ -125,67 +124,5 @@ public static class RacePrefabs
 		msg.coinsTxt = Text(go, "FeedbackCoins", Vector3.zero, "");
 		SetLayer(go, hudLayer);
 		return go;
-	}
-
-	public static GameObject Node(GameObject _parent, string _name, Vector3 _localPosition)
-	{
-		GameObject go = new GameObject(_name);
-		if (_parent != null)
-		{
-			go.layer = _parent.layer;
-			go.transform.parent = _parent.transform;
-		}
-		go.transform.localPosition = _localPosition;
-		return go;
-	}
-
-	public static BravoText Text(GameObject _parent, string _name, Vector3 _localPosition, string _text)
-	{
-		GameObject go = Node(_parent, _name, _localPosition);
-		go.AddComponent<exSpriteFont>();
-		BravoText text = go.AddComponent<BravoTextEx2D>();
-		text.SetText(_text);
-		return text;
-	}
-
-	public static T Button<T>(GameObject _parent, string _name, Vector3 _localPosition, Vector2 _size, string _label) where T : UIControl
-	{
-		GameObject go = Node(_parent, _name, _localPosition);
-		BoxCollider box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
-		box.size = new Vector3(_size.x, _size.y, 10f);
-		if (_label != null)
-		{
-			go.AddComponent<exSpriteFont>();
-			go.AddComponent<BravoTextEx2D>().SetText(_label);
-		}
-		return go.AddComponent<T>();
-	}
-
-	public static ToggleBoundingboxButton Toggle(GameObject _parent, string _name, Vector3 _localPosition, params string[] _items)
-	{
-		ToggleBoundingboxButton toggle = Button<ToggleBoundingboxButton>(_parent, _name, _localPosition, new Vector2(200f, 50f), null);
-		toggle.items = new List<GameObject>();
-		foreach (string item in _items)
-			toggle.items.Add(Text(toggle.gameObject, item, Vector3.zero, item).gameObject);
-		return toggle;
-	}
-
-	public static Camera Camera2D(GameObject _go, int _layer, float _depth)
-	{
-		Camera cam = _go.AddComponent<Camera>();
-		cam.orthographic = true;
-		cam.orthographicSize = 320f;
-		cam.nearClipPlane = 0.3f;
-		cam.farClipPlane = 1000f;
-		cam.cullingMask = 1 << _layer;
-		cam.depth = _depth;
-		return cam;
-	}
-
-	public static void SetLayer(GameObject _go, int _layer)
-	{
-		_go.layer = _layer;
-		foreach (Transform child in _go.transform)
-			SetLayer(child.gameObject, _layer);
 	}
 }

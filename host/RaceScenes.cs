@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using static SceneParts;
 
 public static class RaceScenes
 {
@@ -51,7 +52,7 @@ public static class RaceScenes
 
 		GameObject circuit = new GameObject("Circuit");
 		CircuitConf conf = circuit.AddComponent<CircuitConf>();
-		UniSplineComponent spline = RacePrefabs.Node(circuit, "Spline", Vector3.zero).AddComponent<UniSplineComponent>();
+		UniSplineComponent spline = Node(circuit, "Spline", Vector3.zero).AddComponent<UniSplineComponent>();
 		spline.controlPoints = controlPoints;
 		conf.circuit = spline;
 		conf.iaPaths = new UniSplineComponent[0];
@@ -165,7 +166,7 @@ public static class RaceScenes
 		{
 			Vector3 point = _shape.Point(places[i]);
 			Vector3 forward = _shape.Point(places[i] + 1f) - point;
-			GameObject pad = RacePrefabs.Node(_circuit, "Nitro" + (i + 1), Vector3.zero);
+			GameObject pad = Node(_circuit, "Nitro" + (i + 1), Vector3.zero);
 			pad.layer = LayerMask.NameToLayer("Ignore Raycast");
 			pad.transform.position = point + Vector3.up * 0.5f;
 			pad.transform.rotation = Quaternion.LookRotation(forward);
@@ -185,7 +186,7 @@ public static class RaceScenes
 		GameObject root = new GameObject("Camera2D");
 		root.layer = hud;
 		root.transform.position = hudOrigin;
-		Camera camera2D = RacePrefabs.Camera2D(root, hud, 1f);
+		Camera camera2D = Camera2D(root, 1 << hud, 1f);
 		root.AddComponent<FovFixer>();
 		root.AddComponent<InputManager>();
 
@@ -201,14 +202,14 @@ public static class RaceScenes
 		display.trackHelperPrefab = RacePrefabs.Load(RacePrefabs.trackHelper);
 
 		display.hud = Hud(root, display, camera2D);
-		display.markers = RacePrefabs.Node(root, "Markers", Vector3.zero).transform;
-		display.topBarReference = RacePrefabs.Node(root, "TopBarReference", new Vector3(0f, 290f, uiDepth)).transform;
-		display.finalLapTxt = Hidden(RacePrefabs.Text(root, "FinalLap", new Vector3(0f, 120f, uiDepth), "FINAL LAP").gameObject);
-		display.wrongWayTxt = Hidden(RacePrefabs.Text(root, "WrongWay", new Vector3(0f, 180f, uiDepth), "WRONG WAY").gameObject);
-		display.assynchMultiplayerMessage = RacePrefabs.Text(root, "MultiplayerMessage", new Vector3(0f, 60f, uiDepth), "");
+		display.markers = Node(root, "Markers", Vector3.zero).transform;
+		display.topBarReference = Node(root, "TopBarReference", new Vector3(0f, 290f, uiDepth)).transform;
+		display.finalLapTxt = Hidden(Text(root, "FinalLap", new Vector3(0f, 120f, uiDepth), "FINAL LAP").gameObject);
+		display.wrongWayTxt = Hidden(Text(root, "WrongWay", new Vector3(0f, 180f, uiDepth), "WRONG WAY").gameObject);
+		display.assynchMultiplayerMessage = Text(root, "MultiplayerMessage", new Vector3(0f, 60f, uiDepth), "");
 		display.assynchMultiplayerMessage.gameObject.SetActive(false);
 
-		GameObject feedback = RacePrefabs.Node(root, "FeedbackMessages", new Vector3(-300f, 120f, uiDepth));
+		GameObject feedback = Node(root, "FeedbackMessages", new Vector3(-300f, 120f, uiDepth));
 		display.feedbackMsgManager = feedback.AddComponent<FeedbackMsgManager>();
 		display.feedbackMsgManager.messages = new List<FeedbackMsg>();
 		display.feedbackMsgManager.feedbackMsgPrefab = RacePrefabs.Load(RacePrefabs.feedbackMsg);
@@ -225,30 +226,30 @@ public static class RaceScenes
 
 	static HUDRace Hud(GameObject _root, Display _display, Camera _camera2D)
 	{
-		GameObject go = RacePrefabs.Node(_root, "HUD", new Vector3(0f, 0f, uiDepth));
+		GameObject go = Node(_root, "HUD", new Vector3(0f, 0f, uiDepth));
 		HUDRace hud = go.AddComponent<HUDRace>();
 		go.AddComponent<HUDGuide>().fovFixer = _camera2D.GetComponent<FovFixer>();
 
-		GameObject position = RacePrefabs.Node(go, "positionPivot_anchor", new Vector3(-420f, 270f, 0f));
-		hud.position = RacePrefabs.Text(position, "Position", Vector3.zero, "");
-		hud.positionSuffix = RacePrefabs.Text(position, "PositionSuffix", new Vector3(30f, 10f, 0f), "");
+		GameObject position = Node(go, "positionPivot_anchor", new Vector3(-420f, 270f, 0f));
+		hud.position = Text(position, "Position", Vector3.zero, "");
+		hud.positionSuffix = Text(position, "PositionSuffix", new Vector3(30f, 10f, 0f), "");
 
-		GameObject laps = RacePrefabs.Node(go, "lapsPivot_anchor", new Vector3(380f, 270f, 0f));
-		RacePrefabs.Text(laps, "LapsTitle", new Vector3(-70f, 0f, 0f), "LAP");
-		hud.laps = RacePrefabs.Text(laps, "Laps", Vector3.zero, "");
-		RacePrefabs.Text(laps, "LapsSeparator", new Vector3(20f, 0f, 0f), "/");
-		hud.totalLaps = RacePrefabs.Text(laps, "TotalLaps", new Vector3(40f, 0f, 0f), "");
+		GameObject laps = Node(go, "lapsPivot_anchor", new Vector3(380f, 270f, 0f));
+		Text(laps, "LapsTitle", new Vector3(-70f, 0f, 0f), "LAP");
+		hud.laps = Text(laps, "Laps", Vector3.zero, "");
+		Text(laps, "LapsSeparator", new Vector3(20f, 0f, 0f), "/");
+		hud.totalLaps = Text(laps, "TotalLaps", new Vector3(40f, 0f, 0f), "");
 
-		GameObject time = RacePrefabs.Node(go, "TimePivot_anchor", new Vector3(0f, 280f, 0f));
-		hud.time = RacePrefabs.Text(time, "Time", Vector3.zero, "");
+		GameObject time = Node(go, "TimePivot_anchor", new Vector3(0f, 280f, 0f));
+		hud.time = Text(time, "Time", Vector3.zero, "");
 
-		GameObject buttons = RacePrefabs.Node(go, "buttonsPivot_anchor", new Vector3(430f, 120f, 0f));
-		hud.pauseButton = RacePrefabs.Button<BoundingBoxButton>(buttons, "PauseButton", Vector3.zero, new Vector2(80f, 80f), null);
-		hud.resetButton = RacePrefabs.Button<BoundingBoxButton>(buttons, "ResetButton", new Vector3(0f, -100f, 0f), new Vector2(80f, 80f), null);
-		hud.cameraButton = RacePrefabs.Button<BoundingBoxButton>(buttons, "CameraButton", new Vector3(0f, -200f, 0f), new Vector2(80f, 80f), null);
+		GameObject buttons = Node(go, "buttonsPivot_anchor", new Vector3(430f, 120f, 0f));
+		hud.pauseButton = Button<BoundingBoxButton>(buttons, "PauseButton", Vector3.zero, new Vector3(80f, 80f, 10f), null);
+		hud.resetButton = Button<BoundingBoxButton>(buttons, "ResetButton", new Vector3(0f, -100f, 0f), new Vector3(80f, 80f, 10f), null);
+		hud.cameraButton = Button<BoundingBoxButton>(buttons, "CameraButton", new Vector3(0f, -200f, 0f), new Vector3(80f, 80f, 10f), null);
 
-		GameObject countdown = RacePrefabs.Node(go, "countdownPivot_anchor", new Vector3(0f, 40f, 0f));
-		hud.countdown = RacePrefabs.Node(countdown, "Countdown", Vector3.zero).AddComponent<Countdown>();
+		GameObject countdown = Node(go, "countdownPivot_anchor", new Vector3(0f, 40f, 0f));
+		hud.countdown = Node(countdown, "Countdown", Vector3.zero).AddComponent<Countdown>();
 		hud.countdown.gameObject.AddComponent<exSprite>();
 		hud.countdown.sprites = new Countdown.Count[4];
 		string[] counts = { "3", "2", "1", "GO" };
@@ -258,52 +259,52 @@ public static class RaceScenes
 			hud.countdown.sprites[i].sprite = counts[i];
 		}
 
-		GameObject wheels = RacePrefabs.Node(go, "wheelPivot_anchor", new Vector3(0f, -150f, 0f));
-		hud.wheelPivotLeft = RacePrefabs.Node(wheels, "WheelPivotLeft", new Vector3(-330f, 0f, 0f)).transform;
-		hud.wheelPivotRight = RacePrefabs.Node(wheels, "WheelPivotRight", new Vector3(330f, 0f, 0f)).transform;
-		hud.wheel = RacePrefabs.Button<HUDWheel>(hud.wheelPivotLeft.gameObject, "Wheel", Vector3.zero, new Vector2(220f, 220f), null);
+		GameObject wheels = Node(go, "wheelPivot_anchor", new Vector3(0f, -150f, 0f));
+		hud.wheelPivotLeft = Node(wheels, "WheelPivotLeft", new Vector3(-330f, 0f, 0f)).transform;
+		hud.wheelPivotRight = Node(wheels, "WheelPivotRight", new Vector3(330f, 0f, 0f)).transform;
+		hud.wheel = Button<HUDWheel>(hud.wheelPivotLeft.gameObject, "Wheel", Vector3.zero, new Vector3(220f, 220f, 10f), null);
 		hud.wheel.gameObject.SetActive(false);
 
-		GameObject brakes = RacePrefabs.Node(go, "brakesPivot_anchor", new Vector3(0f, -270f, 0f));
+		GameObject brakes = Node(go, "brakesPivot_anchor", new Vector3(0f, -270f, 0f));
 		for (int i = 0; i < 2; i++)
 		{
-			HoldButton brake = RacePrefabs.Button<HoldButton>(brakes, i == 0 ? "BrakeLeft" : "BrakeRight", new Vector3(i == 0 ? -400f : 400f, 0f, 0f), new Vector2(140f, 90f), null);
+			HoldButton brake = Button<HoldButton>(brakes, i == 0 ? "BrakeLeft" : "BrakeRight", new Vector3(i == 0 ? -400f : 400f, 0f, 0f), new Vector3(140f, 90f, 10f), null);
 			brake.gameObject.AddComponent<MeshRenderer>();
 			_display.brakeButtons[i] = brake;
 		}
 
-		GameObject steer = RacePrefabs.Node(go, "steerPivot_anchor", Vector3.zero);
-		RacePrefabs.Node(steer, "SteerLeft", new Vector3(-240f, 0f, 0f));
-		RacePrefabs.Node(steer, "SteerRight", new Vector3(240f, 0f, 0f));
+		GameObject steer = Node(go, "steerPivot_anchor", Vector3.zero);
+		Node(steer, "SteerLeft", new Vector3(-240f, 0f, 0f));
+		Node(steer, "SteerRight", new Vector3(240f, 0f, 0f));
 		return hud;
 	}
 
 	static Rankings Rankings(GameObject _root)
 	{
-		GameObject go = RacePrefabs.Node(_root, "Rankings", new Vector3(0f, 0f, uiDepth));
+		GameObject go = Node(_root, "Rankings", new Vector3(0f, 0f, uiDepth));
 		Rankings rankings = go.AddComponent<Rankings>();
 
-		rankings.endPosition = RacePrefabs.Text(go, "EndPosition", new Vector3(0f, 150f, 0f), "");
-		RacePrefabs.Text(rankings.endPosition.gameObject, "EndPositionSuffix", new Vector3(40f, 15f, 0f), "");
+		rankings.endPosition = Text(go, "EndPosition", new Vector3(0f, 150f, 0f), "");
+		Text(rankings.endPosition.gameObject, "EndPositionSuffix", new Vector3(40f, 15f, 0f), "");
 		rankings.endPosition.gameObject.SetActive(false);
-		rankings.winLoseMessage = RacePrefabs.Text(go, "WinLoseMessage", new Vector3(0f, 150f, 0f), "");
+		rankings.winLoseMessage = Text(go, "WinLoseMessage", new Vector3(0f, 150f, 0f), "");
 		rankings.winLoseMessage.gameObject.SetActive(false);
 
-		GameObject results = RacePrefabs.Node(go, "RaceResults", new Vector3(150f, 60f, 0f));
+		GameObject results = Node(go, "RaceResults", new Vector3(150f, 60f, 0f));
 		rankings.raceResults = results.AddComponent<RaceResults>();
 		rankings.raceResults.rows = new BravoText[6];
 		for (int i = 0; i < rankings.raceResults.rows.Length; i++)
-			rankings.raceResults.rows[i] = RacePrefabs.Text(results, "Row" + (i + 1), new Vector3(0f, -40f * i, 0f), "");
+			rankings.raceResults.rows[i] = Text(results, "Row" + (i + 1), new Vector3(0f, -40f * i, 0f), "");
 		results.SetActive(false);
 
 		rankings.scores = Scores(go);
-		rankings.markers = RacePrefabs.Node(go, "RankingsMarkers", Vector3.zero);
+		rankings.markers = Node(go, "RankingsMarkers", Vector3.zero);
 
-		GameObject buttons = RacePrefabs.Node(go, "RankingsButtons", new Vector3(0f, -250f, 0f));
+		GameObject buttons = Node(go, "RankingsButtons", new Vector3(0f, -250f, 0f));
 		rankings.buttons = buttons.transform;
-		rankings.buttonMainMenu = RacePrefabs.Button<BoundingBoxButton>(buttons, "MainMenuButton", new Vector3(-300f, 0f, 0f), new Vector2(200f, 70f), "Menu");
-		rankings.buttonRetry = RacePrefabs.Button<BoundingBoxButton>(buttons, "RetryButton", Vector3.zero, new Vector2(200f, 70f), "Retry");
-		rankings.buttonNext = RacePrefabs.Button<BoundingBoxButton>(buttons, "NextButton", new Vector3(300f, 0f, 0f), new Vector2(200f, 70f), "Next");
+		rankings.buttonMainMenu = Button<BoundingBoxButton>(buttons, "MainMenuButton", new Vector3(-300f, 0f, 0f), new Vector3(200f, 70f, 10f), "Menu");
+		rankings.buttonRetry = Button<BoundingBoxButton>(buttons, "RetryButton", Vector3.zero, new Vector3(200f, 70f, 10f), "Retry");
+		rankings.buttonNext = Button<BoundingBoxButton>(buttons, "NextButton", new Vector3(300f, 0f, 0f), new Vector3(200f, 70f, 10f), "Next");
 
 		go.SetActive(false);
 		return rankings;
@@ -311,18 +312,18 @@ public static class RaceScenes
 
 	static Scores Scores(GameObject _rankings)
 	{
-		GameObject go = RacePrefabs.Node(_rankings, "Scores", new Vector3(-250f, 60f, 0f));
+		GameObject go = Node(_rankings, "Scores", new Vector3(-250f, 60f, 0f));
 		Scores scores = go.AddComponent<Scores>();
-		GameObject line = RacePrefabs.Node(go, "ScoreLine", Vector3.zero);
+		GameObject line = Node(go, "ScoreLine", Vector3.zero);
 		ScoreLine scoreLine = line.AddComponent<ScoreLine>();
-		scoreLine.nameTxt = RacePrefabs.Text(line, "ScoreName", new Vector3(-80f, 0f, 0f), "");
-		scoreLine.pointsTxt = RacePrefabs.Text(line, "ScorePoints", new Vector3(80f, 0f, 0f), "");
-		scoreLine.particles = RacePrefabs.Node(line, "Particles", Vector3.zero).AddComponent<ParticleSystem>();
-		scoreLine.particles2 = RacePrefabs.Node(line, "Particles2", Vector3.zero).AddComponent<ParticleSystem>();
+		scoreLine.nameTxt = Text(line, "ScoreName", new Vector3(-80f, 0f, 0f), "");
+		scoreLine.pointsTxt = Text(line, "ScorePoints", new Vector3(80f, 0f, 0f), "");
+		scoreLine.particles = Node(line, "Particles", Vector3.zero).AddComponent<ParticleSystem>();
+		scoreLine.particles2 = Node(line, "Particles2", Vector3.zero).AddComponent<ParticleSystem>();
 		line.SetActive(false);
 		scores.scorePrefab = line;
-		scores.totalText = RacePrefabs.Text(go, "TotalCoins", new Vector3(80f, -220f, 0f), "0");
-		scores.total2Text = RacePrefabs.Text(go, "TotalDiamonds", new Vector3(80f, -260f, 0f), "0");
+		scores.totalText = Text(go, "TotalCoins", new Vector3(80f, -220f, 0f), "0");
+		scores.total2Text = Text(go, "TotalDiamonds", new Vector3(80f, -260f, 0f), "0");
 		return scores;
 	}
 
@@ -332,33 +333,33 @@ public static class RaceScenes
 		GameObject go = new GameObject("PauseMenu");
 		go.layer = ui;
 		go.transform.position = pauseOrigin;
-		RacePrefabs.Camera2D(go, ui, 2f);
+		Camera2D(go, 1 << ui, 2f);
 		go.AddComponent<InputManager>();
 		go.AddComponent<HUDGuide>();
 
-		GameObject buttons = RacePrefabs.Node(go, "pauseButtonsPivot_anchor", new Vector3(0f, 150f, uiDepth));
-		RacePrefabs.Text(buttons, "PauseTitle", new Vector3(0f, 100f, 0f), "PAUSE");
-		BoundingBoxButton resume = RacePrefabs.Button<BoundingBoxButton>(buttons, "ResumeButton", new Vector3(-250f, 0f, 0f), new Vector2(200f, 70f), "Resume");
-		BoundingBoxButton retry = RacePrefabs.Button<BoundingBoxButton>(buttons, "PauseRetryButton", Vector3.zero, new Vector2(200f, 70f), "Retry");
-		BoundingBoxButton exit = RacePrefabs.Button<BoundingBoxButton>(buttons, "PauseExitButton", new Vector3(250f, 0f, 0f), new Vector2(200f, 70f), "Exit");
+		GameObject buttons = Node(go, "pauseButtonsPivot_anchor", new Vector3(0f, 150f, uiDepth));
+		Text(buttons, "PauseTitle", new Vector3(0f, 100f, 0f), "PAUSE");
+		BoundingBoxButton resume = Button<BoundingBoxButton>(buttons, "ResumeButton", new Vector3(-250f, 0f, 0f), new Vector3(200f, 70f, 10f), "Resume");
+		BoundingBoxButton retry = Button<BoundingBoxButton>(buttons, "PauseRetryButton", Vector3.zero, new Vector3(200f, 70f, 10f), "Retry");
+		BoundingBoxButton exit = Button<BoundingBoxButton>(buttons, "PauseExitButton", new Vector3(250f, 0f, 0f), new Vector3(200f, 70f, 10f), "Exit");
 
-		GameObject options = RacePrefabs.Node(go, "optionsPivot_anchor", new Vector3(0f, -80f, uiDepth));
-		ToggleBoundingboxButton control = RacePrefabs.Toggle(options, "ControlToggle", new Vector3(-250f, 60f, 0f), "touch", "wheel", "gamepad", "ai");
-		ToggleBoundingboxButton wheelPosition = RacePrefabs.Toggle(options, "WheelPositionToggle", new Vector3(0f, 60f, 0f), "left", "right");
-		ToggleBoundingboxButton wheelSize = RacePrefabs.Toggle(options, "WheelSizeToggle", new Vector3(250f, 60f, 0f), "big", "small");
-		ToggleBoundingboxButton language = RacePrefabs.Toggle(options, "LanguageToggle", new Vector3(-250f, -20f, 0f), "english", "spanish", "french", "german", "italian");
+		GameObject options = Node(go, "optionsPivot_anchor", new Vector3(0f, -80f, uiDepth));
+		ToggleBoundingboxButton control = Toggle(options, "ControlToggle", new Vector3(-250f, 60f, 0f), "touch", "wheel", "gamepad", "ai");
+		ToggleBoundingboxButton wheelPosition = Toggle(options, "WheelPositionToggle", new Vector3(0f, 60f, 0f), "left", "right");
+		ToggleBoundingboxButton wheelSize = Toggle(options, "WheelSizeToggle", new Vector3(250f, 60f, 0f), "big", "small");
+		ToggleBoundingboxButton language = Toggle(options, "LanguageToggle", new Vector3(-250f, -20f, 0f), "english", "spanish", "french", "german", "italian");
 
-		Slider music = RacePrefabs.Button<Slider>(options, "MusicSlider", new Vector3(-100f, -100f, 0f), new Vector2(40f, 40f), null);
+		Slider music = Button<Slider>(options, "MusicSlider", new Vector3(-100f, -100f, 0f), new Vector3(40f, 40f, 10f), null);
 		music.size = new Vector2(200f, 0f);
-		BravoText musicText = RacePrefabs.Text(options, "MusicVolume", new Vector3(-220f, -100f, 0f), "");
-		exSpriteBorder musicFill = RacePrefabs.Node(options, "MusicFill", new Vector3(-100f, -100f, 1f)).AddComponent<exSpriteBorder>();
-		Slider fx = RacePrefabs.Button<Slider>(options, "FxSlider", new Vector3(-100f, -170f, 0f), new Vector2(40f, 40f), null);
+		BravoText musicText = Text(options, "MusicVolume", new Vector3(-220f, -100f, 0f), "");
+		exSpriteBorder musicFill = Node(options, "MusicFill", new Vector3(-100f, -100f, 1f)).AddComponent<exSpriteBorder>();
+		Slider fx = Button<Slider>(options, "FxSlider", new Vector3(-100f, -170f, 0f), new Vector3(40f, 40f, 10f), null);
 		fx.size = new Vector2(200f, 0f);
-		BravoText fxText = RacePrefabs.Text(options, "FxVolume", new Vector3(-220f, -170f, 0f), "");
-		exSpriteBorder fxFill = RacePrefabs.Node(options, "FxFill", new Vector3(-100f, -170f, 1f)).AddComponent<exSpriteBorder>();
+		BravoText fxText = Text(options, "FxVolume", new Vector3(-220f, -170f, 0f), "");
+		exSpriteBorder fxFill = Node(options, "FxFill", new Vector3(-100f, -170f, 1f)).AddComponent<exSpriteBorder>();
 
-		BoundingBoxButton logout = RacePrefabs.Button<BoundingBoxButton>(options, "FacebookLogout", new Vector3(250f, -20f, 0f), new Vector2(200f, 50f), null);
-		BoundingBoxButton google = RacePrefabs.Button<BoundingBoxButton>(options, "GoogleSignIn", new Vector3(250f, -100f, 0f), new Vector2(200f, 50f), null);
+		BoundingBoxButton logout = Button<BoundingBoxButton>(options, "FacebookLogout", new Vector3(250f, -20f, 0f), new Vector3(200f, 50f, 10f), null);
+		BoundingBoxButton google = Button<BoundingBoxButton>(options, "GoogleSignIn", new Vector3(250f, -100f, 0f), new Vector3(200f, 50f, 10f), null);
 
 		PauseMenu menu = go.AddComponent<PauseMenu>();
 		menu.resumeButton = resume;
@@ -377,7 +378,7 @@ public static class RaceScenes
 		menu.musicFill = musicFill;
 		menu.fxFill = fxFill;
 
-		RacePrefabs.SetLayer(go, ui);
+		SetLayer(go, ui);
 		go.SetActive(false);
 		return menu;
 	}
@@ -390,7 +391,7 @@ public static class RaceScenes
 		GameObject root = new GameObject("GiftCamera");
 		root.layer = ui;
 		root.transform.position = hudOrigin;
-		RacePrefabs.Camera2D(root, ui, 1f);
+		Camera2D(root, 1 << ui, 1f);
 		root.AddComponent<InputManager>();
 
 		GameObject bar = (GameObject)Object.Instantiate(RacePrefabs.Load(RacePrefabs.topBar));
@@ -399,25 +400,25 @@ public static class RaceScenes
 		bar.transform.localPosition = new Vector3(0f, 290f, uiDepth);
 		bar.GetComponent<TopBar>().backButton.gameObject.SetActive(false);
 
-		GameObject panel = RacePrefabs.Node(root, "Gifts", new Vector3(0f, 0f, uiDepth));
-		RacePrefabs.Text(panel, "GiftsTitle", new Vector3(0f, 180f, 0f), "GIFTS");
+		GameObject panel = Node(root, "Gifts", new Vector3(0f, 0f, uiDepth));
+		Text(panel, "GiftsTitle", new Vector3(0f, 180f, 0f), "GIFTS");
 
-		BoundingBoxButton free = RacePrefabs.Button<BoundingBoxButton>(panel, "FreeGiftButton", new Vector3(-300f, 20f, 0f), new Vector2(220f, 160f), "Free gift");
-		RacePrefabs.Node(free.gameObject, "FreeGiftAnim", Vector3.zero).AddComponent<Animator>();
-		BravoText waitTime = RacePrefabs.Text(panel, "WaitTime", new Vector3(-300f, -90f, 0f), "");
+		BoundingBoxButton free = Button<BoundingBoxButton>(panel, "FreeGiftButton", new Vector3(-300f, 20f, 0f), new Vector3(220f, 160f, 10f), "Free gift");
+		Node(free.gameObject, "FreeGiftAnim", Vector3.zero).AddComponent<Animator>();
+		BravoText waitTime = Text(panel, "WaitTime", new Vector3(-300f, -90f, 0f), "");
 
-		BoundingBoxButton video = RacePrefabs.Button<BoundingBoxButton>(panel, "VideoButton", new Vector3(0f, 20f, 0f), new Vector2(220f, 160f), "Watch a video");
-		RacePrefabs.Node(video.gameObject, "VideoAnim", Vector3.zero).AddComponent<Animator>();
+		BoundingBoxButton video = Button<BoundingBoxButton>(panel, "VideoButton", new Vector3(0f, 20f, 0f), new Vector3(220f, 160f, 10f), "Watch a video");
+		Node(video.gameObject, "VideoAnim", Vector3.zero).AddComponent<Animator>();
 
 		const int price = 500;
-		BoundingBoxButton paid = RacePrefabs.Button<BoundingBoxButton>(panel, "PaidGiftButton", new Vector3(300f, 20f, 0f), new Vector2(220f, 160f), "Gift");
-		RacePrefabs.Text(paid.gameObject, "GiftPrice", new Vector3(0f, -50f, 0f), price + " coins");
+		BoundingBoxButton paid = Button<BoundingBoxButton>(panel, "PaidGiftButton", new Vector3(300f, 20f, 0f), new Vector3(220f, 160f, 10f), "Gift");
+		Text(paid.gameObject, "GiftPrice", new Vector3(0f, -50f, 0f), price + " coins");
 
-		BoundingBoxButton next = RacePrefabs.Button<BoundingBoxButton>(panel, "NextButton", new Vector3(0f, -220f, 0f), new Vector2(200f, 70f), "Next");
+		BoundingBoxButton next = Button<BoundingBoxButton>(panel, "NextButton", new Vector3(0f, -220f, 0f), new Vector3(200f, 70f, 10f), "Next");
 
-		ParticleSystem freeParticles = RacePrefabs.Node(panel, "FreeGiftParticles", free.transform.localPosition).AddComponent<ParticleSystem>();
-		ParticleSystem paidParticles = RacePrefabs.Node(panel, "PaidGiftParticles", paid.transform.localPosition).AddComponent<ParticleSystem>();
-		GameObject coins = RacePrefabs.Node(panel, "CoinParticles", video.transform.localPosition);
+		ParticleSystem freeParticles = Node(panel, "FreeGiftParticles", free.transform.localPosition).AddComponent<ParticleSystem>();
+		ParticleSystem paidParticles = Node(panel, "PaidGiftParticles", paid.transform.localPosition).AddComponent<ParticleSystem>();
+		GameObject coins = Node(panel, "CoinParticles", video.transform.localPosition);
 		coins.AddComponent<ParticleSystem>();
 		coins.AddComponent<AudioSource>();
 		ParticleForceEditor coinParticles = coins.AddComponent<ParticleForceEditor>();
@@ -425,7 +426,7 @@ public static class RaceScenes
 		coinParticles.destinyCoins = bar.GetComponent<TopBar>().moneyButton.transform;
 		coinParticles.destinyAnimation = bar.GetComponent<TopBar>().moneyButton.gameObject.AddComponent<Animator>();
 
-		RacePrefabs.SetLayer(root, ui);
+		SetLayer(root, ui);
 
 		ManagerGacha2 manager = new GameObject("GiftManager").AddComponent<ManagerGacha2>();
 		manager.buttonVideo = video;

@@ -2,6 +2,7 @@
 // tutorial step with the controls it points at, and the tutorial prefab it opens: a camera over the scene's 2D camera,
 // the pointer, the rectangle marker, the blocker that keeps touches off the scene and the hole that passes them on.
 using UnityEngine;
+using static SceneParts;
 
 public static class TutorialObjects
 {
@@ -126,12 +127,13 @@ public static class TutorialObjects
 		{
 			int layer = LayerMask.NameToLayer("Tutorial");
 			Transform view = _camera2D.transform;
-			GameObject root = Node("Tutorial", null, Vector3.zero, layer);
+			GameObject root = new GameObject("Tutorial");
+			root.layer = layer;
 			root.transform.position = view.position + view.forward * planeDistance;
 			root.transform.rotation = view.rotation;
 			Tutorial tutorial = root.AddComponent<Tutorial>();
 
-			GameObject cameraObject = Node("TutorialCamera", root.transform, new Vector3(0f, 0f, -planeDistance), layer);
+			GameObject cameraObject = Node(root, "TutorialCamera", new Vector3(0f, 0f, -planeDistance));
 			Camera camera = cameraObject.AddComponent<Camera>();
 			camera.orthographic = _camera2D.orthographic;
 			camera.orthographicSize = _camera2D.orthographicSize;
@@ -143,39 +145,30 @@ public static class TutorialObjects
 			cameraObject.AddComponent<TutorialCamera>();
 			tutorial.tutorialCamera = camera;
 
-			GameObject hole = Node("TutorialHole", root.transform, Vector3.zero, layer);
+			GameObject hole = Node(root, "TutorialHole", Vector3.zero);
 			hole.AddComponent<BoxCollider>().size = Vector3.zero;
 			tutorial.tutorialUIControl = hole.AddComponent<TutorialUIControl>();
 
-			GameObject marker = Node("RectangleMarker", root.transform, Vector3.zero, layer);
+			GameObject marker = Node(root, "RectangleMarker", Vector3.zero);
 			RectangleMarker rectangle = marker.AddComponent<RectangleMarker>();
-			rectangle.topLeft = Node("TopLeft", marker.transform, Vector3.zero, layer).transform;
-			rectangle.topRight = Node("TopRight", marker.transform, Vector3.zero, layer).transform;
-			rectangle.bottomLeft = Node("BottomLeft", marker.transform, Vector3.zero, layer).transform;
-			rectangle.bottomRight = Node("BottomRight", marker.transform, Vector3.zero, layer).transform;
+			rectangle.topLeft = Node(marker, "TopLeft", Vector3.zero).transform;
+			rectangle.topRight = Node(marker, "TopRight", Vector3.zero).transform;
+			rectangle.bottomLeft = Node(marker, "BottomLeft", Vector3.zero).transform;
+			rectangle.bottomRight = Node(marker, "BottomRight", Vector3.zero).transform;
 			tutorial.rectangleMarker = rectangle;
 
-			GameObject pointerObject = Node("TutorialPointer", root.transform, Vector3.zero, layer);
+			GameObject pointerObject = Node(root, "TutorialPointer", Vector3.zero);
 			TutorialPointer pointer = pointerObject.AddComponent<TutorialPointer>();
-			pointer.sprite = Node("Arrow", pointerObject.transform, Vector3.zero, layer).AddComponent<exSprite>();
+			pointer.sprite = Node(pointerObject, "Arrow", Vector3.zero).AddComponent<exSprite>();
 			pointer.rectangle = rectangle;
 			pointerObject.SetActive(false);
 			tutorial.tutorialPointer = pointer;
 
-			GameObject blocker = Node("TutorialBlocker", root.transform, new Vector3(0f, 0f, 10f), layer);
+			GameObject blocker = Node(root, "TutorialBlocker", new Vector3(0f, 0f, 10f));
 			blocker.AddComponent<BoxCollider>().size = new Vector3(4000f, 4000f, 1f);
 			blocker.AddComponent<UIControl>();
 			tutorial.blocker = blocker.GetComponent<Collider>();
 			return root;
 		});
-	}
-
-	static GameObject Node(string _name, Transform _parent, Vector3 _localPosition, int _layer)
-	{
-		GameObject node = new GameObject(_name);
-		node.layer = _layer;
-		node.transform.parent = _parent;
-		node.transform.localPosition = _localPosition;
-		return node;
 	}
 }

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
+using static SceneParts;
 
 public static class VehiclePrefabs
 {
@@ -69,14 +70,6 @@ public static class VehiclePrefabs
 		model.AddComponent<MeshFilter>().sharedMesh = mesh;
 		model.AddComponent<MeshRenderer>().sharedMaterial = _material;
 		return model;
-	}
-
-	static GameObject Node(GameObject _parent, string _name, Vector3 _localPosition)
-	{
-		GameObject node = new GameObject(_name);
-		node.transform.parent = _parent.transform;
-		node.transform.localPosition = _localPosition;
-		return node;
 	}
 
 	static GameObject Car(string _name, float _radius)
