@@ -266,6 +266,8 @@ public static class MenuScene
 		state.node = Node(_uiRoot, "CarSelectNode", Vector3.zero);
 		state.nextCar = Button(state.node, "NextVehicle", new Vector3(420f, 0f, 0f), new Vector2(60f, 100f), ">");
 		state.previousCar = Button(state.node, "PrevVehicle", new Vector3(-420f, 0f, 0f), new Vector2(60f, 100f), "<");
+		state.nextCar.gameObject.SetActive(false);
+		state.previousCar.gameObject.SetActive(false);
 		state.options = Options(_bar, new string[] { "Ok" }, new string[] { "OK" });
 		state.node.SetActive(false);
 		return state;
@@ -282,6 +284,8 @@ public static class MenuScene
 		state.screenshotButton = Button(state.node, "ScreenshotButton", new Vector3(420f, 200f, 0f), new Vector2(80f, 50f), "PHOTO");
 		state.nextCar = Button(state.node, "NextVehicle", new Vector3(420f, 0f, 0f), new Vector2(60f, 100f), ">");
 		state.previousCar = Button(state.node, "PrevVehicle", new Vector3(-420f, 0f, 0f), new Vector2(60f, 100f), "<");
+		state.nextCar.gameObject.SetActive(false);
+		state.previousCar.gameObject.SetActive(false);
 		state.notificationPrefab = Engine.BuildAsset(() => TextPrefab("Notification", "Text"));
 		state.levelPrefab = Engine.BuildAsset(() => TextPrefab("Level", "LvlText"));
 		state.carIcons = Options(_bar, new string[] { "chassis", "engine", "skin", "wheel", "spoiler", "Customize" },
