@@ -42,6 +42,7 @@ public class GameHost
 			string[] words = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 			Step(words);
 		}
+		Engine.Quit();
 	}
 
 	public void Step(params string[] _words)

@@ -253,6 +253,25 @@ public class Blackboard : MonoBehaviour
 			}
 		}
 		saveGame = loaded != null ? loaded : NewGame();
+		if (saveGame.gameConfig.language != SystemLanguage.Unknown)
+		{
+			LocalizationManager.getInstance().LoadLanguage(saveGame.gameConfig.language);
+		}
+		MusicManager.Instance.SetVolume(saveGame.gameConfig.musicVolume);
+		SoundManager.Instance.setVolume(saveGame.gameConfig.fxVolume);
+	}
+
+	void OnApplicationPause(bool _paused)
+	{
+		if (_paused)
+		{
+			Save();
+		}
+	}
+
+	void OnApplicationQuit()
+	{
+		Save();
 	}
 
 	SaveGame NewGame()

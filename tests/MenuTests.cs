@@ -125,4 +125,37 @@ public class MenuTests
 		Assert.Equal(0, Blackboard.Instance.saveGame.money);
 		Assert.Equal(SaveGame.TutorialInfo.MaintutorialState.Controls, Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState);
 	}
+
+	[Fact]
+	public void TheSavedLanguageAndMusicVolumeTakeEffectAtTheNextStart()
+	{
+		GameHost first = Harness.KeptObjects();
+		Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
+		Blackboard.Instance.saveGame.gameConfig.language = SystemLanguage.Spanish;
+		Blackboard.Instance.saveGame.gameConfig.musicVolume = 0.5f;
+		Blackboard.Instance.Save();
+		try
+		{
+			GameHost host = new GameHost("f1", first.dataPath);
+			host.Start("splash");
+			host.Wait(2f);
+			Assert.Equal(0.5f, MusicManager.Instance.GetComponent<AudioSource>().volume);
+			Career(host);
+			Assert.Contains("TierText: Nivel 1", host.ScreenTexts());
+		}
+		finally
+		{
+			LocalizationManager.getInstance().LoadLanguage(SystemLanguage.English);
+		}
+	}
+
+	[Fact]
+	public void TheTierIntroAfterTheLastBossIsSavedWhenTheScriptEnds()
+	{
+		GameHost host = Harness.Menu("f1", s => s.careerProgression.GetTierProgression(0).Get(Blackboard.ScenarioType.F1).bossStage = 2);
+		Assert.True(host.Tap("OkButton"));
+		host.Run(new string[0]);
+		Blackboard.Instance.Load();
+		Assert.False(Blackboard.Instance.saveGame.careerProgression.GetTierProgression(1).locked);
+	}
 }

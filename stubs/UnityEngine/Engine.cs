@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the player loop and object registry, driven by the host (Step, Run, Reset, Build, BuildAsset).
+// Stand-in for the Unity engine: the player loop and object registry, driven by the host (Step, Quit, Reset, Build, BuildAsset).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,6 +20,7 @@ namespace UnityEngine
 			public MethodInfo onGUI;
 			public MethodInfo onDisable;
 			public MethodInfo onDestroy;
+			public MethodInfo onApplicationQuit;
 		}
 
 		const BindingFlags declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -71,6 +72,11 @@ namespace UnityEngine
 			RunCoroutines(Coroutine.Phase.EndOfFrame);
 			RunDestroyQueue();
 			SceneManager.LoadPending();
+		}
+
+		public static void Quit()
+		{
+			Run(m => m.onApplicationQuit);
 		}
 
 		public static void Reset()
@@ -281,7 +287,8 @@ namespace UnityEngine
 					lateUpdate = FindMessage(type, "LateUpdate"),
 					onGUI = FindMessage(type, "OnGUI"),
 					onDisable = FindMessage(type, "OnDisable"),
-					onDestroy = FindMessage(type, "OnDestroy")
+					onDestroy = FindMessage(type, "OnDestroy"),
+					onApplicationQuit = FindMessage(type, "OnApplicationQuit")
 				};
 				messageCache[type] = messages;
 			}
