@@ -58,6 +58,9 @@ public class GameHost
 		case "hold":
 			Hold(_words[1], Seconds(_words, 2));
 			break;
+		case "drag":
+			Drag(_words[1], Seconds(_words, 2), Seconds(_words, 3), _words.Length > 4 ? Seconds(_words, 4) : 0.5f);
+			break;
 		case "key":
 			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), _words[1], true);
 			Input.SetKey(key, true);
@@ -97,6 +100,16 @@ public class GameHost
 
 	public bool Hold(string _name, float _seconds)
 	{
+		return Press(_name, Vector2.zero, _seconds);
+	}
+
+	public bool Drag(string _name, float _dx, float _dy, float _seconds)
+	{
+		return Press(_name, new Vector2(_dx, _dy), _seconds);
+	}
+
+	private bool Press(string _name, Vector2 _move, float _seconds)
+	{
 		GameObject target = Find(_name);
 		if (target == null)
 		{
@@ -108,12 +121,12 @@ public class GameHost
 		Touch(finger, point, TouchPhase.Began);
 		Frames(1);
 		int frames = Mathf.RoundToInt(_seconds / frameTime);
-		for (int i = 0; i < frames; i++)
+		for (int i = 1; i <= frames; i++)
 		{
-			Touch(finger, point, TouchPhase.Stationary);
+			Touch(finger, point + _move * ((float)i / frames), _move == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved);
 			Frames(1);
 		}
-		Touch(finger, point, TouchPhase.Ended);
+		Touch(finger, point + _move, TouchPhase.Ended);
 		Frames(1);
 		Input.SetTouches();
 		Frames(1);
@@ -134,7 +147,7 @@ public class GameHost
 		GameObject found = null;
 		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 		{
-			if (t.gameObject.activeInHierarchy && (t.name == _name || HierarchyPath(t).EndsWith("/" + _name)))
+			if (t.gameObject.activeInHierarchy && ("/" + HierarchyPath(t)).EndsWith("/" + _name))
 				found = t.gameObject;
 		}
 		return found;

@@ -12,6 +12,7 @@ public static class Program
 		"            wait SECONDS      run frames at 1/60 s\n" +
 		"            tap NAME          touch down and up on the active object NAME\n" +
 		"            hold NAME SECONDS touch NAME and keep the finger down\n" +
+		"            drag NAME DX DY [SECONDS]  touch NAME and move the finger by DX, DY pixels (default 0.5 s)\n" +
 		"            key KEYCODE SECONDS  keep a key down\n" +
 		"            screen            print every active text, in hierarchy order\n" +
 		"            save              print the save file\n" +

@@ -117,6 +117,28 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TheWheelTurnedAlongTheTrackOnScreenDrivesTheCarRoundALap()
+	{
+		GameHost host = Harness.KeptObjects();
+		Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
+		Blackboard.Instance.saveGame.gameConfig.controlType = SaveGame.GameConfig.ControlType.VIRTUAL_WHELL;
+		host.Start("track_F1_02");
+		host.Wait(4f);
+		RaceState race = Object.FindObjectOfType<RaceState>();
+		Camera camera = race.display.raceCamera.GetComponent<Camera>();
+		LapCounter.TargetData data = race.lapCounter.GetTargetData(race.carUser.transform);
+		for (int i = 0; i < 120 && data.laps == 0; i++)
+		{
+			Vector3 car = camera.WorldToScreenPoint(race.carUser.transform.position);
+			Vector3 ahead = camera.WorldToScreenPoint(race.lapCounter.circuit.GetPoint(data.currentIdx + 3));
+			Vector3 drag = (ahead - car).normalized * 80f;
+			Assert.True(host.Drag("Wheel", drag.x, drag.y, 0.5f));
+			Assert.False(data.wrongWay);
+		}
+		Assert.Equal(1, data.laps);
+	}
+
+	[Fact]
 	public void LapIsCompletedOnCrossingTheLineAndPositionsFollowTheCircuitDistance()
 	{
 		GameHost host = Harness.Host();
