@@ -1,5 +1,4 @@
-// Stand-in for the GameAnalytics SDK: each event is kept in a list a test can read and written with Debug.Log; nothing is sent.
-using System.Collections.Generic;
+// Stand-in for the GameAnalytics SDK: each event is written with Debug.Log; nothing is sent.
 using UnityEngine;
 
 namespace GameAnalyticsSDK
@@ -21,8 +20,6 @@ namespace GameAnalyticsSDK
 
 	public static class GameAnalytics
 	{
-		public static List<string> events = new List<string>();
-
 		public static void NewResourceEvent(GAResourceFlowType _flowType, string _currency, float _amount, string _itemType, string _itemId)
 		{
 			Record("resource:" + _flowType + ":" + _currency + ":" + _itemType + ":" + _itemId + " " + _amount);
@@ -45,7 +42,6 @@ namespace GameAnalyticsSDK
 
 		private static void Record(string _event)
 		{
-			events.Add(_event);
 			Debug.Log("GameAnalytics " + _event);
 		}
 	}

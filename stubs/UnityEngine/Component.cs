@@ -23,11 +23,6 @@ namespace UnityEngine
 			set { go.tag = value; }
 		}
 
-		public bool CompareTag(string _tag)
-		{
-			return go.tag == _tag;
-		}
-
 		public T GetComponent<T>()
 		{
 			return go.GetComponent<T>();
@@ -71,16 +66,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>()
 		{
 			return go.GetComponentInParent<T>();
-		}
-
-		public void SendMessage(string _methodName, SendMessageOptions _options)
-		{
-			go.SendMessage(_methodName, null, _options);
-		}
-
-		public void SendMessage(string _methodName, object _value = null, SendMessageOptions _options = SendMessageOptions.RequireReceiver)
-		{
-			go.SendMessage(_methodName, _value, _options);
 		}
 	}
 

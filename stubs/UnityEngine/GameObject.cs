@@ -76,11 +76,6 @@ namespace UnityEngine
 			Engine.Refresh(this);
 		}
 
-		public bool CompareTag(string _tag)
-		{
-			return tag == _tag;
-		}
-
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)AddComponent(typeof(T));
@@ -242,11 +237,6 @@ namespace UnityEngine
 				}
 			}
 			return default(T);
-		}
-
-		public void SendMessage(string _methodName, SendMessageOptions _options)
-		{
-			SendMessage(_methodName, null, _options);
 		}
 
 		public void SendMessage(string _methodName, object _value = null, SendMessageOptions _options = SendMessageOptions.RequireReceiver)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (touches, keys, mouse) fed by the host through SetTouches, SetKey and SetMouse.
+// Stand-in for the Unity engine: Input (touches, keys, mouse) fed by the host through SetTouches and SetKey.
 using System;
 using System.Collections.Generic;
 
@@ -98,12 +98,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void SetMouse(Vector3 _position, bool _buttonDown)
-		{
-			mouse = _position;
-			mouseHeld = _buttonDown;
-		}
-
 		internal static void BeginFrame()
 		{
 			pressed = new HashSet<KeyCode>(held);
@@ -123,7 +117,6 @@ namespace UnityEngine
 					{
 						Touch stationary = touch;
 						stationary.phase = TouchPhase.Stationary;
-						stationary.deltaPosition = Vector2.zero;
 						next.Add(stationary);
 					}
 				}
@@ -152,8 +145,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 

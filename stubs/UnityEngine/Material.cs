@@ -29,7 +29,6 @@ namespace UnityEngine
 		public Shader shader;
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		Dictionary<string, float> floats = new Dictionary<string, float>();
 
 		public Material(Shader _shader)
 		{
@@ -42,7 +41,6 @@ namespace UnityEngine
 			shader = _source.shader;
 			colors = _source.colors;
 			textures = _source.textures;
-			floats = _source.floats;
 			name = _source.name;
 		}
 
@@ -78,17 +76,6 @@ namespace UnityEngine
 		{
 			Texture value;
 			return textures.TryGetValue(_name, out value) ? value : null;
-		}
-
-		public void SetFloat(string _name, float _value)
-		{
-			floats = new Dictionary<string, float>(floats) { [_name] = _value };
-		}
-
-		public float GetFloat(string _name)
-		{
-			float value;
-			return floats.TryGetValue(_name, out value) ? value : 0f;
 		}
 	}
 }

@@ -38,33 +38,8 @@ namespace UnityEngine
 
 		public static void SetInt(string _key, int _value)
 		{
-			Set(_key, (long)_value);
-		}
-
-		public static float GetFloat(string _key, float _defaultValue = 0f)
-		{
-			return Values.TryGetValue(_key, out object value) && value is double number ? (float)number : _defaultValue;
-		}
-
-		public static void SetFloat(string _key, float _value)
-		{
-			Set(_key, (double)_value);
-		}
-
-		public static string GetString(string _key, string _defaultValue = "")
-		{
-			return Values.TryGetValue(_key, out object value) && value is string text ? text : _defaultValue;
-		}
-
-		public static void Save()
-		{
+			Values[_key] = (long)_value;
 			File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
-		}
-
-		static void Set(string _key, object _value)
-		{
-			Values[_key] = _value;
-			Save();
 		}
 
 		internal static void Reset()

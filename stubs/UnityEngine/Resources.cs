@@ -8,12 +8,12 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		static readonly string[] textExtensions = { ".json", ".txt", ".xml", ".bytes", ".csv", ".html", ".htm", ".yaml" };
-		static readonly string[] imageExtensions = { ".png", ".jpg", ".jpeg" };
+		static readonly string[] textExtensions = { ".json", ".txt", ".bytes" };
+		static readonly string[] imageExtensions = { ".png" };
 		static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
-		public static string root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static string root { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static void RegisterPrefab(string _path, Func<GameObject> _build)
 		{
