@@ -110,20 +110,25 @@ public class MenuTests
 	[Fact]
 	public void ResetDeletesTheSaveAndGoesThroughSplashToANewGame()
 	{
-		GameHost host = Harness.Menu("f1", s => s.money = 1000);
-		StateOptions options = Object.FindObjectOfType<MenuState2>().stateOptions;
-		Blackboard old = Blackboard.Instance;
-		List<string> scenes = new List<string>();
-		SceneManager.sceneLoaded += (_scene, _mode) => scenes.Add(_scene.name);
-		Assert.True(host.Tap("BottomMenu/Options"));
-		options.resetButton.gameObject.SetActive(true);
-		options.resetButton.onTouch += options.OnResetClicked;
-		Assert.True(host.Tap("ResetButton"));
+		Debug.isDebugBuild = true;
+		try
+		{
+			GameHost host = Harness.Menu("f1", s => s.money = 1000);
+			Blackboard old = Blackboard.Instance;
+			List<string> scenes = new List<string>();
+			SceneManager.sceneLoaded += (_scene, _mode) => scenes.Add(_scene.name);
+			Assert.True(host.Tap("BottomMenu/Options"));
+			Assert.True(host.Tap("ResetButton"));
 
-		Assert.Equal(new[] { "splash", "main_menu" }, scenes.GetRange(0, 2));
-		Assert.False(old);
-		Assert.Equal(0, Blackboard.Instance.saveGame.money);
-		Assert.Equal(SaveGame.TutorialInfo.MaintutorialState.Controls, Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState);
+			Assert.Equal(new[] { "splash", "main_menu" }, scenes.GetRange(0, 2));
+			Assert.False(old);
+			Assert.Equal(0, Blackboard.Instance.saveGame.money);
+			Assert.Equal(SaveGame.TutorialInfo.MaintutorialState.Controls, Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState);
+		}
+		finally
+		{
+			Debug.isDebugBuild = false;
+		}
 	}
 
 	[Fact]

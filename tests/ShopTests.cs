@@ -1,4 +1,5 @@
 using System;
+using FyberPlugin;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -74,6 +75,20 @@ public class ShopTests
 		Assert.Null(Object.FindObjectOfType<LoadingPopUp>());
 		Assert.NotNull(Object.FindObjectOfType<InfoPopUp>());
 		Assert.Contains("Text: Something went wrong. Please try again later.", host.ScreenTexts());
+	}
+
+	[Fact]
+	public void AFinishedGachaVideoGivesTheMachineARoundAndStartsItsWait()
+	{
+		GameHost host = Harness.Menu();
+		Assert.True(host.Tap("BottomMenu/Gacha"));
+		host.Wait(0.5f);
+		FyberManager.nextResult = new AdResult(AdFormat.REWARDED_VIDEO, AdStatus.OK, "CLOSE_FINISHED");
+		Assert.True(host.Tap("Video"));
+		host.Wait(0.5f);
+		Assert.Null(Object.FindObjectOfType<LoadingPopUp>());
+		Assert.True(Object.FindObjectOfType<MenuState2>().stateGacha.gachaMachine.IsLocked());
+		Assert.True(Blackboard.Instance.saveGame.lastTimeEmptyVideo > DateTime.Now.AddMinutes(6).Ticks);
 	}
 
 	[Fact]
@@ -177,5 +192,20 @@ public class ShopTests
 		Assert.Null(Object.FindObjectOfType<LoadingPopUp>());
 		Assert.Contains("Text: Connection error. Please try again later.", host.ScreenTexts());
 		Assert.Equal(50, Saved().money2);
+	}
+
+	[Fact]
+	public void ADiamondPackPaidInTheStoreAddsItsDiamondsAndIsSaved()
+	{
+		GameHost host = Harness.Menu("f1", s => s.money2 = 50);
+		Assert.True(host.Tap("Diamonds"));
+		host.Wait(0.5f);
+		StoreManager.nextPurchaseSucceeds = true;
+		Assert.True(host.Tap("Buy_diamonds_1"));
+		host.Wait(0.5f);
+		Assert.Null(Object.FindObjectOfType<CoinsPopUp3>());
+		SaveGame saved = Saved();
+		Assert.Equal(50 + Blackboard.Instance.gameParams.getPackQuantity("diamonds_1"), saved.money2);
+		Assert.True(saved.IapDisabledAds);
 	}
 }

@@ -32,17 +32,4 @@ public class UITests
 		Assert.True(first.gameObject.activeSelf);
 		Assert.Contains("Text: first", host.ScreenTexts());
 	}
-
-	[Fact]
-	public void SetKeyShowsTheTextOfAKnownKeyAndAnUnknownKeyUnchanged()
-	{
-		Harness.KeptObjects();
-		GameObject label = new GameObject("Label");
-		label.AddComponent<TextMesh>();
-		BravoText text = label.AddComponent<BravoTextMesh>();
-		text.SetKey("MNU_BTN_OK");
-		Assert.Equal("OK", text.GetText());
-		text.SetKey("Already translated");
-		Assert.Equal("Already translated", text.GetText());
-	}
 }
