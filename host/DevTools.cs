@@ -1,7 +1,6 @@
 // The host's developer tools (what a developer would drop into a track scene): the balance menu of sliders,
 // the debug drawer, the FPS counter, the handicap test and a test car driven by the keys and tuned by CarConfig.
 using System.Collections.Generic;
-using Newtonsoft.Json;
 using UnityEngine;
 using static SceneParts;
 
@@ -45,7 +44,7 @@ public static class DevTools
 		menu.maxDist = Setter(root, "Max dist", 10, 0f, 200f, 50f);
 		menu.maxHandicap = Setter(root, "Max handicap", 11, 0f, 1f, 0f);
 		menu.goButton = Button<BoundingBoxButton>(root, "GoButton", new Vector3(0f, -240f, uiDepth), new Vector3(120f, 50f, 10f), "GO");
-		SetLayer(root, debugLayer);
+		TRN2Utils.ChangeLayerRecursively(root, debugLayer);
 	}
 
 	static DebugMenu.Setter Setter(GameObject _root, string _name, int _index, float _min, float _max, float _default)
@@ -66,8 +65,7 @@ public static class DevTools
 
 	static void HandicapTest(Blackboard.ScenarioType _scenario)
 	{
-		CareerDef career = JsonConvert.DeserializeObject<CareerDef>(Resources.Load<TextAsset>("career").text);
-		CareerDef.LadderRace.RaceSet[] races = career.tier[0].tierRaces[(int)_scenario].ladderRaces.races;
+		CareerDef.LadderRace.RaceSet[] races = Blackboard.Instance.careerDef.tier[0].tierRaces[(int)_scenario].ladderRaces.races;
 		RaceConfigTest test = new GameObject("RaceConfigTest").AddComponent<RaceConfigTest>();
 		test.races = new Blackboard.RaceConfig.CPUSettings[races.Length];
 		for (int i = 0; i < races.Length; i++)

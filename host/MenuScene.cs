@@ -491,15 +491,6 @@ public static class MenuScene
 		return options;
 	}
 
-	static MoneyButton Money(GameObject _parent, string _name, Vector3 _position, int _type)
-	{
-		BoundingBoxButton button = Button(_parent, _name, _position, new Vector2(150f, 50f), "");
-		MoneyButton money = button.gameObject.AddComponent<MoneyButton>();
-		money.moneyType = _type;
-		money.text = Text(button.gameObject, _name + "Text", new Vector3(0f, 0f, -1f), "0");
-		return money;
-	}
-
 	static BuyButton Buy(GameObject _parent, string _name, Vector3 _position)
 	{
 		GameObject node = Node(_parent, _name, _position);
@@ -522,14 +513,6 @@ public static class MenuScene
 		bar.textValue = Text(node, _name + "Value", new Vector3(120f, 0f, 0f), "");
 		bar.textValueDif = Text(node, _name + "ValueDif", new Vector3(170f, 0f, 0f), "");
 		return bar;
-	}
-
-	static ToggleBoundingboxButton Toggle(GameObject _parent, string _name, Vector3 _position, params string[] _items)
-	{
-		ToggleBoundingboxButton toggle = SceneParts.Button<ToggleBoundingboxButton>(_parent, _name, _position, new Vector3(160f, 50f, 1f), null);
-		foreach (string item in _items)
-			toggle.items.Add(Text(toggle.gameObject, item, new Vector3(0f, 0f, -1f), item.ToUpperInvariant()).gameObject);
-		return toggle;
 	}
 
 	static Slider VolumeSlider(GameObject _parent, string _name, float _y, string _label, out BravoText _text, out exSpriteBorder _fill)
@@ -570,13 +553,5 @@ public static class MenuScene
 		exSprite sprite = _node.AddComponent<exSprite>();
 		sprite.atlas = atlas;
 		return sprite;
-	}
-
-	static BoundingBoxButton Button(GameObject _parent, string _name, Vector3 _position, Vector2 _size, string _label)
-	{
-		BoundingBoxButton button = SceneParts.Button<BoundingBoxButton>(_parent, _name, _position, new Vector3(_size.x, _size.y, 1f), null);
-		if (_label.Length > 0)
-			Text(button.gameObject, _name + "Label", new Vector3(0f, 0f, -1f), _label);
-		return button;
 	}
 }

@@ -271,15 +271,7 @@ public static class PopUpPrefabs
 
 	static GameObject Finish(GameObject _root, string _layer)
 	{
-		SetLayer(_root, LayerMask.NameToLayer(_layer));
+		TRN2Utils.ChangeLayerRecursively(_root, LayerMask.NameToLayer(_layer));
 		return _root;
-	}
-
-	static BoundingBoxButton Button(GameObject _parent, string _name, Vector3 _localPosition, Vector2 _size, string _label)
-	{
-		BoundingBoxButton button = SceneParts.Button<BoundingBoxButton>(_parent, _name, _localPosition, new Vector3(_size.x, _size.y, 10f), null);
-		if (_label != null)
-			Text(button.gameObject, "Label", new Vector3(0f, 0f, -1f), _label);
-		return button;
 	}
 }

@@ -72,17 +72,8 @@ public static class RacePrefabs
 		bar.gasButton = Button<BoundingBoxButton>(pivot, "GasButton", new Vector3(160f, 0f, 0f), new Vector3(120f, 60f, 10f), null);
 		bar.multiplayerGasButton = Button<BoundingBoxButton>(pivot, "MultiplayerGasButton", new Vector3(320f, 0f, 0f), new Vector3(120f, 60f, 10f), null);
 		bar.multiplayerGas = Node(pivot, "MultiplayerGas", new Vector3(320f, 0f, 0f));
-		SetLayer(go, hudLayer);
+		TRN2Utils.ChangeLayerRecursively(go, hudLayer);
 		return go;
-	}
-
-	static MoneyButton Money(GameObject _parent, string _name, Vector3 _position, int _type)
-	{
-		BoundingBoxButton button = Button<BoundingBoxButton>(_parent, _name, _position, new Vector3(160f, 60f, 10f), "0");
-		MoneyButton money = button.gameObject.AddComponent<MoneyButton>();
-		money.moneyType = _type;
-		money.text = button.GetComponent<BravoText>();
-		return money;
 	}
 
 	static GameObject CarMarker()
@@ -90,7 +81,7 @@ public static class RacePrefabs
 		GameObject go = new GameObject("CarMarker");
 		CarMarker marker = go.AddComponent<CarMarker>();
 		marker.text = Text(go, "MarkerText", new Vector3(0f, 30f, 0f), "", true);
-		SetLayer(go, hudLayer);
+		TRN2Utils.ChangeLayerRecursively(go, hudLayer);
 		return go;
 	}
 
@@ -122,7 +113,7 @@ public static class RacePrefabs
 		msg.spriteBorder = border.AddComponent<exSpriteBorder>();
 		msg.text = Text(border, "FeedbackText", Vector3.zero, "");
 		msg.coinsTxt = Text(go, "FeedbackCoins", Vector3.zero, "");
-		SetLayer(go, hudLayer);
+		TRN2Utils.ChangeLayerRecursively(go, hudLayer);
 		return go;
 	}
 }

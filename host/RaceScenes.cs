@@ -378,7 +378,7 @@ public static class RaceScenes
 		menu.musicFill = musicFill;
 		menu.fxFill = fxFill;
 
-		SetLayer(go, ui);
+		TRN2Utils.ChangeLayerRecursively(go, ui);
 		go.SetActive(false);
 		return menu;
 	}
@@ -426,7 +426,7 @@ public static class RaceScenes
 		coinParticles.destinyCoins = bar.GetComponent<TopBar>().moneyButton.transform;
 		coinParticles.destinyAnimation = bar.GetComponent<TopBar>().moneyButton.gameObject.AddComponent<Animator>();
 
-		SetLayer(root, ui);
+		TRN2Utils.ChangeLayerRecursively(root, ui);
 
 		ManagerGacha2 manager = new GameObject("GiftManager").AddComponent<ManagerGacha2>();
 		manager.buttonVideo = video;

@@ -34,11 +34,28 @@ public static class SceneParts
 		return go.AddComponent<T>();
 	}
 
+	public static BoundingBoxButton Button(GameObject _parent, string _name, Vector3 _localPosition, Vector2 _size, string _label)
+	{
+		BoundingBoxButton button = Button<BoundingBoxButton>(_parent, _name, _localPosition, new Vector3(_size.x, _size.y, 10f), null);
+		if (!string.IsNullOrEmpty(_label))
+			Text(button.gameObject, _name + "Label", new Vector3(0f, 0f, -1f), _label);
+		return button;
+	}
+
+	public static MoneyButton Money(GameObject _parent, string _name, Vector3 _localPosition, int _type)
+	{
+		BoundingBoxButton button = Button(_parent, _name, _localPosition, new Vector2(150f, 50f), "");
+		MoneyButton money = button.gameObject.AddComponent<MoneyButton>();
+		money.moneyType = _type;
+		money.text = Text(button.gameObject, _name + "Text", new Vector3(0f, 0f, -1f), "0");
+		return money;
+	}
+
 	public static ToggleBoundingboxButton Toggle(GameObject _parent, string _name, Vector3 _localPosition, params string[] _items)
 	{
-		ToggleBoundingboxButton toggle = Button<ToggleBoundingboxButton>(_parent, _name, _localPosition, new Vector3(200f, 50f, 10f), null);
+		ToggleBoundingboxButton toggle = Button<ToggleBoundingboxButton>(_parent, _name, _localPosition, new Vector3(160f, 50f, 10f), null);
 		foreach (string item in _items)
-			toggle.items.Add(Text(toggle.gameObject, item, Vector3.zero, item).gameObject);
+			toggle.items.Add(Text(toggle.gameObject, item, new Vector3(0f, 0f, -1f), item.ToUpperInvariant()).gameObject);
 		return toggle;
 	}
 
@@ -52,12 +69,5 @@ public static class SceneParts
 		cam.cullingMask = _cullingMask;
 		cam.depth = _depth;
 		return cam;
-	}
-
-	public static void SetLayer(GameObject _go, int _layer)
-	{
-		_go.layer = _layer;
-		foreach (Transform child in _go.transform)
-			SetLayer(child.gameObject, _layer);
 	}
 }

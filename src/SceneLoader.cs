@@ -7,13 +7,14 @@ public static class SceneLoader
 	{
 		if(_callback != null)
 		{
-			void OnSceneLoaded(Scene _loaded, LoadSceneMode _mode)
+			Action<Scene, LoadSceneMode> onSceneLoaded = null;
+			onSceneLoaded = delegate(Scene _loaded, LoadSceneMode _mode)
 			{
-				SceneManager.sceneLoaded -= OnSceneLoaded;
+				SceneManager.sceneLoaded -= onSceneLoaded;
 				_callback();
-			}
+			};
 
-			SceneManager.sceneLoaded += OnSceneLoaded;
+			SceneManager.sceneLoaded += onSceneLoaded;
 		}
 
 		SceneManager.LoadScene(_scene, _additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
