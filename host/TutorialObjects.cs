@@ -95,7 +95,8 @@ public static class TutorialObjects
 	public static void AddToRace(GameHost _host, RaceState _race)
 	{
 		GameObject root = new GameObject("Tutorials");
-		if (Blackboard.Instance != null && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == FirstRaceScene())
+		if (Blackboard.Instance != null && Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState == SaveGame.TutorialInfo.MaintutorialState.Controls
+			&& UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == FirstRaceScene())
 		{
 			TutorialControls controls = Step<TutorialControls>(root);
 			controls.tutorialPrefab = Prefab(_race.display.camera2D);

@@ -243,4 +243,21 @@ public class RaceTests
 		Assert.Equal(-0.25f, handicap.handicap);
 		Assert.Equal(CarIA.Path.HARD, ia.path);
 	}
+
+	[Fact]
+	public void ChosenControlTypeIsKeptAfterARaceOnTheFirstTrack()
+	{
+		GameHost host = Harness.KeptObjects();
+		Blackboard board = Blackboard.Instance;
+		board.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
+		board.saveGame.gameConfig.controlType = SaveGame.GameConfig.ControlType.TOUCH;
+		Race(host);
+		host.Wait(5f);
+		Assert.True(host.Tap("PauseButton"));
+		Assert.True(host.Tap("ResumeButton"));
+
+		board.saveGame = new SaveGame();
+		board.Load();
+		Assert.Equal(SaveGame.GameConfig.ControlType.TOUCH, board.saveGame.gameConfig.controlType);
+	}
 }
