@@ -1,5 +1,5 @@
 // The host's vehicle prefabs (what the Unity prefab files under Resources would hold): the vehicle bases with
-// their part pivots and physics, a blank model for every part the specs list, and the TextureUpdater.
+// their part pivots, physics and the cars' drift marks, a blank model for every part the specs list, and the TextureUpdater.
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -91,6 +91,7 @@ public static class VehiclePrefabs
 		simpleCar.topSpeed = 25f;
 		simpleCar.pushForce = 1000f;
 		simpleCar.torqueCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+		car.AddComponent<DriftMarks2>().driftMarkPrefab = DriftMark();
 
 		CarParts parts = car.AddComponent<CarParts>();
 		parts.chassis = Node(car, "chassis", new Vector3(0f, _radius + 0.1f, 0f));
@@ -121,6 +122,15 @@ public static class VehiclePrefabs
 			simpleCar.wheelAxis[axis] = wheelsAxis;
 		}
 		return car;
+	}
+
+	static GameObject DriftMark()
+	{
+		GameObject mark = new GameObject("DriftMark");
+		CustomLineRender2 line = mark.AddComponent<CustomLineRender2>();
+		line.material = new Material(Shader.Find("Unlit/Transparent"));
+		line.width = 0.2f;
+		return mark;
 	}
 
 	static GameObject Boat()
