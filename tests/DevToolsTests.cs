@@ -48,7 +48,7 @@ public class DevToolsTests
 		Vector3 forward = car.transform.forward;
 		host.Wait(0.5f);
 		Assert.InRange(Vector3.Cross(forward, car.transform.forward).y, -0.05f, 0.05f);
-		host.Step("key", "RightArrow", "1");
+		host.Step("key", "RightArrow", "0.5");
 		Assert.True(Vector3.Cross(forward, car.transform.forward).y > 0.2f);
 		Assert.True(Vector3.Distance(start, car.transform.position) > 5f);
 	}

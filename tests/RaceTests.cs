@@ -282,4 +282,28 @@ public class RaceTests
 		board.Load();
 		Assert.Equal(SaveGame.GameConfig.ControlType.TOUCH, board.saveGame.gameConfig.controlType);
 	}
+
+	[Fact]
+	public void AHardTurnAtSpeedDriftsAndTheResultsPayTheDrift()
+	{
+		GameHost host = Harness.KeptObjects();
+		Blackboard board = Blackboard.Instance;
+		board.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
+		board.saveGame.gameConfig.controlType = SaveGame.GameConfig.ControlType.KEYBOARD;
+		board.raceConfig.Set(0, false, 1, 6, Blackboard.GameMode.Championship);
+		RaceState race = Race(host);
+		VehicleFeedback feedback = race.carUser.GetComponent<VehicleFeedback>();
+		host.Wait(6f);
+		host.Step("key", "LeftArrow", "1.5");
+		host.Wait(2f);
+		Assert.True(feedback.driftCoins > 0);
+
+		race.display.SetControl(SaveGame.GameConfig.ControlType.AI);
+		RunToResults(host, race);
+		List<string> screen = host.ScreenTexts();
+		Assert.NotEqual("ScorePoints: 0", screen[screen.IndexOf("ScoreName: Drift") + 1]);
+		board.saveGame = new SaveGame();
+		board.Load();
+		Assert.Contains("TotalCoins: " + board.saveGame.money, screen);
+	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Rigidbody, a plain rigid body integrated once per fixed step by Physics.Simulate.
+// Stand-in for the Unity engine: Rigidbody, a plain rigid body integrated once per fixed step by Physics.Simulate; its grounded wheels hold it sideways up to their grip, so a hard turn at speed slides.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -100,7 +100,8 @@ namespace UnityEngine
 				float traction = w.forwardFriction.stiffness;
 				float drive = w.motorTorque / w.radius * traction;
 				float brake = Mathf.Min(w.brakeTorque / w.radius * traction, mass * Mathf.Abs(vf) / (_dt * n)) * (vf < 0f ? -1f : 1f);
-				float side = -vs * mass / (_dt * n) * Mathf.Clamp01(w.sidewaysFriction.stiffness);
+				float sideGrip = -Physics.gravity.y * mass * Mathf.Max(w.sidewaysFriction.stiffness, 0f) / n;
+				float side = Mathf.Clamp(-vs * mass / (_dt * n) * Mathf.Clamp01(w.sidewaysFriction.stiffness), -sideGrip, sideGrip);
 				force += wf * drive - fwd * brake + right * side;
 				w.Drive(vf, vs);
 				groundNormal += w.groundHit.normal;
@@ -117,7 +118,7 @@ namespace UnityEngine
 				groundNormal = groundNormal.normalized;
 				lift /= n;
 				float yawRate = vf * Mathf.Tan(Steer(_wheels, out float wheelbase) * Mathf.Deg2Rad) / wheelbase;
-				float maxYawRate = -Physics.gravity.y * Mathf.Max(grip, 0f) / Mathf.Max(Mathf.Abs(vf), 0.1f);
+				float maxYawRate = 2f * -Physics.gravity.y * Mathf.Max(grip, 0f) / Mathf.Max(Mathf.Abs(vf), 0.1f);
 				angularVelocity = up * Mathf.Clamp(yawRate, -maxYawRate, maxYawRate);
 				float vn = Vector3.Dot(velocity, groundNormal);
 				if (lift > 0f)
