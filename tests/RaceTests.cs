@@ -13,6 +13,14 @@ public class RaceTests
 		return Object.FindObjectOfType<RaceState>();
 	}
 
+	static GameHost Player(SaveGame.GameConfig.ControlType _control)
+	{
+		GameHost host = Harness.KeptObjects();
+		Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
+		Blackboard.Instance.saveGame.gameConfig.controlType = _control;
+		return host;
+	}
+
 	static Blackboard CareerRace(TierNode.ItemType _type, int _race, int _cars, float _cpuSlower)
 	{
 		Random.InitState(2);
@@ -119,9 +127,7 @@ public class RaceTests
 	[Fact]
 	public void TheWheelTurnedAlongTheTrackOnScreenDrivesTheCarRoundALap()
 	{
-		GameHost host = Harness.KeptObjects();
-		Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
-		Blackboard.Instance.saveGame.gameConfig.controlType = SaveGame.GameConfig.ControlType.VIRTUAL_WHELL;
+		GameHost host = Player(SaveGame.GameConfig.ControlType.VIRTUAL_WHELL);
 		host.Start("track_F1_02");
 		host.Wait(4f);
 		RaceState race = Object.FindObjectOfType<RaceState>();
@@ -269,10 +275,8 @@ public class RaceTests
 	[Fact]
 	public void ChosenControlTypeIsKeptAfterARaceOnTheFirstTrack()
 	{
-		GameHost host = Harness.KeptObjects();
+		GameHost host = Player(SaveGame.GameConfig.ControlType.TOUCH);
 		Blackboard board = Blackboard.Instance;
-		board.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
-		board.saveGame.gameConfig.controlType = SaveGame.GameConfig.ControlType.TOUCH;
 		Race(host);
 		host.Wait(5f);
 		Assert.True(host.Tap("PauseButton"));
@@ -286,10 +290,8 @@ public class RaceTests
 	[Fact]
 	public void AHardTurnAtSpeedDriftsAndTheResultsPayTheDrift()
 	{
-		GameHost host = Harness.KeptObjects();
+		GameHost host = Player(SaveGame.GameConfig.ControlType.KEYBOARD);
 		Blackboard board = Blackboard.Instance;
-		board.saveGame.tutorialInfo.mainTutorialState = SaveGame.TutorialInfo.MaintutorialState.Done;
-		board.saveGame.gameConfig.controlType = SaveGame.GameConfig.ControlType.KEYBOARD;
 		board.raceConfig.Set(0, false, 1, 6, Blackboard.GameMode.Championship);
 		RaceState race = Race(host);
 		VehicleFeedback feedback = race.carUser.GetComponent<VehicleFeedback>();
