@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (touches, keys, mouse) fed by the host through SetTouches and SetKey.
+// Stand-in for the Unity engine: Input (touches, keys, and a mouse that follows the first touch with no button held) fed by the host through SetTouches and SetKey.
 using System;
 using System.Collections.Generic;
 
@@ -13,10 +13,6 @@ namespace UnityEngine
 		static Touch[] currentTouches = new Touch[0];
 		static bool touchesSet;
 		static Vector3 mouse;
-		static bool mouseHeld;
-		static bool mouseHeldLastFrame;
-		static bool mousePressed;
-		static bool mouseReleased;
 
 		public static int touchCount
 		{
@@ -45,17 +41,17 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int _button)
 		{
-			return _button == 0 && mouseHeld;
+			return false;
 		}
 
 		public static bool GetMouseButtonDown(int _button)
 		{
-			return _button == 0 && mousePressed;
+			return false;
 		}
 
 		public static bool GetMouseButtonUp(int _button)
 		{
-			return _button == 0 && mouseReleased;
+			return false;
 		}
 
 		public static float GetAxis(string _axisName)
@@ -105,9 +101,6 @@ namespace UnityEngine
 			released = new HashSet<KeyCode>(heldLastFrame);
 			released.ExceptWith(held);
 			heldLastFrame = new HashSet<KeyCode>(held);
-			mousePressed = mouseHeld && !mouseHeldLastFrame;
-			mouseReleased = !mouseHeld && mouseHeldLastFrame;
-			mouseHeldLastFrame = mouseHeld;
 			if (!touchesSet)
 			{
 				List<Touch> next = new List<Touch>();
@@ -134,10 +127,6 @@ namespace UnityEngine
 			currentTouches = new Touch[0];
 			touchesSet = false;
 			mouse = Vector3.zero;
-			mouseHeld = false;
-			mouseHeldLastFrame = false;
-			mousePressed = false;
-			mouseReleased = false;
 		}
 	}
 
