@@ -1,6 +1,7 @@
 // The host's developer tools (what a developer would drop into a track scene): the balance menu of sliders,
 // the debug drawer, the FPS counter, the handicap test and a test car driven by the keys and tuned by CarConfig.
 using System.Collections.Generic;
+using Newtonsoft.Json;
 using UnityEngine;
 using static SceneParts;
 
@@ -65,7 +66,8 @@ public static class DevTools
 
 	static void HandicapTest(Blackboard.ScenarioType _scenario)
 	{
-		CareerDef.LadderRace.RaceSet[] races = Blackboard.Instance.careerDef.tier[0].tierRaces[(int)_scenario].ladderRaces.races;
+		CareerDef career = JsonConvert.DeserializeObject<CareerDef>(Resources.Load<TextAsset>("career").text);
+		CareerDef.LadderRace.RaceSet[] races = career.tier[0].tierRaces[(int)_scenario].ladderRaces.races;
 		RaceConfigTest test = new GameObject("RaceConfigTest").AddComponent<RaceConfigTest>();
 		test.races = new Blackboard.RaceConfig.CPUSettings[races.Length];
 		for (int i = 0; i < races.Length; i++)

@@ -32,7 +32,10 @@ public class DevToolsTests
 	[Fact]
 	public void TheTestCarIsTunedThroughCarConfigAndSteeredByTheKeys()
 	{
-		GameHost host = Track();
+		GameHost host = Harness.Host();
+		host.devTools = true;
+		host.Start("track_F1_01");
+		host.Wait(0.1f);
 		GameObject car = GameObject.Find("TestCar");
 		CarConfig config = car.GetComponent<CarConfig>();
 		config.maxSpeed = 40f;
