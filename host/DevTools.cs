@@ -1,7 +1,6 @@
 // The host's developer tools (what a developer would drop into a track scene): the balance menu of sliders,
 // the debug drawer, the FPS counter, the handicap test and a test car driven by the keys and tuned by CarConfig.
 using System.Collections.Generic;
-using Newtonsoft.Json;
 using UnityEngine;
 using static SceneParts;
 
@@ -66,8 +65,7 @@ public static class DevTools
 
 	static void HandicapTest(Blackboard.ScenarioType _scenario)
 	{
-		CareerDef career = JsonConvert.DeserializeObject<CareerDef>(Resources.Load<TextAsset>("career").text);
-		CareerDef.LadderRace.RaceSet[] races = career.tier[0].tierRaces[(int)_scenario].ladderRaces.races;
+		CareerDef.LadderRace.RaceSet[] races = Blackboard.LoadData<CareerDef>("career").tier[0].tierRaces[(int)_scenario].ladderRaces.races;
 		RaceConfigTest test = new GameObject("RaceConfigTest").AddComponent<RaceConfigTest>();
 		test.races = new Blackboard.RaceConfig.CPUSettings[races.Length];
 		for (int i = 0; i < races.Length; i++)

@@ -190,7 +190,7 @@ public class Blackboard : MonoBehaviour
 		get { return DataStore.persistentDataPath + "/savegame.json"; }
 	}
 
-	static T LoadData<T>(string _name)
+	public static T LoadData<T>(string _name)
 	{
 		return JsonConvert.DeserializeObject<T>(Resources.Load<TextAsset>(_name).text);
 	}
