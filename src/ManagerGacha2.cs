@@ -124,12 +124,13 @@ public class ManagerGacha2 : BaseTimer
 
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coin", coins, "gacha2", "videoGacha");
         }
-
-        if (result.Message == "CLOSE_ABORTED")
+        else if (result.Message == "CLOSE_ABORTED")
         {
             loadingPopUp.Dismiss(() => { });
             GameAnalytics.NewErrorEvent(GAErrorSeverity.Info, "canceled");
         }
+        else
+            OnVideoNotAvariable(result.AdFormat);
             
 
         UnSubscribeAll();

@@ -95,11 +95,17 @@ public class StateGacha : MainMenuState
 			}
 			
 			// user closed the video early, there is no reward, player might be upset so don't display "ad not available dialog"
-			if (result.Message == "CLOSE_ABORTED")
+			else if (result.Message == "CLOSE_ABORTED")
 			{
 				loadingPopUp.Dismiss(delegate {	});
 			}
+			else
+			{
+				OnVideoNotAvariable(result.AdFormat);
+			}
 		}
+		else
+			return;
 		
 		FyberCallback.AdFinished -= OnVideoFinished;
 

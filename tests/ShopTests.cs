@@ -77,6 +77,22 @@ public class ShopTests
 		Assert.Contains("Text: Something went wrong. Please try again later.", host.ScreenTexts());
 	}
 
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AVideoClosedWithAnErrorClosesTheLoadingPopUpAndAnInfoPopUpSaysSo(bool _gifts)
+	{
+		GameHost host = _gifts ? Gifts(s => { }) : Harness.Menu();
+		if (!_gifts)
+			Assert.True(host.Tap("BottomMenu/Gacha"));
+		host.Wait(0.5f);
+		FyberManager.nextResult = new AdResult(AdFormat.REWARDED_VIDEO, AdStatus.Error, "ERROR");
+		Assert.True(host.Tap(_gifts ? "VideoButton" : "Video"));
+		host.Wait(0.5f);
+		Assert.Null(Object.FindObjectOfType<LoadingPopUp>());
+		Assert.Contains("Text: Something went wrong. Please try again later.", host.ScreenTexts());
+	}
+
 	[Fact]
 	public void AFinishedGachaVideoGivesTheMachineARoundAndStartsItsWait()
 	{
