@@ -237,6 +237,7 @@ public class TutorialControls : MonoBehaviour
     
     IEnumerator Checks()
     {
+        yield return new WaitForFixedUpdate();
         Display display = FindObjectOfType<Display>();
         TurnController tc = display.target.GetComponent<TurnController>();
         float yRotation = tc.directionMarkerProp.transform.localEulerAngles.y;
@@ -250,7 +251,7 @@ public class TutorialControls : MonoBehaviour
         int cont = 1;
         while (true)
         {
-            ratioCheck += Mathf.Abs(aux - tc.directionMarkerProp.transform.localEulerAngles.y);
+            ratioCheck += Mathf.Abs(Mathf.DeltaAngle(aux, tc.directionMarkerProp.transform.localEulerAngles.y));
           
             //l√≠mite para que haya girado lo suifciente hacia un lado
             if (ratioCheck > 70)

@@ -97,6 +97,23 @@ public class TutorialTests
 		Assert.NotNull(Object.FindObjectOfType<TutorialRacingSeries>());
 	}
 
+	[Theory]
+	[InlineData("f1")]
+	[InlineData("boat")]
+	public void ControlsTutorialWaitsForARealTurnToTheRightBeforeTheLeft(string _build)
+	{
+		MenuState2.jumpToMap = false;
+		GameHost host = Harness.Host(_build);
+		host.Start("splash");
+		host.Wait(1f);
+		RaceState race = Object.FindObjectOfType<RaceState>();
+		Says(host, "Welcome");
+		host.Hold("SteerRight", 0.1f);
+		host.Wait(1.5f);
+		host.Hold("SteerLeft", 1.5f);
+		Assert.Same(race.stateStart, race.fsm.GetCurrentState());
+	}
+
 	[Fact]
 	public void RacingSeriesStepLeadsThroughTheCareerMapToTheFirstSeriesRaceAndIgnoresOtherTouches()
 	{

@@ -133,6 +133,12 @@ namespace UnityEngine
 			return Clamp(_t - Floor(_t / _length) * _length, 0f, _length);
 		}
 
+		public static float DeltaAngle(float _current, float _target)
+		{
+			float delta = Repeat(_target - _current, 360f);
+			return delta > 180f ? delta - 360f : delta;
+		}
+
 		public static bool Approximately(float _a, float _b)
 		{
 			return Abs(_b - _a) < Max(1E-06f * Max(Abs(_a), Abs(_b)), Epsilon * 8f);
