@@ -128,7 +128,13 @@ public class TierIntro : MonoBehaviour
         }
         ShowBoss(
             bossType,
-            Finish);
+            delegate()
+            {
+                if (showOnlyBosses)
+                    Finish();
+                else
+                    ShowTierNodes();
+            });
     }
     public void ShowOffroadBoss()
     {

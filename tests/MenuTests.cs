@@ -155,6 +155,19 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheTierIntroAfterTheLastBossShowsTheNewTiersBossThenItsRacesAndNewParts()
+	{
+		GameHost host = Harness.Menu("f1", s => s.careerProgression.GetTierProgression(0).Get(Blackboard.ScenarioType.F1).bossStage = 2);
+		Assert.True(host.Tap("OkButton"));
+		host.Wait(3f);
+		Assert.Contains("Title: Tier 2 - F1 Boss Race", host.ScreenTexts());
+		Assert.True(host.Tap("OkButton"));
+		host.Wait(6f);
+		Assert.Equal(Vector3.one, Object.FindObjectOfType<MenuState2>().stateCareer.careerMap.tierNodes[1].F1Race.transform.localScale);
+		Assert.Contains("Text: New races are open, and new parts are waiting for you in the workshop!", host.ScreenTexts());
+	}
+
+	[Fact]
 	public void TheTierIntroAfterTheLastBossIsSavedWhenTheScriptEnds()
 	{
 		GameHost host = Harness.Menu("f1", s => s.careerProgression.GetTierProgression(0).Get(Blackboard.ScenarioType.F1).bossStage = 2);
