@@ -226,13 +226,15 @@ public class GachaMachineController : MonoBehaviour {
 				List<int> validPartIdxs = new List<int>();
 
 				int partSize = vehicleSpecs.GetSize(category, partName);
-				for(int i = 0; i < partSize; i++) {
+				for(; validPartIdxs.Count == 0 && highestNewTier >= 0; highestNewTier--) {
+					for(int i = 0; i < partSize; i++) {
 
-					VehicleSpecs.PartSpec partSpec = vehicleSpecs.GetPartSpec(category, partName, i);
-					if(partSpec.levels[0].tier == highestNewTier && partSpec.levels[0].cost.prize1 == 0 && partSpec.levels[0].cost.prize2 != 0) {
-						validPartIdxs.Add(i);
+						VehicleSpecs.PartSpec partSpec = vehicleSpecs.GetPartSpec(category, partName, i);
+						if(partSpec.levels[0].tier == highestNewTier && partSpec.levels[0].cost.prize1 == 0 && partSpec.levels[0].cost.prize2 != 0) {
+							validPartIdxs.Add(i);
+						}
+
 					}
-
 				}
 
 				partIdx = validPartIdxs[Random.Range(0, validPartIdxs.Count)];

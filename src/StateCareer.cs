@@ -341,7 +341,7 @@ public class StateCareer : MainMenuState
 		string[] _s = {"F1_BOSS_TITLE", "OFFROAD_BOSS_TITLE", "BOAT_BOSS_TITLE"};
 		raceTitleTxt.SetText(LocalizationManager.getInstance().GetText(_s[(int)currentRaceCategory]) + " " +  (currentTrack + 1) + "/" + _races.Length);
 		string[] n = {"F1_BOSS_INFO", "F1_BOSS_INFO", "F1_BOSS_INFO"};
-		raceDescriptionTxt.SetKey(LocalizationManager.getInstance().GetText(n[(int)currentRaceCategory]));
+		raceDescriptionTxt.SetKey(n[(int)currentRaceCategory]);
 		
 		rewardTxt.gameObject.SetActive(_races[currentTrack].reward != 0);
 		rewardTxt.SetText("" + _races[currentTrack].reward);
@@ -376,7 +376,7 @@ public class StateCareer : MainMenuState
 		if(_difficulty != -1)
 		{
 			Blackboard.RaceConfig.CPUSettings _playerSettings = TRN2Utils.GetCarSpecs(currentRaceCategory);
-			Blackboard.RaceConfig.CPUSettings _cpuSettings = Blackboard.Instance.careerDef.tier[currentTier].tierRaces[(int)currentRaceCategory].ladderRaces.races[currentTrack].cpuSettings;
+			Blackboard.RaceConfig.CPUSettings _cpuSettings = Blackboard.Instance.careerDef.tier[currentTier].tierRaces[(int)currentRaceCategory].ladderRaces.races[_selectedStage].cpuSettings;
 			SetWarnings(_playerSettings, _cpuSettings);
 		}
 		
@@ -683,7 +683,7 @@ public class StateCareer : MainMenuState
 				if(_tier.tierRaces[(int)currentRaceCategory].ladderRaces.races[currentTrack].cpuSettings.LessEqual(_playerSettings))
 				{
 					SaveGame.CareerProgression.TierProgression.CategoryProgression _prog = Blackboard.Instance.saveGame.careerProgression.GetTierProgression(currentTier).Get(currentRaceCategory);
-					_prog.raceSeriesStage = Mathf.Min(_prog.raceSeriesStage+1, currentTrack+1);
+					_prog.raceSeriesStage = Mathf.Max(_prog.raceSeriesStage, currentTrack+1);
 				}
 				else
 				{

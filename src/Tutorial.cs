@@ -30,7 +30,7 @@ public class Tutorial : MonoBehaviour {
 
 	public void SetTarget(Camera _targetCamera, UIControl _targetUIControl, GameObject _targetCollider) {
 		if(_targetUIControl == null) {
-			_targetCollider = null;
+			targetCollider = null;
 			tutorialUIControl.SetUIControl(null, null);
 			tutorialPointer.gameObject.SetActive(false);
 			return;
@@ -104,7 +104,7 @@ public class Tutorial : MonoBehaviour {
 			if(textMesh != null) {
 				textMesh.FontColorTop = new Color(textMesh.FontColorTop.r, textMesh.FontColorTop.g, textMesh.FontColorTop.b, _alpha);
 				textMesh.FontColorBottom = new Color(textMesh.FontColorBottom.r, textMesh.FontColorBottom.g, textMesh.FontColorBottom.b, _alpha);
-				textMesh.OutlineColor = new Color(textMesh.OutlineColor.r, textMesh.OutlineColor.g, textMesh.OutlineColor.b, (int)_alpha);
+				textMesh.OutlineColor = new Color(textMesh.OutlineColor.r, textMesh.OutlineColor.g, textMesh.OutlineColor.b, _alpha);
 			} else {
 				//exSpriteBorder
 				exSpriteBorder border = _transform.GetComponent<exSpriteBorder>();

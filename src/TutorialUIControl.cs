@@ -27,7 +27,7 @@ public class TutorialUIControl : UIControl {
 		if(targetUIControl != null) {
 			Ray _touchRay = targetCamera.ScreenPointToRay(InputHandler.Touches[0].position);
 			RaycastHit hit;
-			targetUIControl.GetComponent<Collider>().Raycast(_collisionInfo.touchRay, out hit, Mathf.Infinity);
+			targetUIControl.GetComponent<Collider>().Raycast(_touchRay, out hit, Mathf.Infinity);
 			
 			UIControl uicontrol = targetUIControl;
 			InputManager.TouchInfo touchInfo = _collisionInfo.touchInfo;
