@@ -225,8 +225,9 @@ public class CharacterPopUp : TRN2PopUp
 
                         ++Blackboard.Instance.saveGame.nTimesFuelPopUpShown;
                         Blackboard.Instance.Save();
+                        _onPopUpDismissed();
                     },
-                    0);
+                    _priority);
         }
 
         CharacterPopUp pu = ((GameObject)GameObject.Instantiate( Blackboard.Instance.characterInfoPopUpPrefab )).GetComponent<CharacterPopUp>();

@@ -92,7 +92,10 @@ public class StateWorkshopParts : MainMenuState{
 			e.transform.parent = options[i];
 			e.transform.localPosition = -Vector3.back * 100f;
 			e.width = owner.bottomBar.GetItemW(); 
-			SetBorderColor(i); 
+			if(i == selectedIdx)
+				e.color = TRN2Utils.Color256(3, 120, 174);
+			else
+				SetBorderColor(i);
 		}
 		
 		TRN2Utils.ReturnAllPoolObjects(equippedIconPrefab);
@@ -241,7 +244,7 @@ public class StateWorkshopParts : MainMenuState{
 			case "engine": 	owner.menuCamera.Set(carPart.engine.transform, 0.65f, Vector2.zero, new Vector2(0.7f, 0.47f)); break;
 			case "wheel": 	owner.menuCamera.Set(carPart.wheels[0].transform, 0.5f, new Vector2(45f, 0f), new Vector2(0.74f, 0.55f)); break;
 			case "spoiler": owner.menuCamera.Set(carPart.spoiler.transform, 0.75f, new Vector2(180, -30), new Vector2(0.69f, 0.4f)); break;
-			case "decal": 	if(selectedIdx != 0 && Resources.Load("decals/decal_" + selectedIdx) == null)
+			case "decal": 	if(items[selectedIdx].partIdx != 0 && Resources.Load("decals/decal_" + items[selectedIdx].partIdx) == null)
 				owner.menuCamera.Set(part.transform, 1.35f, new Vector2(130f, 0f), new Vector2(0.68f, 0.57f)); 
 			else
 				owner.menuCamera.Set(part.transform, 1.35f, new Vector2(130f, 0f), new Vector2(0.68f, 0.54f)); break;
@@ -259,7 +262,7 @@ public class StateWorkshopParts : MainMenuState{
 			case "engine": 	owner.menuCamera.Set(boatPart.engine.transform, 0.36f, Vector2.zero, new Vector2(0.72f, 0.45f)); break;
 			case "blade": 	owner.menuCamera.Set(boatPart.blade.transform, 0.5f, new Vector2(45f, 0f), new Vector2(0.75f, 0.75f)); break;
 			case "spoiler": owner.menuCamera.Set(boatPart.spoiler.transform, 0.95f, new Vector2(180, -30), new Vector2(0.73f, 0.4f)); break;
-			case "decal": 	if(selectedIdx != 0 && Resources.Load("decals/decal_" + selectedIdx) == null)
+			case "decal": 	if(items[selectedIdx].partIdx != 0 && Resources.Load("decals/decal_" + items[selectedIdx].partIdx) == null)
 				owner.menuCamera.Set(part.transform, 1.35f, new Vector2(130, 0), new Vector2(0.75f, 0.69f));
 			else
 				owner.menuCamera.Set(part.transform, 1.35f, new Vector2(130, 0), new Vector2(0.75f, 0.6f));  break;

@@ -28,7 +28,7 @@ public class TimerVideo : BaseTimer {
 		if(target == null)
 			return null;
 		MenuBottomBar b = target.GetComponent<MenuBottomBar>();
-		bool found = b != null ? true : target.parent != null;
-		return found ? FindRecursive(target.parent) : null;
+		bool found = b != null;
+		return found ? b : FindRecursive(target.parent);
 	}
 }

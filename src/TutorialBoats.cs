@@ -53,6 +53,7 @@ public class TutorialBoats : MonoBehaviour {
 	}
 
 	void OnCareerButtonClicked(int _idx, Transform _option) {
+		menuBottomBar.onOptionClicked -= OnCareerButtonClicked;
 		tutorial.SetTarget(null, null, null);
 		tutorial.ShowCharacterPopUp(CharacterPopUp.Character.Mechanic, "MESSAGE_TUTORIAL_BOATS_BOAT_RACES", () => {
 			TRN2Utils.DoOnNextFrame(this, () => {

@@ -23,7 +23,7 @@ public class TutorialDailiesAndMultiplayer : MonoBehaviour
     }
     private void Update()
     {
-        if(Blackboard.Instance.gasMeter.GetNumUnits() > 0)
+        if(rankingRestartPivot != null && Blackboard.Instance.gasMeter.GetNumUnits() > 0)
         {
             raceState.statePause.pauseMenu.retryButton.gameObject.SetActive(true);
             rankingRestartPivot.gameObject.SetActive(true);

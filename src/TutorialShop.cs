@@ -270,6 +270,7 @@ public class TutorialShop : MonoBehaviour
     //-------------------------------------------------------------------------
     public void OnCareerClicked()
     {
+        onBottomBarClicked = () => { };
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Tutorial:27:PushMap3"); TRN2Utils.DoOnNextFrame(this, () =>
         {
             switch (BuildManager.Instance.GetTypeBuild())
