@@ -55,6 +55,7 @@ public class TutorialBosses : MonoBehaviour {
 	}
 
 	void OnCareerButtonClicked(int _idx, Transform _option) {
+		menuBottomBar.onOptionClicked -= OnCareerButtonClicked;
 		GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Tutorial:10:PushMap2");
 		tutorial.SetTarget(null, null, null);
 		TRN2Utils.DoOnNextFrame(this, () => {

@@ -67,6 +67,7 @@ public class TutorialBosses2 : MonoBehaviour {
 	}
 
 	void OnCareerButtonClicked(int _idx, Transform _option) {
+		menuBottomBar.onOptionClicked -= OnCareerButtonClicked;
 		tutorial.SetTarget(null, null, null);
 		tutorial.ShowCharacterPopUp(CharacterPopUp.Character.Mechanic, "MESSAGE_TUTORIAL_BOSS2_FOCUS", () => {
 			WaitAnyRaceClick();

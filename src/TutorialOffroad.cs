@@ -55,6 +55,7 @@ public class TutorialOffroad : MonoBehaviour
 
     private void OnCareerButtonClicked(int _idx, Transform _option)
     {
+        this.menuBottomBar.onOptionClicked -= this.OnCareerButtonClicked;
         this.tutorial.SetTarget(null, null, null);
         this.tutorial.ShowCharacterPopUp(CharacterPopUp.Character.Mechanic, "MESSAGE_TUTORIAL_OFFROAD_READY", delegate ()
         {

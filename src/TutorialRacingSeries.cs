@@ -54,6 +54,7 @@ public class TutorialRacingSeries : MonoBehaviour
 
     private void OnCareerButtonClicked(int _idx, Transform _option)
     {
+        this.menuBottomBar.onOptionClicked -= this.OnCareerButtonClicked;
         GameAnalytics.NewDesignEvent("Tutorial:5:StartMap");
         this.tutorial.SetTarget(null, null, null);
         this.tutorial.ShowCharacterPopUp(CharacterPopUp.Character.Mechanic, "MESSAGE_TUTORIAL_LADDER_TRY_F1", delegate ()
