@@ -63,8 +63,8 @@ public class DriftMarks : MonoBehaviour {
                     case State.None:
                         if (wheelMark.wheel.GetGroundHit(out hit) && Mathf.Abs(hit.sidewaysSlip) > driftThreshold) {
                             wheelMark.lineRenderer = PoolManager.Get<CustomLineRenderer>(driftMarkPrefab, Vector3.zero, Quaternion.identity);
-                            wheelMark.lineRenderer.SetVertexCount(15);
                             if (wheelMark.lineRenderer != null) {
+                                wheelMark.lineRenderer.SetVertexCount(15);
                                 wheelMark.lineRenderer.SetStartEndWidth(driftMarkThickness, driftMarkThickness);
                                 wheelMark.driftTimer = driftDuration;
                                 wheelMark.currentState = State.Drift;
