@@ -209,8 +209,9 @@ public class SimpleCar : IVehicle {
 			else {
 				wheel.brakeTorque = torque * 0.75f;
 			}
-			wheel.motorTorque -= wheel.brakeTorque * torque;
+			wheel.motorTorque = -torque;
 		}
+		float steerAngle = GetSteerAngle();
 		foreach(WheelCollider wheel in wheelAxis[(int)WheelsPosition.Front].colliders) {
 			if(wheel.motorTorque <= 0) {
 				wheel.brakeTorque = 0;
@@ -218,8 +219,8 @@ public class SimpleCar : IVehicle {
 			else {
 				wheel.brakeTorque = torque * 0.75f;
 			}
-			wheel.motorTorque -= wheel.brakeTorque * torque;
-			wheel.steerAngle = GetSteerAngle();
+			wheel.motorTorque = -torque;
+			wheel.steerAngle = steerAngle;
 		}
 
 	}
