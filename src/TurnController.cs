@@ -36,10 +36,6 @@ public class TurnController : MonoBehaviour {
 		directionMarker.SetSteerVector(steer);
         this.leftRect = new Rect(0f, Screen.height * gizmoOffset, Screen.width / 2, Screen.height);
         this.rightRect = new Rect(Screen.width / 2, Screen.height * gizmoOffset, Screen.width / 2, Screen.height);
-        this.brakeControllers[0].onButtonDown += this.OnActiveBrakes;
-        this.brakeControllers[1].onButtonDown += this.OnActiveBrakes;
-        this.brakeControllers[0].onButtonReleased += this.OnResetBrakes;
-        this.brakeControllers[1].onButtonReleased += this.OnResetBrakes;
     }
 
     public void CreateDirectionMarker(GameObject _directionMarkerPrefab) {
@@ -87,17 +83,13 @@ public class TurnController : MonoBehaviour {
         }
         hudWheel.transform.Rotate(0,0, -Input.GetAxis("Horizontal") * sense);
         if (Input.touchCount > 0) {
-            Touch t = Input.touches[0];
-
-            foreach (Touch t1 in Input.touches) {
-                if (t1.fingerId == t.fingerId) {
-                    if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Stationary || t.phase == TouchPhase.Moved) {
-                        if (!blockWheelLeft && leftRect.Contains(t.position)) {
-                            hudWheel.transform.Rotate(0, 0, 1 * sense);
-                        }
-                        if (!blockWheelRight && rightRect.Contains(t.position)) {
-                            hudWheel.transform.Rotate(0, 0, -1 * sense);
-                        }
+            foreach (Touch t in Input.touches) {
+                if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Stationary || t.phase == TouchPhase.Moved) {
+                    if (!blockWheelLeft && leftRect.Contains(t.position)) {
+                        hudWheel.transform.Rotate(0, 0, 1 * sense);
+                    }
+                    if (!blockWheelRight && rightRect.Contains(t.position)) {
+                        hudWheel.transform.Rotate(0, 0, -1 * sense);
                     }
                 }
             }
@@ -122,6 +114,12 @@ public class TurnController : MonoBehaviour {
 	}
 
 	void OnEnable() {
+		if (brakeControllers[0] != null) {
+			this.brakeControllers[0].onButtonDown += this.OnActiveBrakes;
+			this.brakeControllers[1].onButtonDown += this.OnActiveBrakes;
+			this.brakeControllers[0].onButtonReleased += this.OnResetBrakes;
+			this.brakeControllers[1].onButtonReleased += this.OnResetBrakes;
+		}
 		if (directionMarker != null) {
 			directionMarker.gameObject.SetActive(true);
 		}
@@ -165,10 +163,10 @@ public class TurnController : MonoBehaviour {
     public void OnResetBrakes(HoldButton button)
     {
         acceleration = ACCELERATION;
-        _brakesActive = false;
-        _brakesTouches.RemoveAt(0);
+        if (_brakesTouches.Count > 0) _brakesTouches.RemoveAt(0);
         
         if (_brakesTouches.Count < 1) {
+            _brakesActive = false;
             foreach (HoldButton _brake in brakeControllers) {
                 _brake.GetComponent<MeshRenderer>().material = brake;
             }

@@ -53,6 +53,23 @@ public class RaceTests
 		return _board.saveGame.careerProgression.GetTierProgression(_tier).Get(Blackboard.ScenarioType.F1);
 	}
 
+	static Touch Finger(int _id, string _on, TouchPhase _phase, GameHost _host)
+	{
+		Touch touch = new Touch();
+		touch.fingerId = _id;
+		touch.position = _on == null ? new Vector2(200f, 400f) : GameHost.ScreenPoint(_host.Find(_on));
+		touch.phase = _phase;
+		return touch;
+	}
+
+	static RaceState KeyboardRace(out GameHost _host)
+	{
+		_host = Player(SaveGame.GameConfig.ControlType.KEYBOARD);
+		RaceState race = Race(_host);
+		_host.Wait(6f);
+		return race;
+	}
+
 	[Fact]
 	public void LadderRaceRunsToItsResultsAndSavesTheRewardForThePlayersPosition()
 	{
@@ -307,5 +324,45 @@ public class RaceTests
 		board.saveGame = new SaveGame();
 		board.Load();
 		Assert.Contains("TotalCoins: " + board.saveGame.money, screen);
+	}
+
+	[Fact]
+	public void AfterTheControlsAreSetAgainTheBrakesStopTheCarBothReverseItAndOneLetGoStillBrakes()
+	{
+		RaceState race = KeyboardRace(out GameHost host);
+		SimpleCar car = race.carUser.GetComponent<SimpleCar>();
+		race.display.SetControl(SaveGame.GameConfig.ControlType.KEYBOARD);
+		Input.SetTouches(Finger(0, "BrakeLeft", TouchPhase.Began, host));
+		host.Wait(3f);
+		Rigidbody body = race.carUser.GetComponent<Rigidbody>();
+		Assert.True(body.velocity.magnitude < 0.5f);
+
+		Input.SetTouches(Finger(0, "BrakeLeft", TouchPhase.Stationary, host), Finger(1, "BrakeRight", TouchPhase.Began, host));
+		Input.SetKey(KeyCode.LeftArrow, true);
+		host.Wait(0.2f);
+		Input.SetKey(KeyCode.LeftArrow, false);
+		host.Wait(2f);
+		Assert.True(Vector3.Dot(body.velocity, race.carUser.transform.forward) < -1f);
+		WheelCollider rear = car.wheelAxis[(int)SimpleCar.WheelsPosition.Rear].colliders[0];
+		WheelCollider[] front = car.wheelAxis[(int)SimpleCar.WheelsPosition.Front].colliders;
+		Assert.True(rear.motorTorque < 0f);
+		Assert.NotEqual(0f, front[0].steerAngle);
+		Assert.Equal(front[0].steerAngle, front[1].steerAngle);
+
+		Input.SetTouches(Finger(0, "BrakeLeft", TouchPhase.Stationary, host), Finger(1, "BrakeRight", TouchPhase.Ended, host));
+		host.Wait(0.5f);
+		Assert.Equal(0f, rear.motorTorque);
+		Assert.True(rear.brakeTorque > 0f);
+	}
+
+	[Fact]
+	public void ASecondFingerSteersWhileTheFirstHoldsABrake()
+	{
+		RaceState race = KeyboardRace(out GameHost host);
+		Transform wheel = race.display.hud.wheel.transform;
+		Quaternion before = wheel.rotation;
+		Input.SetTouches(Finger(0, "BrakeLeft", TouchPhase.Began, host), Finger(1, null, TouchPhase.Began, host));
+		host.Wait(0.2f);
+		Assert.True(Quaternion.Angle(before, wheel.rotation) > 10f);
 	}
 }
