@@ -147,7 +147,7 @@ public class Display : MonoBehaviour {
 	public void ShowAssynchMultiplayerMessage(string _message) {
 		assynchMultiplayerMessage.SetText (_message);
 		Vector3 localPosition = new Vector3 (0, assynchMultiplayerMessage.transform.localPosition.y, assynchMultiplayerMessage.transform.localPosition.z);
-		assynchMultiplayerMessage.transform.position = localPosition + (Vector3.right * 3000);
+		assynchMultiplayerMessage.transform.localPosition = localPosition + (Vector3.right * 3000);
 
 		assynchMultiplayerMessage.gameObject.SetActive (true);
 
@@ -171,8 +171,8 @@ public class Display : MonoBehaviour {
 	}
 
 	public void SetTarget(Transform _target) {
-		if(target != null) {
-			VehicleFeedback lastVehicle = target.GetComponent<VehicleFeedback>();
+		if(previousTarget != null) {
+			VehicleFeedback lastVehicle = previousTarget.GetComponent<VehicleFeedback>();
 			if(lastVehicle != null) {
 				lastVehicle.onNitroTaken -= OnNitroTaken;
 				lastVehicle.onOvertakenDone -= OnOvertakenDone;
@@ -222,8 +222,8 @@ public class Display : MonoBehaviour {
 			}
 		}
 
-		LapCounter.TargetData targetData = lapCounter.GetTargetData(target);
-		if(lapCounter.GetTargetData(target) != null) OnPositionChanged(targetData, targetData.GetPosition ());
+		LapCounter.TargetData targetData = lapCounter != null ? lapCounter.GetTargetData(target) : null;
+		if(targetData != null) OnPositionChanged(targetData, targetData.GetPosition ());
 	}
 
 	public void OnCameraClicked(BoundingBoxButton _button) {
