@@ -64,6 +64,7 @@ public class GhostPlayer:MonoBehaviour {
 
 	void OnDrawGizmosSelected() {
 		Gizmos.color = Color.blue;
+		if(info == null) return;
 		foreach(GhostData.Key key in info.keys) {
 			Gizmos.DrawWireSphere( key.position, 0.1f );
 		}

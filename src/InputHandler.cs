@@ -7,6 +7,7 @@ public static class InputHandler
 	private static Touch[] touches = new Touch[0];
 	private static int lastFrame = -1;
 	private static Vector2 lastMousePosition;
+	private static bool mouseUpPending;
 
 	public static int TouchCount
 	{
@@ -35,7 +36,7 @@ public static class InputHandler
 		TouchPhase phase;
 		if (Input.GetMouseButtonDown(0))
 			phase = TouchPhase.Began;
-		else if (Input.GetMouseButtonUp(0))
+		else if (Input.GetMouseButtonUp(0) || mouseUpPending)
 			phase = TouchPhase.Ended;
 		else if (Input.GetMouseButton(0))
 			phase = mousePosition != lastMousePosition ? TouchPhase.Moved : TouchPhase.Stationary;
@@ -45,6 +46,7 @@ public static class InputHandler
 			return new Touch[0];
 		}
 
+		mouseUpPending = phase == TouchPhase.Began && Input.GetMouseButtonUp(0);
 		Touch mouse = new Touch();
 		mouse.fingerId = mouseFingerId;
 		mouse.position = mousePosition;

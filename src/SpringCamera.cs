@@ -15,7 +15,7 @@ public class SpringCamera : MonoBehaviour
 	public bool freezeY = false;
 	public bool freezeZ = false;
 
-	private Quaternion cachedRotation;
+	private Quaternion cachedRotation = Quaternion.identity;
 	
 	void FixedUpdate()
 	{
