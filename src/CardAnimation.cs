@@ -30,16 +30,19 @@ public class CardAnimation : MonoBehaviour
 	{
 		if ( card.gameObject.activeInHierarchy)
 			card.gameObject.SetActive(false);
-		StopCoroutine(AnimateCard());
+		StopAllCoroutines();
 	}
 
 	IEnumerator AnimateCard()
 	{
-		destiny = NewDestinyCard().transform;
+		GameObject _destinyCard = NewDestinyCard();
+		if (_destinyCard == null)
+			yield break;
+		destiny = _destinyCard.transform;
 
 		Vector2 _initPoint =(Vector2)targetCamera.WorldToViewportPoint(player.position);
 		RectTransform cardElem = card.GetComponent<RectTransform>();
-		cardElem.anchoredPosition = _initPoint;
+		cardElem.anchoredPosition = new Vector2(_initPoint.x * canvasRect.sizeDelta.x - canvasRect.sizeDelta.x * 0.5f, _initPoint.y * canvasRect.sizeDelta.y - canvasRect.sizeDelta.y * 0.5f);
 		
 		particlePosition.position = destiny.position;
 

@@ -93,6 +93,7 @@ public class PointConverter : MonoBehaviour
 
 			this._animObjects[i].GetComponent<Image>().rectTransform.anchoredPosition = _distanceToPointer;
 		}
+		StopAllCoroutines();
 		StartCoroutine(Animation());
 	}
 
@@ -117,6 +118,7 @@ public class PointConverter : MonoBehaviour
 
 			this._animObjects[i].GetComponent<Image>().rectTransform.anchoredPosition = _distanceToPointer;
 		}
+		StopAllCoroutines();
 		StartCoroutine(Animation());
 	}
 
@@ -124,7 +126,7 @@ public class PointConverter : MonoBehaviour
 	{
 		RectTransform _parentCanvas = this.canvas.GetComponent<RectTransform>();
 		Vector2 _point = this.camera.ScreenToViewportPoint(Input.mousePosition);
-		Vector2 _pointOnScreen = this.camera.WorldToViewportPoint(_birth.position);
+		Vector2 _pointOnScreen = this.camera.WorldToScreenPoint(_birth.position);
 
 		for (int i = 0; i < this.pointer.numberOfInstances; i++)
 		{
@@ -136,11 +138,12 @@ public class PointConverter : MonoBehaviour
 			Vector2 _newPointOnScreen = new Vector2(_pointOnScreen.x - (_parentCanvas.sizeDelta.x * .5f) + this.pointer.distanceSiblings.x,
 													_pointOnScreen.y - (_parentCanvas.sizeDelta.y * .5f) + this.pointer.distanceSiblings.y);
 
-			Vector2 _distanceToPointer = new Vector2(this.PosRandomizer(_pointOnScreen.x, this.PosRandomizer((_pointOnScreen.x + this.pointer.distanceSiblings.x), (_pointOnScreen.x - this.pointer.distanceSiblings.x))),
-													this.PosRandomizer(_pointOnScreen.y, this.PosRandomizer((_pointOnScreen.y + this.pointer.distanceSiblings.y), (_pointOnScreen.y - this.pointer.distanceSiblings.y))));
+			Vector2 _distanceToPointer = new Vector2(this.PosRandomizer(_newPointOnScreen.x, this.PosRandomizer((_newPointOnScreen.x + this.pointer.distanceSiblings.x), (_newPointOnScreen.x - this.pointer.distanceSiblings.x))),
+													this.PosRandomizer(_newPointOnScreen.y, this.PosRandomizer((_newPointOnScreen.y + this.pointer.distanceSiblings.y), (_newPointOnScreen.y - this.pointer.distanceSiblings.y))));
 
 			this._animObjects[i].GetComponent<Image>().rectTransform.anchoredPosition = _distanceToPointer;
 		}
+		StopAllCoroutines();
 		StartCoroutine(Animation());
 	}
 
