@@ -65,6 +65,7 @@ public static class VehiclePrefabs
 		Mesh mesh = new Mesh();
 		mesh.name = _name;
 		mesh.vertices = corners;
+		mesh.triangles = new int[] { 0, 2, 3, 0, 3, 1, 5, 7, 6, 5, 6, 4, 4, 6, 2, 4, 2, 0, 1, 3, 7, 1, 7, 5, 1, 5, 4, 1, 4, 0, 2, 6, 7, 2, 7, 3 };
 
 		GameObject model = new GameObject(_name);
 		model.AddComponent<MeshFilter>().sharedMesh = mesh;

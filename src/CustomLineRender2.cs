@@ -88,7 +88,7 @@ public class CustomLineRender2 : MonoBehaviour
 
 				if (i == 0)
 				{
-					if (vertices.Count > 2)
+					if (vertices.Count > 1)
 					{
 						itsTangent = vertices[1] - vertices[0];
 					}

@@ -98,6 +98,18 @@ public class CustomLineRenderer : MonoBehaviour {
             mesh.colors = colors;
             mesh.uv = uvs;
 
+            int[] triangles = new int[Mathf.Max(points.Count - 1, 0) * 6];
+            for (int j = 0; j < points.Count - 1; j++)
+            {
+                triangles[j * 6]     = indices[j * 2];
+                triangles[j * 6 + 1] = indices[j * 2 + 1];
+                triangles[j * 6 + 2] = indices[j * 2 + 3];
+                triangles[j * 6 + 3] = indices[j * 2];
+                triangles[j * 6 + 4] = indices[j * 2 + 3];
+                triangles[j * 6 + 5] = indices[j * 2 + 2];
+            }
+            mesh.triangles = triangles;
+
             mesh.bounds = new Bounds(Vector3.zero, new Vector3(1000,1000,1000));
 
             isDirty = false;
@@ -129,7 +141,7 @@ public class CustomLineRenderer : MonoBehaviour {
             indices[i * 2] = i * 2;
             indices[i * 2 + 1] = i * 2 + 1;
 
-            uvs[i * 2] = uvs[i * 2 + 1] = new Vector2((float)i / (points.Count - 1), 0);
+            uvs[i * 2] = uvs[i * 2 + 1] = new Vector2((float)i / Mathf.Max(points.Count - 1, 1), 0);
             uvs[i * 2 + 1].y = 1;
 
         }
@@ -166,7 +178,7 @@ public class CustomLineRenderer : MonoBehaviour {
         
         for (int i = 0; i < points.Count; i++)
         {
-            points[i].width = Mathf.Lerp(aStartWidth, aEndWidth, (float)i / (points.Count-1));
+            points[i].width = Mathf.Lerp(aStartWidth, aEndWidth, (float)i / Mathf.Max(points.Count - 1, 1));
         }
         startLineWidth = aStartWidth;
         isDirty = true;
@@ -181,6 +193,7 @@ public class CustomLineRenderer : MonoBehaviour {
             {
                 points[i].width = width;
             }
+            startLineWidth = width;
             isDirty = true;
         }
     }
@@ -189,7 +202,7 @@ public class CustomLineRenderer : MonoBehaviour {
     {
         for (int i = 0; i < points.Count; i++)
         {
-            points[i].color = Color.Lerp(aStart, aEnd, (float)i / (points.Count - 1) );
+            points[i].color = Color.Lerp(aStart, aEnd, (float)i / Mathf.Max(points.Count - 1, 1) );
         }
         isDirty = true;
     }
