@@ -31,11 +31,11 @@ public class HTTPRequest {
             Hashtable dataHash = (Hashtable)HTTP.JsonSerializer.Decode(_request.response.Text);
             if (dataHash == null) {
                 _onRequestFailed(_request.response.status, -1, Debug.isDebugBuild ? "Error (" + _request.response.status + ") " + _request.response.message + " " + _request.uri : defaultError);
-            } else if(dataHash["error"] != null && dataHash.Count == 1) {
+            } else if(dataHash["error"] is Hashtable && dataHash.Count == 1) {
                 Hashtable error = (Hashtable)dataHash["error"];
                 _onRequestFailed(_request.response.status, (int)error["code"], Debug.isDebugBuild ? "Error (" + _request.response.status + ") \n" + (String)error["message"] + "(" + error["code"] + ")" : defaultError);
             } else {
-                _onRequestFailed(_request.response.status, (int)dataHash["code"], Debug.isDebugBuild ? "Error (" + _request.response.status + ") \n" + (String)dataHash["error"] + "(" + (int)dataHash["code"] + ")" : defaultError);
+                _onRequestFailed(_request.response.status, dataHash["code"] != null ? (int)dataHash["code"] : -1, Debug.isDebugBuild ? "Error (" + _request.response.status + ") \n" + (String)dataHash["error"] + "(" + dataHash["code"] + ")" : defaultError);
             }
         }
     }

@@ -59,6 +59,7 @@ public class ScreenShotManager : MonoBehaviour
         Debug.Log("SCREENSHOT");
         string myimgRoot = "Pony" + PlayerPrefs.GetInt("SavedScreenId", 0) + System.DateTime.Now.ToShortTimeString() + ".jpg";
 
+        yield return new WaitForEndOfFrame();
         string path = saveScreenshotToSDCard();
 
         photoFlash.GetComponent<Renderer>().enabled = true;

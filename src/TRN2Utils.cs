@@ -278,6 +278,10 @@ public static class TRN2Utils
 		{
 			_image.GetComponent<Renderer>().material.mainTexture = texture;
 		}
+		else
+		{
+			UnityEngine.Object.Destroy(texture);
+		}
 	}
 
 	public static void ReturnAllPoolObjects(GameObject _prefab)

@@ -13,8 +13,11 @@ public class TextureUpdater : MonoBehaviour {
 		Texture2D result = GetTexture();
 		int width = _diffuse.width;
 		int height = _diffuse.height;
-		if(result.width != width || result.height != height)
-			result.LoadImage(new Texture2D(width, height).EncodeToPNG());
+		if(result.width != width || result.height != height) {
+			Texture2D blank = new Texture2D(width, height);
+			result.LoadImage(blank.EncodeToPNG());
+			Destroy(blank);
+		}
 
 		for(int y = 0; y < height; y++) {
 			for(int x = 0; x < width; x++) {
