@@ -52,20 +52,21 @@ public class Circuit
 
   public void SetFromProjection(UniSplineComponent _spline, UniSplineComponent _projection)
   {
-    Circuit circuit = new Circuit();
-    circuit.Set(_spline);
-    Circuit circuit2 = new Circuit();
-    circuit2.Set(_projection);
-    Vector3[] array = new Vector3[circuit.GetNPoints()];
-    int num = 0;
-    for (int i = 0; i < circuit.GetNPoints(); i++)
+    Circuit splineCircuit = new Circuit();
+    splineCircuit.Set(_spline);
+    Circuit projectionCircuit = new Circuit();
+    projectionCircuit.Set(_projection);
+    Vector3[] projectedPoints = new Vector3[splineCircuit.GetNPoints()];
+    int projectionIdx = 0;
+    for (int i = 0; i < splineCircuit.GetNPoints(); i++)
     {
-      for (; Vector3.Dot(-circuit2.GetNormal(num + 1), circuit.GetPoint(i) - circuit2.GetPoint(num + 1)) < 0f; num++)
+      while (Vector3.Dot(-projectionCircuit.GetNormal(projectionIdx + 1), splineCircuit.GetPoint(i) - projectionCircuit.GetPoint(projectionIdx + 1)) < 0f)
       {
+        projectionIdx++;
       }
-      array[i] = circuit2.GetPoint(num) + circuit2.GetDir(num) * Vector3.Dot(circuit2.GetNormal(num), circuit.GetPoint(i) - circuit2.GetPoint(num));
+      projectedPoints[i] = projectionCircuit.GetPoint(projectionIdx) + projectionCircuit.GetDir(projectionIdx) * Vector3.Dot(projectionCircuit.GetNormal(projectionIdx), splineCircuit.GetPoint(i) - projectionCircuit.GetPoint(projectionIdx));
     }
-    Set(array);
+    Set(projectedPoints);
   }
 
   public int GetNPoints()
@@ -80,10 +81,10 @@ public class Circuit
 
   public Vector3 GetPoint(int _idx, float offset)
   {
-    Vector3 vector = points[BravoMaths.Mod(_idx, points.Length)];
-    Vector3 vector2 = points[BravoMaths.Mod(_idx + 1, points.Length)] - vector;
-    vector2 = new Vector3(vector2.z, vector2.y, -vector2.x).normalized;
-    return vector + vector2 * offset;
+    Vector3 point = points[BravoMaths.Mod(_idx, points.Length)];
+    Vector3 side = points[BravoMaths.Mod(_idx + 1, points.Length)] - point;
+    side = new Vector3(side.z, side.y, -side.x).normalized;
+    return point + side * offset;
   }
 
   public Vector3 GetNormal(int _idx)
@@ -110,24 +111,24 @@ public class Circuit
   {
     if (_idx >= 0)
     {
-      return distances[0] * (float)(_idx / distances.Length) + ((BravoMaths.Mod(_idx, points.Length) == 0) ? 0f : distances[BravoMaths.Mod(_idx, points.Length)]);
+      return distances[0] * (_idx / distances.Length) + ((BravoMaths.Mod(_idx, points.Length) == 0) ? 0f : distances[BravoMaths.Mod(_idx, points.Length)]);
     }
-    float num = distances[0] * (float)((-_idx - 1) / points.Length) + GetDistance(BravoMaths.Mod(_idx, points.Length));
-    return 0f - (distances[0] * (float)Mathf.FloorToInt(num / distances[0]) + (distances[0] - Mathf.Repeat(num, distances[0])));
+    float distance = distances[0] * ((-_idx - 1) / points.Length) + GetDistance(BravoMaths.Mod(_idx, points.Length));
+    return -(distances[0] * Mathf.FloorToInt(distance / distances[0]) + (distances[0] - Mathf.Repeat(distance, distances[0])));
   }
 
   public void SetTransformOnGoalPos(Transform _t, int _idx)
   {
-    float num = -1.5f * (float)_idx;
-    int num2 = -1;
-    while (GetDistance(num2) > num)
+    float gridDistance = -1.5f * _idx;
+    int pointIdx = -1;
+    while (GetDistance(pointIdx) > gridDistance)
     {
-      num2--;
+      pointIdx--;
     }
-    float num3 = (num - GetDistance(num2 + 1)) / (GetDistance(num2) - GetDistance(num2 + 1));
-    _t.position = GetPoint(num2 + 1) + (GetPoint(num2) - GetPoint(num2 + 1)) * num3;
-    _t.rotation = Quaternion.LookRotation(GetPoint(num2 + 1) - GetPoint(num2));
-    _t.Translate(Vector3.right * 0.75f * ((_idx % 2 == 0) ? 1f : (-1f)), Space.Self);
+    float segmentFraction = (gridDistance - GetDistance(pointIdx + 1)) / (GetDistance(pointIdx) - GetDistance(pointIdx + 1));
+    _t.position = GetPoint(pointIdx + 1) + (GetPoint(pointIdx) - GetPoint(pointIdx + 1)) * segmentFraction;
+    _t.rotation = Quaternion.LookRotation(GetPoint(pointIdx + 1) - GetPoint(pointIdx));
+    _t.Translate(Vector3.right * 0.75f * ((_idx % 2 == 0) ? 1f : -1f), Space.Self);
     Ray ray = new Ray(_t.position, -Vector3.up);
     if (Physics.Raycast(ray, out var hitInfo, float.PositiveInfinity, (1 << LayerMask.NameToLayer("Default")) | (1 << LayerMask.NameToLayer("Water"))))
     {
