@@ -14,7 +14,7 @@ public class CarMarker : MonoBehaviour
 
   private void LateUpdate()
   {
-    if (!(target != null) || !(cam3d != null) || !(camHUD != null))
+    if (target == null || cam3d == null || camHUD == null)
     {
       return;
     }
@@ -22,8 +22,7 @@ public class CarMarker : MonoBehaviour
     Plane plane = new Plane(-camHUD.transform.forward, camHUD.transform.forward * 250f);
     if (plane.Raycast(ray, out var enter))
     {
-      Vector3 point = ray.GetPoint(enter);
-      transform.position = point;
+      transform.position = ray.GetPoint(enter);
     }
   }
 
@@ -42,8 +41,8 @@ public class CarMarker : MonoBehaviour
 
   public void SetColor(Color _topColor, Color _bottomColor)
   {
-    EasyFontTextMesh component = text.GetComponent<EasyFontTextMesh>();
-    component.FontColorTop = _topColor;
-    component.FontColorBottom = _bottomColor;
+    EasyFontTextMesh textMesh = text.GetComponent<EasyFontTextMesh>();
+    textMesh.FontColorTop = _topColor;
+    textMesh.FontColorBottom = _bottomColor;
   }
 }
