@@ -11,25 +11,25 @@ public class Countdown : MonoBehaviour
 
   private exSprite sprite;
   public Count[] sprites;
-  private int n;
+  private int countIdx;
   private bool finished;
 
   private void Start()
   {
-    n = 0;
+    countIdx = 0;
     finished = false;
     sprite = GetComponent<exSprite>();
     GoTweenChain goTweenChain = new GoTweenChain();
     for (int i = 0; i < sprites.Length; i++)
     {
-      goTweenChain.append(new GoTween(base.transform, 1f, new GoTweenConfig().setIsFrom().scale(0f, useLocalProperty: false).setEaseType(GoEaseType.BounceOut).onStart(delegate (AbstractGoTween _t)
+      goTweenChain.append(new GoTween(transform, 1f, new GoTweenConfig().setIsFrom().scale(0f, useLocalProperty: false).setEaseType(GoEaseType.BounceOut).onStart(delegate (AbstractGoTween _t)
       {
         if (sprite.atlas != null)
         {
-          sprite.SetSprite(sprite.atlas, sprite.atlas.GetIndexByName(sprites[n].sprite), adaptSize: false);
+          sprite.SetSprite(sprite.atlas, sprite.atlas.GetIndexByName(sprites[countIdx].sprite), adaptSize: false);
         }
-        SoundManager.Instance.Play2DSound(sprites[n].sound);
-        n++;
+        SoundManager.Instance.Play2DSound(sprites[countIdx].sound);
+        countIdx++;
       })));
     }
     goTweenChain.setOnCompleteHandler(delegate
@@ -37,7 +37,7 @@ public class Countdown : MonoBehaviour
       finished = true;
       if (null != this)
       {
-        base.gameObject.SetActive(value: false);
+        gameObject.SetActive(false);
       }
     });
     goTweenChain.play();
