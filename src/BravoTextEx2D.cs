@@ -20,19 +20,19 @@ public class BravoTextEx2D : BravoText
 	
 	public override Vector2 GetSize ()
 	{
-		float left, bottom, right, top;
-		float[] ul, bl;
-		GetTextComponent().CalculateSize(out ul, out bl, out left, out bottom, out right, out top);
-		Vector2 size = new Vector2(left*2f, bottom*2f);
+		float halfWidth, halfHeight, offsetX, offsetY;
+		float[] lineWidths, lineOffsets;
+		GetTextComponent().CalculateSize(out lineWidths, out lineOffsets, out halfWidth, out halfHeight, out offsetX, out offsetY);
+		Vector2 size = new Vector2(halfWidth*2f, halfHeight*2f);
 		return size;
 	}
 	
 	protected override Vector2 GetOffset ()
 	{
-		float left, bottom, right, top;
-		float[] ul, bl;
-		GetTextComponent().CalculateSize(out ul, out bl, out left, out bottom, out right, out top);
-		Vector2 pos = new Vector2( right, top ); 
+		float halfWidth, halfHeight, offsetX, offsetY;
+		float[] lineWidths, lineOffsets;
+		GetTextComponent().CalculateSize(out lineWidths, out lineOffsets, out halfWidth, out halfHeight, out offsetX, out offsetY);
+		Vector2 pos = new Vector2( offsetX, offsetY ); 
 		return pos;
 	}
 	
