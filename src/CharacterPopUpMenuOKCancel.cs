@@ -21,17 +21,17 @@ public class CharacterPopUpMenuOKCancel : CharacterPopUpMenu
 
     public override void OnEnterIdleState()
     {
-        okButton.onTouch += OnOkClicked;
-        cancelButton.onTouch += OnOkClicked;
+        okButton.onTouch += OnButtonClicked;
+        cancelButton.onTouch += OnButtonClicked;
     }
 
     public override void OnExitIdleState()
     {
-        okButton.onTouch -= OnOkClicked;
-        cancelButton.onTouch -= OnOkClicked;
+        okButton.onTouch -= OnButtonClicked;
+        cancelButton.onTouch -= OnButtonClicked;
     }
 
-    void OnOkClicked( BoundingBoxButton _button )
+    void OnButtonClicked( BoundingBoxButton _button )
     {
         if( _button == okButton )
         {

@@ -56,17 +56,17 @@ public class CharacterPopUpSpec : CharacterPopUpMenu
 
     public override void OnEnterIdleState()
     {
-        okButton.onTouch += OnOkClicked;
-        cancelButton.onTouch += OnOkClicked;
+        okButton.onTouch += OnButtonClicked;
+        cancelButton.onTouch += OnButtonClicked;
     }
 
     public override void OnExitIdleState()
     {
-        okButton.onTouch -= OnOkClicked;
-        cancelButton.onTouch -= OnOkClicked;
+        okButton.onTouch -= OnButtonClicked;
+        cancelButton.onTouch -= OnButtonClicked;
     }
 
-    void OnOkClicked( BoundingBoxButton _button )
+    void OnButtonClicked( BoundingBoxButton _button )
     {
         if( _button == okButton )
         {
