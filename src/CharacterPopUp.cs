@@ -128,9 +128,9 @@ public class CharacterPopUp : TRN2PopUp
         currentMenu.OnExitIdleState();
     }
 
-    public void Dismiss( OnPopUpDismissed _onPopUpDismished )
+    public void Dismiss( OnPopUpDismissed _onPopUpDismissed )
     {
-        onPopUpDismissed = _onPopUpDismished;
+        onPopUpDismissed = _onPopUpDismissed;
         fsm.ChangeState(stateOut);
     }
 
@@ -153,10 +153,10 @@ public class CharacterPopUp : TRN2PopUp
         GetComponent<InputManager>().backUIControl = currentMenu.backUIControl;
         currentMenu.gameObject.SetActive(true);
 
-        exSprite cs = GetSprite(_character);
-        cs.transform.parent = characterPivot;
-        cs.transform.localPosition = Vector3.zero;
-        cs.transform.localScale = Vector3.one;
+        exSprite characterSprite = GetSprite(_character);
+        characterSprite.transform.parent = characterPivot;
+        characterSprite.transform.localPosition = Vector3.zero;
+        characterSprite.transform.localScale = Vector3.one;
 
         makeSound = _makeSound;
         text.SetKey(_text);
@@ -232,10 +232,10 @@ public class CharacterPopUp : TRN2PopUp
 
         CharacterPopUp pu = ((GameObject)GameObject.Instantiate( Blackboard.Instance.characterInfoPopUpPrefab )).GetComponent<CharacterPopUp>();
 
-        string secondsStr = LocalizationManager.getInstance().GetText("MESSAGE_NO_FUEL");
+        string noFuelText = LocalizationManager.getInstance().GetText("MESSAGE_NO_FUEL");
         int secondsForFirstDelivery = _gasMeter.SecondsForFirstDelivery();
-        secondsStr = secondsStr.Replace("%", (secondsForFirstDelivery/60+1).ToString());
-        pu.Set( Character.Mechanic, secondsStr, MenuType.Fuel, _priority );
+        noFuelText = noFuelText.Replace("%", (secondsForFirstDelivery/60+1).ToString());
+        pu.Set( Character.Mechanic, noFuelText, MenuType.Fuel, _priority );
         ((FuelPopUp)pu.currentMenu).Set(_gasMeter, _onPopUpDismissed);
 
         return pu;
