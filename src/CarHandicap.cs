@@ -112,7 +112,7 @@ public class CarHandicap : MonoBehaviour {
 	public float maxHandicap = 1f;
 	public float handicap;
 
-    public void Set(Blackboard.ScenarioType _scenario, LapCounter.TargetData _data, LapCounter.TargetData _targetData, float _minHnadicap, float _maxHandicap, float _offset, float _hardPathOffset, bool init = true) {
+    public void Set(Blackboard.ScenarioType _scenario, LapCounter.TargetData _data, LapCounter.TargetData _targetData, float _minHandicap, float _maxHandicap, float _offset, float _hardPathOffset, bool init = true) {
 		if (init) {
 			this.speedFactor = TRN2Utils.GetFactorSpeed(_scenario);
 			this.accelFactor = TRN2Utils.GetFactorAccel(_scenario);
@@ -141,16 +141,16 @@ public class CarHandicap : MonoBehaviour {
 
         data = _data;
 		targetData = _targetData;
-		minHandicap = _minHnadicap;
+		minHandicap = _minHandicap;
 		maxHandicap = _maxHandicap;
 		distanceOffset = _offset;
 		hardPathOffset = _hardPathOffset;		
 	}
 
-    public void Change(Blackboard.ScenarioType _scenario, LapCounter.TargetData _data, LapCounter.TargetData _targetData, float _minHnadicap, float _maxHandicap, float _offset, float _hardPathOffset) {
+    public void Change(Blackboard.ScenarioType _scenario, LapCounter.TargetData _data, LapCounter.TargetData _targetData, float _minHandicap, float _maxHandicap, float _offset, float _hardPathOffset) {
         data = _data;
 		targetData = _targetData;
-		minHandicap = _minHnadicap;
+		minHandicap = _minHandicap;
 		maxHandicap = _maxHandicap;
 		distanceOffset = _offset;
 		hardPathOffset = _hardPathOffset;
@@ -159,15 +159,15 @@ public class CarHandicap : MonoBehaviour {
     void Update() {
         distance = data.GetRealDistance() - (targetData.GetRealDistance() + distanceOffset);  
 		carIA.path = distance > hardPathOffset ? CarIA.Path.EASY : CarIA.Path.HARD;
-		float rp = Mathf.Clamp01(RaceState.racePercent);
-		if (rp < 0.5f) {
+		float racePercent = Mathf.Clamp01(RaceState.racePercent);
+		if (racePercent < 0.5f) {
 			carIA.path = CarIA.Path.HARD; // at the very beginning all are together
 		}
 
 		if (distance >= 0) {
-			handicap = minHandicap * rp;
+			handicap = minHandicap * racePercent;
 		} else {
-			handicap = maxHandicap * rp;								
+			handicap = maxHandicap * racePercent;								
 		}
 
 		vehicle.SetTopSpeed(cachedTopSpeed + handicap * speedFactor);
