@@ -35,14 +35,14 @@ public class CardAnimation : MonoBehaviour
 
 	IEnumerator AnimateCard()
 	{
-		GameObject _destinyCard = NewDestinyCard();
-		if (_destinyCard == null)
+		GameObject destinyCard = NewDestinyCard();
+		if (destinyCard == null)
 			yield break;
-		destiny = _destinyCard.transform;
+		destiny = destinyCard.transform;
 
-		Vector2 _initPoint =(Vector2)targetCamera.WorldToViewportPoint(player.position);
+		Vector2 initPoint = targetCamera.WorldToViewportPoint(player.position);
 		RectTransform cardElem = card.GetComponent<RectTransform>();
-		cardElem.anchoredPosition = new Vector2(_initPoint.x * canvasRect.sizeDelta.x - canvasRect.sizeDelta.x * 0.5f, _initPoint.y * canvasRect.sizeDelta.y - canvasRect.sizeDelta.y * 0.5f);
+		cardElem.anchoredPosition = new Vector2(initPoint.x * canvasRect.sizeDelta.x - canvasRect.sizeDelta.x * 0.5f, initPoint.y * canvasRect.sizeDelta.y - canvasRect.sizeDelta.y * 0.5f);
 		
 		particlePosition.position = destiny.position;
 
@@ -60,9 +60,9 @@ public class CardAnimation : MonoBehaviour
 			cardElem.position =  Vector3.Lerp(cardElem.position, destiny.position, animationSpeed);
 			
 			//Hago un floor para que el float al ser redondo me de un valor concreto (si no nunca podrá ser igual y no entrará en la condición)
-			float _distance = Mathf.Floor(Vector3.Distance(cardElem.position, destiny.position));
+			float distance = Mathf.Floor(Vector3.Distance(cardElem.position, destiny.position));
 			
-			if ((_distance <= 1 && _distance >= 0) || (cardElem.position.Equals(destiny.position)))
+			if ((distance <= 1 && distance >= 0) || (cardElem.position.Equals(destiny.position)))
 			{
 				cardElem.gameObject.SetActive(false);
 				destiny.gameObject.SetActive(true);
