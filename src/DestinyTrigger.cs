@@ -11,7 +11,7 @@ public class DestinyTrigger : MonoBehaviour
 	void OnParticleCollision(GameObject other)
 	{
 		Rigidbody rigidBody = other.GetComponent<Rigidbody>();
-		if((bool)other)
+		if(other)
 		{
 			Debug.LogWarning("SONIDO COIN");
 			other.SetActive(false);
