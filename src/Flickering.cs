@@ -10,8 +10,7 @@ public class Flickering : MonoBehaviour
   {
     if (meshRenderers != null)
     {
-      MeshRenderer[] array = meshRenderers;
-      foreach (MeshRenderer meshRenderer in array)
+      foreach (MeshRenderer meshRenderer in meshRenderers)
       {
         meshRenderer.enabled = true;
       }
@@ -29,16 +28,15 @@ public class Flickering : MonoBehaviour
     {
       time = 0f;
     }
-    bool flag = (int)(time / freq) % 2 == 0;
+    bool visible = (int)(time / freq) % 2 == 0;
     if (time == 0f)
     {
-      flag = true;
+      visible = true;
       enabled = false;
     }
-    MeshRenderer[] array = meshRenderers;
-    foreach (MeshRenderer meshRenderer in array)
+    foreach (MeshRenderer meshRenderer in meshRenderers)
     {
-      meshRenderer.enabled = flag;
+      meshRenderer.enabled = visible;
     }
   }
 }
