@@ -5,7 +5,6 @@ public class Gacha2PopUp : TRN2PopUp
   public static GachaPopUp ShowGacha2PopUp()
   {
     GameObject gameObject = (GameObject)Object.Instantiate(Blackboard.Instance.gachaPopUp2);
-    GachaPopUp component = gameObject.GetComponent<GachaPopUp>();
-    return component;
+    return gameObject.GetComponent<GachaPopUp>();
   }
 }

@@ -49,9 +49,7 @@ public class GhostRecorder:MonoBehaviour {
 	}
 
 	public byte[] Save(float _endTime) {
-		byte[] ret = data.Save(_endTime);
-
-		return ret;
+		return data.Save(_endTime);
 	}
 
 	void OnDrawGizmosSelected() {
