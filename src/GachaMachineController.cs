@@ -160,7 +160,7 @@ public class GachaMachineController : MonoBehaviour {
 				}
 
 				partName = "decal";
-				partIdx = validIndexes[Random.Range(0, (int)validIndexes.Count)];
+				partIdx = validIndexes[Random.Range(0, validIndexes.Count)];
 				message += LocalizationManager.getInstance().GetText("GACHA_REWARD_DECAL");
 				break;
 			}
@@ -177,7 +177,7 @@ public class GachaMachineController : MonoBehaviour {
 				}
 				
 				partName = "decal";
-				partIdx = validIndexes[Random.Range(0, (int)validIndexes.Count)];
+				partIdx = validIndexes[Random.Range(0, validIndexes.Count)];
 				message += LocalizationManager.getInstance().GetText("GACHA_REWARD_DECAL_TINTABLE");
 				break;
 			}

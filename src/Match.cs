@@ -135,8 +135,8 @@ public class Match
 		m.solvedRace = new RaceData ( 
 		                             _table["race0scenario"].ToString(),
 		                             System.Convert.ToInt32(_table["race0circuitIdx"]),
-		                             _table["race0ghostP0"] == null ? null : ((Hashtable)(_table["race0ghostP0"]))["base64"].ToString(),
-		                             _table["race0ghostP1"] == null ? null : ((Hashtable)(_table["race0ghostP1"]))["base64"].ToString()
+		                             _table["race0ghostP0"] == null ? null : ((Hashtable)_table["race0ghostP0"])["base64"].ToString(),
+		                             _table["race0ghostP1"] == null ? null : ((Hashtable)_table["race0ghostP1"])["base64"].ToString()
 		                             );
 
 		m.onGoingRace = new RaceData (
