@@ -317,8 +317,8 @@ public class Display : MonoBehaviour {
 		}
 	}
 
-	public void OnWrongWayChanged(LapCounter.TargetData _target, bool _value) {
-		if(_target.target == target) {
+	public void OnWrongWayChanged(LapCounter.TargetData _data, bool _value) {
+		if(_data.target == target) {
 			SetWrongWayVisible(_value);
 			if(_value) {
 				SoundManager.Instance.Play3DSound(wrongWaySound, wrongWayAudioSource, 1f);

@@ -43,10 +43,8 @@ public class FingerFollow : MonoBehaviour {
 		    if (plane.Raycast(ray, out dist)) {
 				collPoint = ray.GetPoint(dist);
 				
-				float cDist = 1;
-							
 				car.Steer(collPoint - carTransform.position);			
-				car.Accelerate(cDist);
+				car.Accelerate(1);
 			}
 		} else {
 			car.Stop ();

@@ -32,7 +32,7 @@ public class KineticEffect : MonoBehaviour
         prevPosition = position;
 	}
 
-    public void OnNitroTaken(Turbo _turbo, TurboTrigger _trigger, int _chain, int coins)
+    public void OnNitroTaken(Turbo _turbo, TurboTrigger _trigger, int _chain, int _coins)
     {
         if (kineticParticles != null)
         {
