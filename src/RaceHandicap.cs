@@ -15,7 +15,7 @@ public class RaceHandicap
 	private List<CarData> cars;
 	private LapCounter.TargetData userData;
 	private LapCounter lapCounter;
-	private float currentHancicap;
+	private float currentHandicap;
 	public float maxDistance = 20f;
 	public float percentToStopTakingNitros = 0.5f;
 	public float distanceOffset = -10f;
@@ -23,7 +23,7 @@ public class RaceHandicap
 
 	public RaceHandicap()
 	{
-		currentHancicap = 0;
+		currentHandicap = 0;
 		cars = new List<CarData>();
 	}
 
@@ -47,13 +47,13 @@ public class RaceHandicap
 		float diff = Mathf.Clamp(lapCounter.data[0].GetRealDistance() - (userData.GetRealDistance() + distanceOffset) , 0, maxDistance);
 		float newHandicap = 1 - (diff/maxDistance);
 
-		if(newHandicap != currentHancicap)
+		if(newHandicap != currentHandicap)
 		{
-			currentHancicap = newHandicap;
+			currentHandicap = newHandicap;
 			foreach(CarData cd in cars)
 			{
-				cd.car.topSpeed = cd.maxSpeed * (minReduction + (1f-minReduction) *currentHancicap);
-				cd.car.GetComponent<CarIA>().path = (currentHancicap < percentToStopTakingNitros)? CarIA.Path.EASY : CarIA.Path.HARD;
+				cd.car.topSpeed = cd.maxSpeed * (minReduction + (1f-minReduction) *currentHandicap);
+				cd.car.GetComponent<CarIA>().path = (currentHandicap < percentToStopTakingNitros)? CarIA.Path.EASY : CarIA.Path.HARD;
 			}
 		}
 	}
