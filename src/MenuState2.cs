@@ -44,7 +44,7 @@ public class MenuState2 : MonoBehaviour
 	private List<Match> matches;
 	[HideInInspector]
 	public DeliveryManager deliveryManager;
-	private bool refresingMatches;
+	private bool refreshingMatches;
 	
 	public List<Match> Matches{ get{return matches;} set{matches = value;} }
 	
@@ -182,13 +182,13 @@ public class MenuState2 : MonoBehaviour
 	
 	public void RefreshMatches()
 	{
-		if(!refresingMatches)
+		if(!refreshingMatches)
 		{
-			refresingMatches = true;
+			refreshingMatches = true;
 		
 			LoadingPopUp pop = TRN2Utils.ShowLoadingPopUp("REFRESHING_MATCHES");
 			
-			HTTPRequest.OnRequestFailed onRequestFailed = delegate(int s, int c, string _msg)
+			HTTPRequest.OnRequestFailed onRequestFailed = delegate(int _status, int _code, string _msg)
 			{
 				pop.Dismiss
 				(
@@ -199,7 +199,7 @@ public class MenuState2 : MonoBehaviour
 							onMatchesRefreshFailed(_msg);
 						}
 
-						refresingMatches = false;
+						refreshingMatches = false;
 					}	
 				);
 			};
@@ -207,7 +207,7 @@ public class MenuState2 : MonoBehaviour
 		}
 	}
 	
-	public void DeleteMatch(Match m)
+	public void DeleteMatch(Match _match)
 	{
 		CharacterPopUp.ShowCharacterPopUpOKCancel
 		(
