@@ -26,26 +26,26 @@ public class Rankings : MonoBehaviour
 	{
 		endPosition.SetText(""+_endPosition);
 		endPosition.SetText(""+_endPosition);
-		string id = TRN2Utils.GetOrdinalSufix(_endPosition);
-		endPosition.transform.GetChild(0).GetComponent<BravoText>().SetText(id);
-		StarMessageEndAnimation(endPosition.transform, _target, _posReward, _coins2Reward, showRankings);
+		string suffix = TRN2Utils.GetOrdinalSufix(_endPosition);
+		endPosition.transform.GetChild(0).GetComponent<BravoText>().SetText(suffix);
+		PlayMessageEndAnimation(endPosition.transform, _target, _posReward, _coins2Reward, showRankings);
 	}
 
 	public void StartMessageEndAnimation(string _key, Transform _target, int _posReward, int _coins2Reward, bool showRankings)
 	{
 		winLoseMessage.SetKey(_key);
-		StarMessageEndAnimation(winLoseMessage.transform, _target, _posReward, _coins2Reward, showRankings);
+		PlayMessageEndAnimation(winLoseMessage.transform, _target, _posReward, _coins2Reward, showRankings);
 	}
 
-	private void StarMessageEndAnimation(Transform _node, Transform _target, int _posReward, int _coins2Reward, bool showRankings)
+	private void PlayMessageEndAnimation(Transform _node, Transform _target, int _posReward, int _coins2Reward, bool showRankings)
 	{
 		MusicManager.Instance.Stop ();
 		MusicManager.Instance.Play (music);
 
-		AudioListener l = (AudioListener)(Object.FindObjectOfType (typeof(AudioListener)) as AudioListener);
-		if(l != null)
+		AudioListener listener = Object.FindObjectOfType (typeof(AudioListener)) as AudioListener;
+		if(listener != null)
 		{
-			l.transform.position = new Vector3(1000, 1000, 1000);
+			listener.transform.position = new Vector3(1000, 1000, 1000);
 		}
 
 		VehicleFeedback vf = null;
