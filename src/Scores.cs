@@ -63,18 +63,18 @@ public class Scores : MonoBehaviour
 	
 	public void SetRaceScores(List<ScoreLineInfo> _scores, int _score2)
 	{
-		float j = 0;
+		float yOffset = 0;
 		totalScore = 0;
 		foreach(ScoreLineInfo sli in _scores)
 		{
-			GameObject o = (GameObject)(GameObject.Instantiate(scorePrefab, scorePrefab.transform.position, Quaternion.identity));
+			GameObject o = GameObject.Instantiate(scorePrefab, scorePrefab.transform.position, Quaternion.identity);
 			o.transform.parent = scorePrefab.transform.parent;
-			o.transform.localPosition = new Vector3(scorePrefab.transform.localPosition.x - 1000, scorePrefab.transform.localPosition.y - (j), scorePrefab.transform.localPosition.z);
+			o.transform.localPosition = new Vector3(scorePrefab.transform.localPosition.x - 1000, scorePrefab.transform.localPosition.y - yOffset, scorePrefab.transform.localPosition.z);
 			o.SetActive(false);
 			scoresGameObjects.Add(o);
 			ScoreLine sl = o.GetComponent<ScoreLine>();
 			sl.Config(sli.title, sli.data);
-			j += 50;
+			yOffset += 50;
 			totalScore += sli.data;
 		}
 
