@@ -147,7 +147,7 @@ public class SimpleCar : IVehicle {
 		floorRay.origin = transform.position + Vector3.up * 0.6f;
 		floorCollision = Physics.Raycast(floorRay, out floorHit, Mathf.Infinity, 1 << LayerMask.NameToLayer("Default"));
 	}
-		const float MAX_WHEEL_AXIS = 45.0f;
+		const float MAX_STEER_ANGLE = 45.0f;
 	public override void Steer(Vector3 _turnTo) {
 		if(drivingHelp) {
 			if(secondsToEnableDrivingHelp > 0) {
@@ -157,14 +157,14 @@ public class SimpleCar : IVehicle {
 			else {
 				Vector3 bestDir = GetComponent<CarIA>().GetBestDir();
 				bestDir.y = transform.position.y;
-				float rotation = Mathf.Clamp(BravoMaths.GetSignedAngle(Vector3.up, bestDir, _turnTo), -MAX_WHEEL_AXIS, MAX_WHEEL_AXIS);
+				float rotation = Mathf.Clamp(BravoMaths.GetSignedAngle(Vector3.up, bestDir, _turnTo), -MAX_STEER_ANGLE, MAX_STEER_ANGLE);
 				_turnTo = Quaternion.AngleAxis(rotation, Vector3.up) * bestDir;
 				DebugDrawer.Instance.DrawVector(transform.position, bestDir, Color.white);
 			}
 		}
 		_turnTo = BravoMaths.VectorProjectionOverPlane(_turnTo, transform.up);
 		float angle = BravoMaths.GetSignedAngle(transform.up, transform.forward, _turnTo);
-		float steerToApply = Mathf.Clamp(angle, -MAX_WHEEL_AXIS, MAX_WHEEL_AXIS);
+		float steerToApply = Mathf.Clamp(angle, -MAX_STEER_ANGLE, MAX_STEER_ANGLE);
 
 		foreach(WheelCollider wheel in wheelAxis[(int)WheelsPosition.Front].colliders) {
 			wheel.steerAngle = steerToApply;
