@@ -99,7 +99,7 @@ public class ParticleForceEditor : MonoBehaviour {
 			poolParticlesMoving = new List<ParticleSystem.Particle>(_particles);
 		}
 		int movingParticles = particlesToMove;
-		int counterPart = 0;
+		int arrivedParticles = 0;
 		int frac = _system.GetParticles(_particles);
 
 		while(_system.isPlaying)
@@ -119,7 +119,7 @@ public class ParticleForceEditor : MonoBehaviour {
 						destinyAnimation.speed = 2f;
 						destinyAnimation.Play(destinyAnimationToPlay);
 						_particles[i].lifetime = 0f;
-						counterPart ++;
+						arrivedParticles ++;
 						GetComponent<AudioSource>().Play();
 					}
 
@@ -136,7 +136,7 @@ public class ParticleForceEditor : MonoBehaviour {
 			}
 
 			_system.SetParticles(_particles, count);
-			if(counterPart == _particles.Length || !isSystemAlive()  || Input.GetKeyDown(KeyCode.RightShift))
+			if(arrivedParticles == _particles.Length || !isSystemAlive()  || Input.GetKeyDown(KeyCode.RightShift))
 			{
 				attractionForce  = 0;
 				_system.emissionRate = _emissionRate;
