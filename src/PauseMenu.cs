@@ -70,7 +70,7 @@ public class PauseMenu : MonoBehaviour
 		fxVolumeSlider.onSliderMoved += OnFxSliderMoved;
 
 		toggleLanguageButton.onTouch += OnLanguageChanged;
-		toggleControlButton.onTouch += OncontrolTypeChanged;
+		toggleControlButton.onTouch += OnControlTypeChanged;
 		toggleWheelSize.onTouch += OnWheelSizeChanged;
 		toggleWheelPosition.onTouch += OnWheelPositionChanged;
 		facebookLogout.onTouch += OnLogoutClicked;
@@ -114,7 +114,7 @@ public class PauseMenu : MonoBehaviour
 		Blackboard.Instance.saveGame.gameConfig.fxVolume = _x;
 	}
 
-	private  void OncontrolTypeChanged(ToggleBoundingboxButton _button, int _idx,  GameObject _sprite)
+	private  void OnControlTypeChanged(ToggleBoundingboxButton _button, int _idx,  GameObject _sprite)
 	{
 		if(_sprite.name == "touch")
 		{
