@@ -23,7 +23,7 @@ public class RankingsMultiplayer : MonoBehaviour
 		}
 	}
 
-	public void Set(Match _m)
+	public void Set(Match _match)
 	{
 		for(int i = 0; i < 2; ++i)
 		{
