@@ -434,9 +434,9 @@ public class SaveGame {
             public CategoryProgression offroadBossStage = new CategoryProgression();
             public CategoryProgression boatBossStage = new CategoryProgression();
 
-            public CategoryProgression Get(Blackboard.ScenarioType _scenerioType)
+            public CategoryProgression Get(Blackboard.ScenarioType _scenarioType)
             {
-                switch (_scenerioType)
+                switch (_scenarioType)
                 {
                     case Blackboard.ScenarioType.F1:
                         return f1BossStage;
