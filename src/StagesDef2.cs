@@ -29,13 +29,12 @@ public class StagesDef2 : MonoBehaviour
 
       public List<StageDef>[] GetStagesList()
       {
-         List<StageDef>[] list = new List<StageDef>[]
+         return new List<StageDef>[]
          {
             stagesF1,
             stagesOffroad,
             stagesBoat
          };
-         return list;
       }  
 
       public StageDef GetStage(Blackboard.ScenarioType _category, int _raceIdx)
