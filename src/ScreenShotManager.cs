@@ -105,7 +105,6 @@ public class ScreenShotManager : MonoBehaviour
 
    protected string GetAndroidDocumentsPath()
     {
-        string path = Application.persistentDataPath + "/Screenshots/";
-        return path;
+        return Application.persistentDataPath + "/Screenshots/";
     }
 }
