@@ -164,29 +164,29 @@ public class StateCareer : MainMenuState
 	}
 	
 	public void OnSpecClicked(BoundingBoxButton _button){
-		CharacterPopUpSpec.Spec _imrpovementType = CharacterPopUpSpec.Spec.Speed;
+		CharacterPopUpSpec.Spec _improvementType = CharacterPopUpSpec.Spec.Speed;
 		
 		if(_button == speedButton){
-			_imrpovementType = CharacterPopUpSpec.Spec.Speed;
+			_improvementType = CharacterPopUpSpec.Spec.Speed;
 		}else if(_button == accelerationButton){
-			_imrpovementType = CharacterPopUpSpec.Spec.Acceleration;
+			_improvementType = CharacterPopUpSpec.Spec.Acceleration;
 		}else if(_button == handlingButton){
-			_imrpovementType = CharacterPopUpSpec.Spec.Handling;
+			_improvementType = CharacterPopUpSpec.Spec.Handling;
 		}
 		
 		Blackboard.RaceConfig.CPUSettings _playerSettings = TRN2Utils.GetCarSpecs(currentRaceCategory);
 		float _stiffness = cpuWarningSettings.stiffness / 4f;
 		Blackboard.RaceConfig.CPUSettings _rivalSettings = new Blackboard.RaceConfig.CPUSettings(cpuWarningSettings.speed, cpuWarningSettings.accel, _stiffness);
 
-		CharacterPopUp.ShowCharacterSpecPopUp(CharacterPopUp.Character.Mechanic, "", _imrpovementType, _playerSettings, _rivalSettings,
+		CharacterPopUp.ShowCharacterSpecPopUp(CharacterPopUp.Character.Mechanic, "", _improvementType, _playerSettings, _rivalSettings,
 			delegate {
 				
 				string _piece;
-				int _level;
+				int _partIdx;
 				
-				TRN2Utils.GetBestNextPiece(currentRaceCategory, out _piece, out _level);
+				TRN2Utils.GetBestNextPiece(currentRaceCategory, out _piece, out _partIdx);
 								
-				owner.GoToShop(currentRaceCategory, _piece, _level);
+				owner.GoToShop(currentRaceCategory, _piece, _partIdx);
 				
 			}, 
 			delegate {
@@ -258,15 +258,15 @@ public class StateCareer : MainMenuState
 			CareerDef.LadderRace.RaceSet[] _races = Blackboard.Instance.careerDef.tier[currentTier].tierRaces[(int)currentRaceCategory].ladderRaces.races;
 			Blackboard.RaceConfig.CPUSettings _playerSettings = TRN2Utils.GetCarSpecs(currentRaceCategory);
 
-			int _numCircuitsDebug = 0;
-			while(_numCircuitsDebug+1 < _races.Length) _numCircuitsDebug++;
+			int _lastRaceIdx = 0;
+			while(_lastRaceIdx+1 < _races.Length) _lastRaceIdx++;
 			
-			int _raceStage = Mathf.Min(_numCircuitsDebug, Blackboard.Instance.saveGame.careerProgression.GetTierProgression(currentTier).Get(currentRaceCategory).raceSeriesStage);
+			int _raceStage = Mathf.Min(_lastRaceIdx, Blackboard.Instance.saveGame.careerProgression.GetTierProgression(currentTier).Get(currentRaceCategory).raceSeriesStage);
 			
-			string[] _j = {"f1_race_icon", "offroad_race_icon", "boat_race_icon"};
-			string[] _l = {"F1_LADDER_TITLE", "OFFROAD_LADDER_TITLE", "BOAT_LADDER_TITLE"};
+			string[] _raceIcons = {"f1_race_icon", "offroad_race_icon", "boat_race_icon"};
+			string[] _ladderTitles = {"F1_LADDER_TITLE", "OFFROAD_LADDER_TITLE", "BOAT_LADDER_TITLE"};
 			
-			SetStageInfo("carrer_circle_icon_orange", _j[(int)currentRaceCategory], loc.GetText(_l[(int)currentRaceCategory]), loc.GetText("F1_LADDER_INFO"), 0, 0, 3, _races.Length, _raceStage);
+			SetStageInfo("carrer_circle_icon_orange", _raceIcons[(int)currentRaceCategory], loc.GetText(_ladderTitles[(int)currentRaceCategory]), loc.GetText("F1_LADDER_INFO"), 0, 0, 3, _races.Length, _raceStage);
 		}
             break;
 		case TierNode.ItemType.Boss:
@@ -338,10 +338,10 @@ public class StateCareer : MainMenuState
 
 		TRN2Utils.ChangeLayerRecursively(_bossHeadSprite.gameObject, LayerMask.NameToLayer("HUD"));
 		
-		string[] _s = {"F1_BOSS_TITLE", "OFFROAD_BOSS_TITLE", "BOAT_BOSS_TITLE"};
-		raceTitleTxt.SetText(LocalizationManager.getInstance().GetText(_s[(int)currentRaceCategory]) + " " +  (currentTrack + 1) + "/" + _races.Length);
-		string[] n = {"F1_BOSS_INFO", "F1_BOSS_INFO", "F1_BOSS_INFO"};
-		raceDescriptionTxt.SetKey(n[(int)currentRaceCategory]);
+		string[] _bossTitles = {"F1_BOSS_TITLE", "OFFROAD_BOSS_TITLE", "BOAT_BOSS_TITLE"};
+		raceTitleTxt.SetText(LocalizationManager.getInstance().GetText(_bossTitles[(int)currentRaceCategory]) + " " +  (currentTrack + 1) + "/" + _races.Length);
+		string[] _bossInfos = {"F1_BOSS_INFO", "F1_BOSS_INFO", "F1_BOSS_INFO"};
+		raceDescriptionTxt.SetKey(_bossInfos[(int)currentRaceCategory]);
 		
 		rewardTxt.gameObject.SetActive(_races[currentTrack].reward != 0);
 		rewardTxt.SetText("" + _races[currentTrack].reward);
@@ -392,28 +392,28 @@ public class StateCareer : MainMenuState
 		return (_settings.speed + _settings.accel + _settings.stiffness) / 3;
 	}
 	
-	public static Blackboard.RaceConfig.HandicapSettings GetHandicap(Blackboard.RaceConfig.CPUSettings[] _racesCPU, Blackboard.RaceConfig.CPUSettings _playerSetttings, int _selectedIdx) {
+	public static Blackboard.RaceConfig.HandicapSettings GetHandicap(Blackboard.RaceConfig.CPUSettings[] _racesCPU, Blackboard.RaceConfig.CPUSettings _playerSettings, int _selectedIdx) {
 
 		int offset;
 		float penalty;
 
         float logarithmicTarget;
-		if (HandicapToFloat(_playerSetttings) < HandicapToFloat(_racesCPU[0]) && !Mathf.Approximately(HandicapToFloat(_playerSetttings), HandicapToFloat(_racesCPU[0])))	{
+		if (HandicapToFloat(_playerSettings) < HandicapToFloat(_racesCPU[0]) && !Mathf.Approximately(HandicapToFloat(_playerSettings), HandicapToFloat(_racesCPU[0])))	{
 			Debug.Log("Unable to calculate handicap");
 			offset = 8;
 			penalty = 10;
 		} else {
-			float _diffGrid = (float)_racesCPU.Length;
+			float _diffGrid = _racesCPU.Length;
 			for(int i=1; i< _racesCPU.Length; i++){
-				if(!_racesCPU[i].LessEqual(_playerSetttings)) {
-					_diffGrid = (float)(i-1) + (HandicapToFloat(_playerSetttings)-HandicapToFloat(_racesCPU[i-1]))/(HandicapToFloat(_racesCPU[i]) - HandicapToFloat(_racesCPU[i-1]));					
+				if(!_racesCPU[i].LessEqual(_playerSettings)) {
+					_diffGrid = (i-1) + (HandicapToFloat(_playerSettings)-HandicapToFloat(_racesCPU[i-1]))/(HandicapToFloat(_racesCPU[i]) - HandicapToFloat(_racesCPU[i-1]));					
 					break;
 				}
 			}
 			
-			if(_diffGrid > _selectedIdx || Mathf.Approximately(_diffGrid, (float)_selectedIdx)) {
+			if(_diffGrid > _selectedIdx || Mathf.Approximately(_diffGrid, _selectedIdx)) {
 				offset= 0;
-				logarithmicTarget = -5 - (HandicapToFloat(_playerSetttings)-HandicapToFloat(_racesCPU[_selectedIdx]))/0.008f;
+				logarithmicTarget = -5 - (HandicapToFloat(_playerSettings)-HandicapToFloat(_racesCPU[_selectedIdx]))/0.008f;
             } else {
                 int stepsPerTier = 4;
 				float _tiersDiff = (_selectedIdx-_diffGrid)/(1f/stepsPerTier);
@@ -434,16 +434,16 @@ public class StateCareer : MainMenuState
 		return _hs;
 	}
 
-    public static Blackboard.RaceConfig.HandicapSettings GetBossHandicap(Blackboard.RaceConfig.CPUSettings _CPUsettings, Blackboard.RaceConfig.CPUSettings _playerSetttings)
+    public static Blackboard.RaceConfig.HandicapSettings GetBossHandicap(Blackboard.RaceConfig.CPUSettings _CPUsettings, Blackboard.RaceConfig.CPUSettings _playerSettings)
     {
 		float _penalty = 10;
-        if (_CPUsettings.LessEqual(_playerSetttings))
+        if (_CPUsettings.LessEqual(_playerSettings))
         {
-			_penalty = -3 - (HandicapToFloat(_playerSetttings) - HandicapToFloat(_CPUsettings)) / 0.008f;
+			_penalty = -3 - (HandicapToFloat(_playerSettings) - HandicapToFloat(_CPUsettings)) / 0.008f;
         }
         else
         {
-			_penalty = 3 - (HandicapToFloat(_playerSetttings) - HandicapToFloat(_CPUsettings)) / 0.008f;
+			_penalty = 3 - (HandicapToFloat(_playerSettings) - HandicapToFloat(_CPUsettings)) / 0.008f;
         }
 
         Blackboard.RaceConfig.HandicapSettings _hs = new Blackboard.RaceConfig.HandicapSettings();
@@ -544,18 +544,18 @@ public class StateCareer : MainMenuState
 		
 				Blackboard.Instance.raceConfig.Set(myDefinition.circuitIndex, _circuit.mirrored, nLapsCarrer, nCarPerCarrer, Blackboard.GameMode.Championship);
 				
-				bool _heavy = _raceInfo.cpuSettings.accel + _raceInfo.cpuSettings.speed + _raceInfo.cpuSettings.stiffness / 4f < _playerSettings.accel + _playerSettings.speed + _playerSettings.stiffness;
+				bool _playerStronger = _raceInfo.cpuSettings.accel + _raceInfo.cpuSettings.speed + _raceInfo.cpuSettings.stiffness / 4f < _playerSettings.accel + _playerSettings.speed + _playerSettings.stiffness;
 
-				if(!_heavy){
+				if(!_playerStronger){
 					
 					CharacterPopUp.ShowCharacterPopUp3Buttons(CharacterPopUp.Character.Mechanic, "MESSAGE_HARD_RACE_LADDER", "OPTION_IMPROVE", "OPTION_RACE", "OPTION_CANCEL", delegate {
 						
 						string _piece;
-						int _level;
+						int _partIdx;
 						
-						TRN2Utils.GetBestNextPiece(currentRaceCategory, out _piece, out _level);
+						TRN2Utils.GetBestNextPiece(currentRaceCategory, out _piece, out _partIdx);
 						
-						owner.GoToShop(currentRaceCategory, _piece, _level);
+						owner.GoToShop(currentRaceCategory, _piece, _partIdx);
 					}, 
 					delegate {
 						//go to race
@@ -607,19 +607,19 @@ public class StateCareer : MainMenuState
 					skipHardRaceWarning = false;
 				}
 				
-				bool _heavy = _raceInfo.cpuSettings.accel + _raceInfo.cpuSettings.speed + _raceInfo.cpuSettings.stiffness / 4f < _playerSettings.accel + _playerSettings.speed + _playerSettings.stiffness;
+				bool _playerStronger = _raceInfo.cpuSettings.accel + _raceInfo.cpuSettings.speed + _raceInfo.cpuSettings.stiffness / 4f < _playerSettings.accel + _playerSettings.speed + _playerSettings.stiffness;
 
 				
-				if(!_heavy && !skipHardRaceWarning){
+				if(!_playerStronger && !skipHardRaceWarning){
 					
 					CharacterPopUp.ShowCharacterPopUp3Buttons(CharacterPopUp.Character.Mechanic, "MESSAGE_HARD_RACE", "OPTION_IMPROVE", "OPTION_RACE", "OPTION_CANCEL", delegate {
 						
 						string _piece;
-						int _level;
+						int _partIdx;
 						
-						TRN2Utils.GetBestNextPiece(currentRaceCategory, out _piece, out _level);
+						TRN2Utils.GetBestNextPiece(currentRaceCategory, out _piece, out _partIdx);
 						
-						owner.GoToShop(currentRaceCategory, _piece, _level);
+						owner.GoToShop(currentRaceCategory, _piece, _partIdx);
 					}, 
 					delegate {
 						//go to race
