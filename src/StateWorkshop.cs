@@ -107,9 +107,9 @@ public class StateWorkshop : MainMenuState
 		}
 		else
 		{
-			int _tmp;
-			Blackboard.RaceConfig.CPUSettings _tmp2;
-			int _nextPart = TRN2Utils.GetBestNextPiece(owner.selectedCar.category, _option.name, out _tmp, out _tmp2);
+			int _level;
+			Blackboard.RaceConfig.CPUSettings _specs;
+			int _nextPart = TRN2Utils.GetBestNextPiece(owner.selectedCar.category, _option.name, out _level, out _specs);
 			
 			if(_nextPart == -1)
 			{
@@ -161,13 +161,13 @@ public class StateWorkshop : MainMenuState
 	
 	public void OnNextCarClicked(BoundingBoxButton _button)
 	{
-		owner.selectedCar = owner.carParts[(int)Mathf.Repeat((float)(GetSelectedCarIdx() + 1), 3f)];
+		owner.selectedCar = owner.carParts[(int)Mathf.Repeat(GetSelectedCarIdx() + 1, 3f)];
 		owner.fsm.ChangeState(owner.stateWorkshop);
 	}
 	
 	public void OnPreviousCarClicked(BoundingBoxButton _button)
 	{
-		owner.selectedCar = owner.carParts[(int)Mathf.Repeat((float)(GetSelectedCarIdx() - 1), 3f)];
+		owner.selectedCar = owner.carParts[(int)Mathf.Repeat(GetSelectedCarIdx() - 1, 3f)];
 		owner.fsm.ChangeState(owner.stateWorkshop);
 	}
 	

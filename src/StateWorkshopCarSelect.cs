@@ -42,13 +42,13 @@ public class StateWorkshopCarSelect : MainMenuState
 	
 	public void OnNextCarClicked(BoundingBoxButton _button)
 	{
-		carIdx = (int)Mathf.Repeat((float)(carIdx + 1), 3f);
+		carIdx = (int)Mathf.Repeat(carIdx + 1, 3f);
 		SetCar(carIdx, Vector2.one * 0.5f);
 	}
 	
 	public void OnPreviousCarClicked(BoundingBoxButton _button)
 	{
-		carIdx = (int)Mathf.Repeat((float)(carIdx - 1), 3f);
+		carIdx = (int)Mathf.Repeat(carIdx - 1, 3f);
 		SetCar(carIdx, Vector2.one * 0.5f);
 	}
 	
