@@ -168,8 +168,8 @@ public class StateWorkshopParts : MainMenuState{
 			options[i] = TRN2Utils.GetThumbnail(items[i].category, items[i].partName, items[i].partIdx, owner.bottomBar.transform.position.y - owner.bottomBar.bottomRight.transform.position.y - 50);
 			TRN2Utils.ChangeLayerRecursively(options[i].gameObject, LayerMask.NameToLayer("HUD"));
 			VehicleSpecs.PartSpec spec = Blackboard.Instance.vehicleSpecs.GetPartSpec(items[i].category, items[i].partName, items[i].partIdx);
-			int level = Blackboard.Instance.saveGame.careerProgression.GetHighestTier();
-			if(spec.levels[0].tier > level)
+			int highestTier = Blackboard.Instance.saveGame.careerProgression.GetHighestTier();
+			if(spec.levels[0].tier > highestTier)
 				options[i].GetChild(0).transform.Translate(-Vector3.back * 300, Space.World);
 		}
 
@@ -191,9 +191,9 @@ public class StateWorkshopParts : MainMenuState{
 			UpdatePart(owner.carParts[(int)items[selectedIdx].category], items[selectedIdx].partName, partId);
 			
 			// LOWER THE CAR IF IT HAS A JACK
-			CarJack j = owner.carParts[(int)items[selectedIdx].category].GetComponent<CarJack>();
-			if(j != null)
-				j.direction = CarJack.Direction.Down;
+			CarJack jack = owner.carParts[(int)items[selectedIdx].category].GetComponent<CarJack>();
+			if(jack != null)
+				jack.direction = CarJack.Direction.Down;
 
 			// HIDE THE SKID MARKS
 			if(items[selectedIdx].category != Blackboard.ScenarioType.WATER){
@@ -230,15 +230,15 @@ public class StateWorkshopParts : MainMenuState{
 		exSpriteBorder sb = owner.bottomBar.GetItem(_idx).GetComponentInChildren<exSpriteBorder>();
 		sb.color = TRN2Utils.Color256(3, 120, 174);
 
-		Blackboard.ScenarioType c =  items[selectedIdx].category; 
-		string str = items[selectedIdx].partName;
-		VehicleParts part = owner.carParts[(int)c];
+		Blackboard.ScenarioType category =  items[selectedIdx].category; 
+		string partName = items[selectedIdx].partName;
+		VehicleParts part = owner.carParts[(int)category];
 		Vector2 previousAngle = owner.menuCamera.Angle;
 		switch(part.category){
 		case Blackboard.ScenarioType.F1:
 		case Blackboard.ScenarioType.DIRT:
 			CarParts carPart = ((CarParts)part);
-			switch(str){
+			switch(partName){
 			case "skin":	owner.menuCamera.Set(carPart.chassis.transform, 1.35f, new Vector2(90f, 0f), new Vector2(0.72f, 0.45f)); break;
 			case "chassis": owner.menuCamera.Set(carPart.chassis.transform, 1.3f, new Vector2(123f, 48f), new Vector2(0.68f, 0.5f)); break;
 			case "engine": 	owner.menuCamera.Set(carPart.engine.transform, 0.65f, Vector2.zero, new Vector2(0.7f, 0.47f)); break;
@@ -257,7 +257,7 @@ public class StateWorkshopParts : MainMenuState{
 			
 		case Blackboard.ScenarioType.WATER:
 			BoatParts boatPart = ((BoatParts)part);
-			switch(str){
+			switch(partName){
 			case "chassis": owner.menuCamera.Set(boatPart.chassis.transform, 1.25f, new Vector2(100f, -60f), new Vector2(0.75f, 0.5f)); break;
 			case "engine": 	owner.menuCamera.Set(boatPart.engine.transform, 0.36f, Vector2.zero, new Vector2(0.72f, 0.45f)); break;
 			case "blade": 	owner.menuCamera.Set(boatPart.blade.transform, 0.5f, new Vector2(45f, 0f), new Vector2(0.75f, 0.75f)); break;
@@ -280,14 +280,14 @@ public class StateWorkshopParts : MainMenuState{
 				owner.menuCamera.Angle = previousAngle;
 		}
 
-		if(c != Blackboard.ScenarioType.WATER){
-			if(str == "chassis" || str == "engine")
+		if(category != Blackboard.ScenarioType.WATER){
+			if(partName == "chassis" || partName == "engine")
 				part.GetComponent<CarJack>().direction = CarJack.Direction.Up;
 
 		}
 
 		if(items[selectedIdx].category != Blackboard.ScenarioType.WATER)
-			skidMarks[(int)part.category].SetActive((str == "skid"));
+			skidMarks[(int)part.category].SetActive(partName == "skid");
 	}
 
 	private void UpdateButtonsAndStats(){
@@ -399,7 +399,7 @@ public class StateWorkshopParts : MainMenuState{
 			if(_partName == "neon"){
 				int idx = (int)_selectedCar.category;
 				shadows[idx].GetComponent<FlashColorEffect>().Set(TRN2Utils.neonColorsArray[_selectedCar.neon]);
-				if(idx == 2) //water
+				if(idx == (int)Blackboard.ScenarioType.WATER)
 					boatSupportShadow.GetComponent<FlashColorEffect>().Set(TRN2Utils.neonColorsArray[_selectedCar.neon]);
 			}
 
