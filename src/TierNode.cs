@@ -78,10 +78,10 @@ public class TierNode : MonoBehaviour {
 					for(Blackboard.ScenarioType i = Blackboard.ScenarioType.F1 ; (int)i < 3 ; ++i) {
 						Blackboard.RaceConfig.CPUSettings 	carSpecs = TRN2Utils.GetCarSpecs(i);
 						CareerDef.BossRace.Race[]			bossRacers = Blackboard.Instance.careerDef.tier[tier].tierRaces[(int)i].bossRaces.races;
-						int									ladderStage = tierProgression.Get(i).bossStage;
+						int									bossStage = tierProgression.Get(i).bossStage;
 
-						if(ladderStage < bossRacers.Length && bossRacers[ladderStage].cpuSettings.LessEqual(carSpecs) && ladderStage < minIdx) {
-							minIdx = ladderStage;
+						if(bossStage < bossRacers.Length && bossRacers[bossStage].cpuSettings.LessEqual(carSpecs) && bossStage < minIdx) {
+							minIdx = bossStage;
 							minType = (int)i;
 						}
 					}
@@ -160,17 +160,17 @@ public class TierNode : MonoBehaviour {
 		CareerDef.Tier.TierRaces[]			tierRaces = Blackboard.Instance.careerDef.tier[tier].tierRaces;
 		SaveGame.CareerProgression.TierProgression	tierProgression = Blackboard.Instance.saveGame.careerProgression.GetTierProgression(tier);
 
-		int									ladderStage = tierProgression.Get(_category).bossStage;
+		int									bossStage = tierProgression.Get(_category).bossStage;
 		CareerDef.BossRace.Race[]			bossRacers = tierRaces[(int)_category].bossRaces.races;
 
 		// If we already completed the boss
-		if(ladderStage == bossRacers.Length) {
+		if(bossStage == bossRacers.Length) {
 			_node.gameObject.SetActive(false);
 		}
 		else {
-			_text.SetText("" + ladderStage * 100.0f / bossRacers.Length + "%");
+			_text.SetText("" + bossStage * 100.0f / bossRacers.Length + "%");
 
-			Blackboard.RaceConfig.CPUSettings		racerSpecs = bossRacers[ladderStage].cpuSettings;
+			Blackboard.RaceConfig.CPUSettings		racerSpecs = bossRacers[bossStage].cpuSettings;
 			float									extra		 = racerSpecs.stiffness / 4.0f;
 
 			Blackboard.RaceConfig.CPUSettings		carSpecs = TRN2Utils.GetCarSpecs(_category);
