@@ -11,7 +11,7 @@ public class TrackSelector : MonoBehaviour {
 	public Transform			middleButton;
 	public Transform			selector;
 
-	float						w = 26.0f;
+	float						stageSpacing = 26.0f;
 
 	bool						cachedRefs = false;
 	Vector3						startPos;
@@ -48,7 +48,7 @@ public class TrackSelector : MonoBehaviour {
 
 		buttons = new Transform[_numStages];
 		for(int i = 0 ; i < _numStages ; ++i) {
-			buttons[i] = PoolManager.Get(middleButton.gameObject, transform.position + startPos + Vector3.right * w * i, Quaternion.identity).transform;
+			buttons[i] = PoolManager.Get(middleButton.gameObject, transform.position + startPos + Vector3.right * stageSpacing * i, Quaternion.identity).transform;
 			buttons[i].gameObject.SetActive(true);
 			buttons[i].parent = transform;
 			buttons[i].localScale = Vector3.one;
@@ -71,7 +71,7 @@ public class TrackSelector : MonoBehaviour {
 			}
 		}
 		
-		rightButton.transform.position = transform.position + rightButtonPos0 + transform.right * w * (_numStages - 1);
+		rightButton.transform.position = transform.position + rightButtonPos0 + transform.right * stageSpacing * (_numStages - 1);
 		Select(_selected);
 	}
 
@@ -92,7 +92,7 @@ public class TrackSelector : MonoBehaviour {
 		}
 	}
 
-	void OnRightClicked(BoundingBoxButton _left) {
+	void OnRightClicked(BoundingBoxButton _right) {
 		// React to touch
 		if(selected < buttons.Length - 1) {
 			Select(selected + 1);
