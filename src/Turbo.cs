@@ -16,7 +16,7 @@ public class Turbo : MonoBehaviour
 
 	private int nitroChain;
 
-	public delegate void OnNitroTaken(Turbo _turbo, TurboTrigger _trigged, int _chained);
+	public delegate void OnNitroTaken(Turbo _turbo, TurboTrigger _trigger, int _chained);
 	public event OnNitroTaken onNitroTaken;
 
 	private enum State
@@ -102,7 +102,7 @@ public class Turbo : MonoBehaviour
 			break;
 		
 		case State.Turbo: 
-			if (currentTime > (time))
+			if (currentTime > time)
 			{
 				this.enabled = false;
 
