@@ -9,67 +9,66 @@ public class TutorialMultiplayer : MonoBehaviour
     private void Start()
     {
         SaveGame.CareerProgression.TierProgression tierProgression = Blackboard.Instance.saveGame.careerProgression.GetTierProgression(0);
-        int num = ((tierProgression.f1BossStage.bossStage + tierProgression.offroadBossStage.bossStage) + tierProgression.boatBossStage.bossStage);
-        UnityEngine.Object.Destroy(base.gameObject);
+        int bossStages = tierProgression.f1BossStage.bossStage + tierProgression.offroadBossStage.bossStage + tierProgression.boatBossStage.bossStage;
+        Destroy(gameObject);
     }
 
     private void Begin()
     {
-        this.tutorial.ShowCharacterPopUp(CharacterPopUp.Character.Mechanic, "MESSAGE_TUTORIAL_MULTIPLAYER_UNLOCKED", delegate ()
+        tutorial.ShowCharacterPopUp(CharacterPopUp.Character.Mechanic, "MESSAGE_TUTORIAL_MULTIPLAYER_UNLOCKED", delegate ()
         {
-            this.tutorial.SetTarget(null, null, null);
+            tutorial.SetTarget(null, null, null);
             TRN2Utils.DoOnNextFrame(this, delegate
             {
-                this.tierNode.Multiplayer.gameObject.SetActive(true);
-                this.tutorial.SetTarget(this.camera3D, this.tierNode.Multiplayer, this.tierNode.Multiplayer.gameObject);
-                Tutorial.Disable(this.tierNode.transform);
-                Tutorial.Enable(this.tierNode.Multiplayer.transform);
-                this.tierNode.Multiplayer.onTouch += this.OnDailyRacesClicked;
+                tierNode.Multiplayer.gameObject.SetActive(true);
+                tutorial.SetTarget(camera3D, tierNode.Multiplayer, tierNode.Multiplayer.gameObject);
+                Tutorial.Disable(tierNode.transform);
+                Tutorial.Enable(tierNode.Multiplayer.transform);
+                tierNode.Multiplayer.onTouch += OnMultiplayerClicked;
             });
         });
     }
 
-    private void OnDailyRacesClicked(BoundingBoxButton _button)
+    private void OnMultiplayerClicked(BoundingBoxButton _button)
     {
-        this.tierNode.Multiplayer.onTouch -= this.OnDailyRacesClicked;
+        tierNode.Multiplayer.onTouch -= OnMultiplayerClicked;
         CharacterPopUp.ShowCharacterPopUpOKCancel(CharacterPopUp.Character.Mechanic, "MESSAGE_TUTORIAL_MULTIPLAYER_FACEBOOK", "MNU_BTN_OK", "GACHA_SEE_LATER", delegate ()
         {
-            this.tutorial.SetTarget(this.camera2D, this.goButton, this.goButton.gameObject);
-            Tutorial.Disable(this.tierNode.F1Boss.transform);
-            Tutorial.Enable(this.goButton.transform);
-            this.goButton.onTouch += this.OnGoButtonClicked;
+            tutorial.SetTarget(camera2D, goButton, goButton.gameObject);
+            Tutorial.Disable(tierNode.F1Boss.transform);
+            Tutorial.Enable(goButton.transform);
+            goButton.onTouch += OnGoButtonClicked;
         }, delegate ()
         {
-            this.OnGoButtonClicked(null);
+            OnGoButtonClicked(null);
         }, 10);
     }
 
     private void OnGoButtonClicked(BoundingBoxButton _button)
     {
-        this.goButton.onTouch -= this.OnGoButtonClicked;
-        Tutorial.Enable(this.tierNode.transform);
-        foreach (Transform transform in this.menuState2.stateMainMenu.options)
+        goButton.onTouch -= OnGoButtonClicked;
+        Tutorial.Enable(tierNode.transform);
+        foreach (Transform option in menuState2.stateMainMenu.options)
         {
-            Tutorial.Enable(transform);
+            Tutorial.Enable(option);
         }
-        foreach (BoundingBoxButton boundingBoxButton in this.menuState2.barTop.GetComponentsInChildren<BoundingBoxButton>(true))
+        foreach (BoundingBoxButton boundingBoxButton in menuState2.barTop.GetComponentsInChildren<BoundingBoxButton>(true))
         {
             Tutorial.Enable(boundingBoxButton.transform);
         }
-        this.tutorial.gameObject.SetActive(false);
+        tutorial.gameObject.SetActive(false);
         Blackboard.Instance.Save();
-        base.StartCoroutine(this.WaitingForMap());
+        StartCoroutine(WaitingForMap());
     }
 
     private IEnumerator WaitingForMap()
     {
         yield return new WaitForEndOfFrame();
-        while (this.menuState2.fsm.GetCurrentState() != this.menuState2.stateCareer)
+        while (menuState2.fsm.GetCurrentState() != menuState2.stateCareer)
         {
             yield return new WaitForEndOfFrame();
         }
-        UnityEngine.Object.Destroy(base.gameObject);
-        yield break;
+        Destroy(gameObject);
     }
 
     public GameObject tutorialPrefab;
