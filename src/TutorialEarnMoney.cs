@@ -13,9 +13,9 @@ public class TutorialEarnMoney : TutorialBosses2
     {
         TRN2Utils.DoOnNextFrame(this, delegate
         {
-            base.WaitCareerClick(delegate (int idx, Transform t)
+            WaitCareerClick(delegate (int idx, Transform t)
             {
-                base.WaitAnyRaceClick();
+                WaitAnyRaceClick();
             });
         });
     }

@@ -8,7 +8,7 @@ public class TutorialEnd : MonoBehaviour
     {
         if (Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState != SaveGame.TutorialInfo.MaintutorialState.End)
         {
-            UnityEngine.Object.Destroy(base.gameObject);
+            Destroy(gameObject);
             return;
         }
         CharacterPopUp.ShowCharacterTutorialPopUp(CharacterPopUp.Character.Mechanic, "MESSAGE_TUTORIAL_END_0", delegate ()
@@ -17,10 +17,10 @@ public class TutorialEnd : MonoBehaviour
             CharacterPopUp.ShowCharacterTutorialPopUp(CharacterPopUp.Character.Mechanic, "MESSAGE_TUTORIAL_END_1", delegate ()
             {
                 GameAnalytics.NewDesignEvent("Tutorial:31:EndTutorial");
-                int num = (int)Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState;
-                Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState = (SaveGame.TutorialInfo.MaintutorialState)(num + 1);
+                int state = (int)Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState;
+                Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState = (SaveGame.TutorialInfo.MaintutorialState)(state + 1);
                 Blackboard.Instance.Save();
-                UnityEngine.Object.Destroy(base.gameObject);
+                Destroy(gameObject);
             }, 10);
         }, 10);
     }
