@@ -34,8 +34,8 @@ public class TutorialBoats : MonoBehaviour {
 			tutorial.SetMenuCamera(menuCameraController, tutorial.tutorialCamera.transform, "Tutorial");
 			TRN2Utils.DoOnNextFrame(this, () => {
 				tierNode = menuState2.stateCareer.careerMap.tierNodes[menuState2.stateCareer.currentTier];
-				foreach(BoundingBoxButton bbb in menuState2.barTop.GetComponentsInChildren<BoundingBoxButton>(true)) Tutorial.Disable(bbb.transform);
-				foreach(Transform tt in tierNode.transform) tt.gameObject.SetActive(tt == tierNode.BoatRace.transform);
+				foreach(BoundingBoxButton button in menuState2.barTop.GetComponentsInChildren<BoundingBoxButton>(true)) Tutorial.Disable(button.transform);
+				foreach(Transform child in tierNode.transform) child.gameObject.SetActive(child == tierNode.BoatRace.transform);
 			});
 			Begin ();
 		} else {

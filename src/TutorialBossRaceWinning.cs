@@ -48,8 +48,8 @@ public class TutorialBossRaceWinning : MonoBehaviour
     //-------------------------------------------------------------------------
     private void OnRaceEnd(BoundingBoxButton _button)
     {
-        SaveGame.TutorialInfo i = Blackboard.Instance.saveGame.tutorialInfo;
-        i.mainTutorialState = (SaveGame.TutorialInfo.MaintutorialState)((int)i.mainTutorialState + 1);
+        SaveGame.TutorialInfo tutorialInfo = Blackboard.Instance.saveGame.tutorialInfo;
+        tutorialInfo.mainTutorialState = (SaveGame.TutorialInfo.MaintutorialState)((int)tutorialInfo.mainTutorialState + 1);
         Blackboard.Instance.Save();
         MenuState2.jumpToMap = false;
     }

@@ -35,7 +35,7 @@ public class TutorialBosses : MonoBehaviour {
 			menuState2.stateCareer.skipHardRaceWarning = true;
 
 			TRN2Utils.DoOnNextFrame(this, () => {
-				foreach(BoundingBoxButton bbb in menuState2.barTop.GetComponentsInChildren<BoundingBoxButton>(true)) Tutorial.Disable(bbb.transform);
+				foreach(BoundingBoxButton button in menuState2.barTop.GetComponentsInChildren<BoundingBoxButton>(true)) Tutorial.Disable(button.transform);
 			});
 
 			Begin ();
@@ -85,26 +85,26 @@ public class TutorialBosses : MonoBehaviour {
 						tutorial.SetTarget(camera3D, dirtBossButton, dirtBossButton.gameObject);
 						Tutorial.Disable(tierNode.transform);
 						Tutorial.Enable(tierNode.OffroadBoss.transform);
-						dirtBossButton.onTouch += OnF1RacesButtonClicked;
+						dirtBossButton.onTouch += OnBossButtonClicked;
 						break;
 					case TypeBuild.Boat:
 						tutorial.SetTarget(camera3D, boatBossButton, boatBossButton.gameObject);
 						Tutorial.Disable(tierNode.transform);
 						Tutorial.Enable(tierNode.BoatBoss.transform);
-						boatBossButton.onTouch += OnF1RacesButtonClicked;
+						boatBossButton.onTouch += OnBossButtonClicked;
 						break;
 					default:
 						tutorial.SetTarget(camera3D, f1BossButton, f1BossButton.gameObject);
 						Tutorial.Disable(tierNode.transform);
 						Tutorial.Enable(tierNode.F1Boss.transform);
-						f1BossButton.onTouch += OnF1RacesButtonClicked;
+						f1BossButton.onTouch += OnBossButtonClicked;
 						break;
 				}
 			});
 		});
 	}
 
-	void OnF1RacesButtonClicked(BoundingBoxButton _button) {
+	void OnBossButtonClicked(BoundingBoxButton _button) {
 		tutorial.SetTarget(camera2D, goButton, goButton.gameObject);
 		switch(BuildManager.Instance.GetTypeBuild()) {
 			case TypeBuild.Dirt: Tutorial.Disable(tierNode.OffroadBoss.transform); break;

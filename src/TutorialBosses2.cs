@@ -33,7 +33,7 @@ public class TutorialBosses2 : MonoBehaviour {
 			tutorial.SetMenuCamera(menuCameraController, tutorial.tutorialCamera.transform, "Tutorial");
 			TRN2Utils.DoOnNextFrame(this, () => {
 				tierNode = menuState2.stateCareer.careerMap.tierNodes[menuState2.stateCareer.currentTier];
-				foreach(BoundingBoxButton bbb in menuState2.barTop.GetComponentsInChildren<BoundingBoxButton>(true)) Tutorial.Disable(bbb.transform);
+				foreach(BoundingBoxButton button in menuState2.barTop.GetComponentsInChildren<BoundingBoxButton>(true)) Tutorial.Disable(button.transform);
 				Tutorial.Disable(leftButton.transform);
 				Tutorial.Disable(rightButton.transform);
 				mapCollider.enabled = false;
