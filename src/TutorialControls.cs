@@ -57,7 +57,7 @@ public class TutorialControls : MonoBehaviour
         if (!Blackboard.Instance.raceConfig.careerSettings.ignoreCareerSettings 
             && Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState == SaveGame.TutorialInfo.MaintutorialState.Controls)
         {
-            tutorial = ((GameObject)Instantiate(tutorialPrefab)).GetComponent<Tutorial>();
+            tutorial = Instantiate(tutorialPrefab).GetComponent<Tutorial>();
             tutorial.transform.parent = transform;
 
             status = Status.Welcome;
@@ -95,9 +95,9 @@ public class TutorialControls : MonoBehaviour
     private void activateFingers ()
     {
         //all the fingers of the tuto
-        GameObject[] aux = GameObject.FindGameObjectsWithTag("FingerTuto");
+        GameObject[] fingers = GameObject.FindGameObjectsWithTag("FingerTuto");
 
-        foreach (GameObject go in aux)
+        foreach (GameObject go in fingers)
             go.GetComponent<exSprite>().enabled = true;
     }
 
@@ -105,9 +105,9 @@ public class TutorialControls : MonoBehaviour
     private void DeactivateFingers ()
     {
         //all the fingers of the tuto
-        GameObject[] aux = GameObject.FindGameObjectsWithTag("FingerTuto");
+        GameObject[] fingers = GameObject.FindGameObjectsWithTag("FingerTuto");
         
-        foreach (GameObject go in aux)
+        foreach (GameObject go in fingers)
             go.GetComponent<exSprite>().enabled = false;
     }
 
@@ -242,41 +242,41 @@ public class TutorialControls : MonoBehaviour
         TurnController tc = display.target.GetComponent<TurnController>();
         float yRotation = tc.directionMarkerProp.transform.localEulerAngles.y;
 
-        float ratioCheck = 0;
-        float aux = yRotation;
+        float turnedAngle = 0;
+        float lastYaw = yRotation;
 
         //vemos si gira a la derecha
         tc.blockWheel = false;
 
-        int cont = 1;
+        int turnNumber = 1;
         while (true)
         {
-            ratioCheck += Mathf.Abs(Mathf.DeltaAngle(aux, tc.directionMarkerProp.transform.localEulerAngles.y));
+            turnedAngle += Mathf.Abs(Mathf.DeltaAngle(lastYaw, tc.directionMarkerProp.transform.localEulerAngles.y));
           
             //l√≠mite para que haya girado lo suifciente hacia un lado
-            if (ratioCheck > 70)
+            if (turnedAngle > 70)
             {
-                if (cont == 1) GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Tutorial:2:PushRight");
+                if (turnNumber == 1) GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Tutorial:2:PushRight");
                 yield return StartCoroutine(ResetWheel(tc, yRotation));
                 
                 tc.blockWheelLeft = false;
                 tc.blockWheelRight = true;
 
-                ratioCheck = 0;
+                turnedAngle = 0;
 
-                 cont++;
+                 turnNumber++;
                  AnimPlay("fingerIzq");
             }
            
            
-            if (cont > 2)
+            if (turnNumber > 2)
             {   tc.blockWheelRight = false;
                 AnimPlay("none");
                 GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Tutorial:3:PushLeft");
                 break;
             }
 
-            aux = tc.directionMarkerProp.transform.localEulerAngles.y; 
+            lastYaw = tc.directionMarkerProp.transform.localEulerAngles.y; 
             yield return null;
 
         }        
@@ -391,7 +391,7 @@ public class TutorialControls : MonoBehaviour
 
     public void Finish()
     {
-        Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState += 1 + (int)BuildManager.Instance.GetIntBuild();
+        Blackboard.Instance.saveGame.tutorialInfo.mainTutorialState += 1 + BuildManager.Instance.GetIntBuild();
         Blackboard.Instance.Save();
         ShowCharacterPopUp(CharacterPopUp.Character.Mechanic, "MESSAGE_TUTORIAL_CONTROLS_END", 
                            () =>
