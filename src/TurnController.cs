@@ -39,15 +39,14 @@ public class TurnController : MonoBehaviour {
     }
 
     public void CreateDirectionMarker(GameObject _directionMarkerPrefab) {
-        this.directionMarker = ((GameObject)GameObject.Instantiate(_directionMarkerPrefab)).GetComponent<DirectionMarker>();
+        this.directionMarker = GameObject.Instantiate(_directionMarkerPrefab).GetComponent<DirectionMarker>();
         this.directionMarker.SetVehicle(GetComponent<IVehicle>());
         this.directionMarker.gameObject.SetActive(true);
     }
 
 	public Vector3 ResetDirection() {
         this.car = GetComponent<IVehicle>();
-        Vector3 steer = this.car.transform.forward;
-        return steer;
+        return this.car.transform.forward;
 	}
 
 	public void Set(Vector3 _steerVector) {
@@ -57,7 +56,6 @@ public class TurnController : MonoBehaviour {
     [ExecuteInEditMode]
     void OnDrawGizmos()
     {
-        float width;
         Vector3 a = new Vector3(0,500, 0), b = new Vector3(0, -500, 0), c, d;
         c = new Vector3(1000 * Camera.main.aspect, 500, 0);
         d = new Vector3(1000 * Camera.main.aspect, -500, 0);

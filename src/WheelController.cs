@@ -8,7 +8,7 @@ public class WheelController : MonoBehaviour {
 	private DirectionMarker directionMarker;
 
 	public void CreateDirectionMarker(GameObject _directionMarkerPrefab) {
-        this.directionMarker = ((GameObject)GameObject.Instantiate(_directionMarkerPrefab)).GetComponent<DirectionMarker>();
+        this.directionMarker = GameObject.Instantiate(_directionMarkerPrefab).GetComponent<DirectionMarker>();
         this.directionMarker.SetVehicle(GetComponent<IVehicle>());
 		this.directionMarker.gameObject.SetActive(false);
 	}
