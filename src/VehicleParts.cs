@@ -130,7 +130,7 @@ public abstract class VehicleParts : MonoBehaviour {
 		}
 		GameObject replacement = Instantiate(part) as GameObject;
 		replacement.transform.rotation = _pivot.rotation;
-		replacement.transform.position = (_pivot as Transform).position;
+		replacement.transform.position = _pivot.position;
 		replacement.transform.parent = _pivot.parent;
         replacement.transform.localScale = Vector3.one;
 		replacement.name = _pivot.name;

@@ -12,14 +12,12 @@ public class XMLSerializer {
     {
         try
         {
-            string XmlizedString = null;            
             MemoryStream memoryStream = new MemoryStream();
             XmlSerializer xs = new XmlSerializer(obj.GetType());
             System.Xml.XmlTextWriter xmlTextWriter = new System.Xml.XmlTextWriter(memoryStream, System.Text.Encoding.GetEncoding("ISO-8859-1"));
             xs.Serialize(xmlTextWriter, obj);
             memoryStream = (MemoryStream)xmlTextWriter.BaseStream;
-            XmlizedString = ByteArrayToString(memoryStream.ToArray());
-            return XmlizedString;
+            return ByteArrayToString(memoryStream.ToArray());
         }
         catch (Exception e)
         {
