@@ -27,7 +27,7 @@ public class TutorialFingerGuide : UIControl
 
     public ParticleSystem particles;
 
-    private float tmp;
+    private float particleTime;
 
     private void Start()
     {
@@ -71,12 +71,12 @@ public class TutorialFingerGuide : UIControl
         }
         if (Time.timeScale == 0.0f)
         {
-            tmp += Time.unscaledDeltaTime;
+            particleTime += Time.unscaledDeltaTime;
 
-            if (tmp > particles.startLifetime)
-                tmp = 0;
+            if (particleTime > particles.startLifetime)
+                particleTime = 0;
 
-            particles.Simulate(tmp, withChildren: true);
+            particles.Simulate(particleTime, withChildren: true);
             particles.Play();
         }
     }

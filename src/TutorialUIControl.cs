@@ -25,9 +25,9 @@ public class TutorialUIControl : UIControl {
 
 	public override void OnTouchDown(InputManager.TouchCollision _collisionInfo) {
 		if(targetUIControl != null) {
-			Ray _touchRay = targetCamera.ScreenPointToRay(InputHandler.Touches[0].position);
+			Ray touchRay = targetCamera.ScreenPointToRay(InputHandler.Touches[0].position);
 			RaycastHit hit;
-			targetUIControl.GetComponent<Collider>().Raycast(_touchRay, out hit, Mathf.Infinity);
+			targetUIControl.GetComponent<Collider>().Raycast(touchRay, out hit, Mathf.Infinity);
 			
 			UIControl uicontrol = targetUIControl;
 			InputManager.TouchInfo touchInfo = _collisionInfo.touchInfo;
@@ -41,7 +41,7 @@ public class TutorialUIControl : UIControl {
 			touchInfo.inputManager = targetCamera.GetComponent<InputManager>();
 			if(touchInfo.inputManager == null) Debug.LogWarning("Input manager not found in camera");
 			touchInfo.collPoint = hit.point;
-			touchInfo.uicontrol.OnTouchDown(new InputManager.TouchCollision(touchInfo, _touchRay));
+			touchInfo.uicontrol.OnTouchDown(new InputManager.TouchCollision(touchInfo, touchRay));
 			touchesIds.Clear();
 		}
 	}
