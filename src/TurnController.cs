@@ -151,9 +151,9 @@ public class TurnController : MonoBehaviour {
         }
         _brakesTouches.Add(_brakesTouches.Count + 1);
 
-        foreach (HoldButton _brake in brakeControllers) {
-            if (_brake.touchesIds.Count <= 0) {
-                _brake.GetComponent<MeshRenderer>().material = rearDir;
+        foreach (HoldButton brakeButton in brakeControllers) {
+            if (brakeButton.touchesIds.Count <= 0) {
+                brakeButton.GetComponent<MeshRenderer>().material = rearDir;
             }
         }
     }
@@ -165,8 +165,8 @@ public class TurnController : MonoBehaviour {
         
         if (_brakesTouches.Count < 1) {
             _brakesActive = false;
-            foreach (HoldButton _brake in brakeControllers) {
-                _brake.GetComponent<MeshRenderer>().material = brake;
+            foreach (HoldButton brakeButton in brakeControllers) {
+                brakeButton.GetComponent<MeshRenderer>().material = brake;
             }
         }
 
