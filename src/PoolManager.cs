@@ -18,7 +18,7 @@ public static class PoolManager
 		GameObject obj = pool.Find(o => !o.activeSelf);
 		if (obj == null)
 		{
-			obj = (GameObject)Object.Instantiate(_prefab, _position, _rotation);
+			obj = Object.Instantiate(_prefab, _position, _rotation);
 			pool.Add(obj);
 		}
 		obj.transform.position = _position;

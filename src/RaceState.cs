@@ -220,7 +220,7 @@ public class RaceState : MonoBehaviour
 
 		if(display.trackHelperPrefab != null && display.trackHelper == null)
 		{
-			display.trackHelper = (GameObject)Instantiate(display.trackHelperPrefab);
+			display.trackHelper = Instantiate(display.trackHelperPrefab);
 		}
 
 		display.target = carUser.transform;
