@@ -380,8 +380,8 @@ public static class MenuScene
 		pause.resumeButton = Button(panel, "ResumeButton", new Vector3(0f, 230f, 0f), new Vector2(160f, 50f), "RESUME");
 		pause.retryButton = Button(panel, "RetryButton", new Vector3(-200f, 230f, 0f), new Vector2(160f, 50f), "RETRY");
 		pause.exitButton = Button(panel, "ExitButton", new Vector3(200f, 230f, 0f), new Vector2(160f, 50f), "EXIT");
-		foreach (BoundingBoxButton race in new BoundingBoxButton[] { pause.resumeButton, pause.retryButton, pause.exitButton })
-			race.gameObject.SetActive(false);
+		foreach (BoundingBoxButton raceButton in new BoundingBoxButton[] { pause.resumeButton, pause.retryButton, pause.exitButton })
+			raceButton.gameObject.SetActive(false);
 
 		pause.toggleControlButton = Toggle(panel, "ControlToggle", new Vector3(-200f, 150f, 0f), "touch", "wheel", "gamepad", "ai");
 		pause.toggleWheelPosition = Toggle(panel, "WheelPositionToggle", new Vector3(0f, 150f, 0f), "left", "right");

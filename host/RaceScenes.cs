@@ -394,7 +394,7 @@ public static class RaceScenes
 		Camera2D(root, 1 << ui, 1f);
 		root.AddComponent<InputManager>();
 
-		GameObject bar = (GameObject)Object.Instantiate(RacePrefabs.Load(RacePrefabs.topBar));
+		GameObject bar = Object.Instantiate(RacePrefabs.Load(RacePrefabs.topBar));
 		bar.name = "TopBar";
 		bar.transform.parent = root.transform;
 		bar.transform.localPosition = new Vector3(0f, 290f, uiDepth);

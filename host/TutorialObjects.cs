@@ -16,7 +16,7 @@ public static class TutorialObjects
 		MenuCameraController controller = Object.FindObjectOfType<MenuCameraController>();
 		TierNode tier = _menu.stateCareer.careerMap.tierNodes[0];
 		GameObject career = _menu.stateMainMenu.options[0].gameObject;
-		BoundingBoxButton go = _menu.stateCareer.gobutton;
+		BoundingBoxButton goButton = _menu.stateCareer.gobutton;
 		GameObject root = new GameObject("Tutorials");
 
 		TutorialRacingSeries series = Step<TutorialRacingSeries>(root);
@@ -27,7 +27,7 @@ public static class TutorialObjects
 		series.careerButton = career;
 		series.tierNode = tier.transform;
 		series.f1RacesButton = tier.F1Race;
-		series.goButton = go;
+		series.goButton = goButton;
 		series.menuCameraController = controller;
 
 		TutorialOffroad offroad = Step<TutorialOffroad>(root);
@@ -36,7 +36,7 @@ public static class TutorialObjects
 		offroad.camera2D = offroad.camera3D = camera2D;
 		offroad.menuBottomBar = _menu.bottomBar;
 		offroad.careerButton = career;
-		offroad.goButton = go;
+		offroad.goButton = goButton;
 		offroad.menuCameraController = controller;
 
 		TutorialBoats boats = Step<TutorialBoats>(root);
@@ -45,7 +45,7 @@ public static class TutorialObjects
 		boats.camera2D = boats.camera3D = camera2D;
 		boats.menuBottomBar = _menu.bottomBar;
 		boats.careerButton = career;
-		boats.goButton = go;
+		boats.goButton = goButton;
 		boats.menuCameraController = controller;
 
 		TutorialBosses bosses = Step<TutorialBosses>(root);
@@ -61,7 +61,7 @@ public static class TutorialObjects
 		bosses.dirtBossButton = tier.OffroadBoss;
 		bosses.boatRacesButton = tier.BoatRace;
 		bosses.boatBossButton = tier.BoatBoss;
-		bosses.goButton = go;
+		bosses.goButton = goButton;
 		bosses.menuCameraController = controller;
 
 		TutorialShop shop = Step<TutorialShop>(root);
@@ -84,7 +84,7 @@ public static class TutorialObjects
 		shop.f1BossButton = tier.F1Boss;
 		shop.dirtBossButton = tier.OffroadBoss;
 		shop.boatBossButton = tier.BoatBoss;
-		shop.goButton = go;
+		shop.goButton = goButton;
 		shop.tierNode = tier.transform;
 		shop.f1RacesButton = tier.F1Race;
 		shop.menuCameraController = controller;
