@@ -153,9 +153,9 @@ namespace UnityEngine
 					Collider b = _shapes[j].collider;
 					Rigidbody ra = _shapes[i].body;
 					Rigidbody rb = _shapes[j].body;
-					bool da = ra is not null && !ra.isKinematic;
-					bool db = rb is not null && !rb.isKinematic;
-					if (a.isTrigger || b.isTrigger || (!da && !db) || (ra is not null && ReferenceEquals(ra, rb)))
+					bool dynamicA = ra is not null && !ra.isKinematic;
+					bool dynamicB = rb is not null && !rb.isKinematic;
+					if (a.isTrigger || b.isTrigger || (!dynamicA && !dynamicB) || (ra is not null && ReferenceEquals(ra, rb)))
 					{
 						continue;
 					}
@@ -185,12 +185,12 @@ namespace UnityEngine
 					Vector3 normal = Vector3.zero;
 					normal[axis] = ba.center[axis] < bb.center[axis] ? -1f : 1f;
 					Vector3 point = (lo + hi) * 0.5f;
-					if (da && !db)
+					if (dynamicA && !dynamicB)
 					{
 						ra.Separate(normal, depth);
 						_shapes[i].bounds = a.bounds;
 					}
-					if (db && !da)
+					if (dynamicB && !dynamicA)
 					{
 						rb.Separate(-normal, depth);
 						_shapes[j].bounds = b.bounds;
