@@ -59,7 +59,7 @@ public class TierIntro : MonoBehaviour
                 }
             }
             
-            ShowF1Boss();
+            ShowBuildBoss();
         });
     }
 
@@ -111,7 +111,7 @@ public class TierIntro : MonoBehaviour
         );
     }
 
-    public void ShowF1Boss()
+    public void ShowBuildBoss()
     {
         Blackboard.ScenarioType bossType;
         switch(BuildManager.Instance.GetTypeBuild())
