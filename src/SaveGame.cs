@@ -399,13 +399,13 @@ public class SaveGame {
             List<DeliveryInfo> ret = new List<DeliveryInfo>();
             foreach (var cat in data.Keys)
             {
-                foreach (var p in data[cat].Keys)
+                foreach (var part in data[cat].Keys)
                 {
-                    foreach (var lvl in data[cat][p].Keys)
+                    foreach (var partIdx in data[cat][part].Keys)
                     {
-                        if (data[cat][p][lvl].deliveryDate != 0)
+                        if (data[cat][part][partIdx].deliveryDate != 0)
                         {
-                            ret.Add(new DeliveryInfo(cat, p, lvl, new DateTime(data[cat][p][lvl].deliveryDate)));
+                            ret.Add(new DeliveryInfo(cat, part, partIdx, new DateTime(data[cat][part][partIdx].deliveryDate)));
                         }
                     }
                 }
